@@ -1,0 +1,25 @@
+using ToMapEditor.Selectable;
+using Microsoft.Xna.Framework;
+using ToMapEditor.Selectable.Physicobject;
+using Microsoft.Xna.Framework.Graphics;
+using DrateLin.Queue;
+using ProceduralPrimitives;
+using DrateLin.Engine;
+using DrateLin.Actor.Sprites;
+using DrateLin.Actor.Effects;
+using DrateLin.Controller;
+using DrateLin.Actor.UI;
+using DrateLin.Engine.Animations;
+
+namespace DrateLin.Actor.Gameobject
+{
+    /// <summary>
+    /// Checkpoint exit: outID names it and matchOut gives the position it matches.
+    /// </summary>
+    public struct OutCheckPoint
+    {
+        public int outID;
+        public Vector2 matchOut;
+        public int m_careTakerId;
+    }
+}

@@ -1,0 +1,17 @@
+using ToMapEditor.Xna;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace ToMapEditor.Selectable
+{
+    /// <summary>
+    /// Picks how a button behaves in the game.
+    /// </summary>
+    public enum BUTTON_TYPE
+    {
+        CLASSIC,
+        LEVEL_SELECT,
+        ILLU_VIEWER,
+        WORLD_SELECTOR
+    }
+}

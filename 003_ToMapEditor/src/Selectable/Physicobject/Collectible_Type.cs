@@ -1,0 +1,18 @@
+using ToMapEditor.Selectable.Physicobject;
+using ToMapEditor.Xna;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+
+
+namespace ToMapEditor.Selectable.Physicobject
+{
+    /// <summary>
+    /// Kinds of pickup. BULLE is pinned to zero.
+    /// </summary>
+    public enum Collectible_Type
+    {
+        BULLE = 0,
+        SCORE,
+        LETTER
+    }
+}

@@ -1,0 +1,16 @@
+using ToMapEditor.Xna;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace ToMapEditor.Selectable.Physicobject
+{
+    /// <summary>
+    /// Kind of physics joint.
+    /// </summary>
+    public enum JoinType
+    {
+        ANCHOR,
+        ROTOR,
+        PRISMATIC
+    }
+}
