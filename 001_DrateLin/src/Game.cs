@@ -8,7 +8,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using ToMapEditor.Tools;
-using ToMapEditor.Controls;
 using ToMapEditor.Selectable;
 using ToMapEditor.Selectable.Physicobject;
 using Box2D.XNA;

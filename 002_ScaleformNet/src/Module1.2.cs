@@ -1,7 +1,6 @@
 using Scaleform;
 using Scaleform.GFx;
 using Scaleform.Render;
-using Scaleform.Render.JPEG;
 using Scaleform.Render.Text;
 using ScaleformNet;
 using System;

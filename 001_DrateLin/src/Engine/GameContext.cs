@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using DrateLin.Controller;
 using ToMapEditor.Selectable;
 using Microsoft.Xna.Framework;
-using DrateLin.Engine.Interface;
 
 using Microsoft.Xna.Framework.Graphics;
 

@@ -4,11 +4,8 @@ using System.IO;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using DrateLin;
-using DrateLin.UI.menus;
 using Microsoft.Xna.Framework;
 using ToMapEditor.Tools;
-using ToMapEditor.UI.Tools;
-using ToMapEditor.Helpers;
 using System.Collections;
 
 namespace DrateLin.Engine

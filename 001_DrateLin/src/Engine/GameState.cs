@@ -1,4 +1,3 @@
-using DrateLin.Actor.Door;
 
 namespace DrateLin.Engine
 {

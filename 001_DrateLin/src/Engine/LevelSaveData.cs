@@ -1,5 +1,4 @@
 using System.Xml.Serialization;
-using ToMapEditor.XmlParser;
 using ToMapEditor;
 namespace DrateLin.Engine
 {

@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 using ToMapEditor.Selectable.Physicobject;
 using DrateLin.Actor.Players;
-using DrateLin.Actor.enemies;
 using DrateLin.Actor;
 using Microsoft.Xna.Framework.Input;
 

@@ -1,5 +1,4 @@
 using ToMapEditor.Selectable.Physicobject;
-using ToMapEditor.Selectable.PrimitiveObject;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 using ToMapEditor.Selectable.Trigger;

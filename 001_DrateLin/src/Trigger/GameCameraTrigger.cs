@@ -12,7 +12,6 @@ using Microsoft.Xna.Framework.Input;
 using ToMapEditor.Tools;
 using DrateLin.Engine;
 using DrateLin.Engine.Physic;
-using DrateLin.Media;
 using ToMapEditor.Selectable.Trigger;
 
 namespace DrateLin.Trigger

@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using DrateLin.Actor;
 using DrateLin.Engine.UI;
-using DrateLin.Engine.Selectable.Trigger;
 
 namespace DrateLin.Trigger
 {

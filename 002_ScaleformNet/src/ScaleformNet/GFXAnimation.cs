@@ -7,7 +7,7 @@ namespace ScaleformNet
     /// Animation movie that remembers once it has reached its last frame; the flag is set in
     /// Advance and nothing shown clears it.
     /// </summary>
-    public class GFXAnimation : GFXInstance
+    public partial class GFXAnimation : GFXInstance
     {
         // ----- PROPERTIES -----
 

@@ -1,6 +1,6 @@
 namespace ScaleformNet
 {
-    public class GFXInterface : GFXInstance
+    public partial class GFXInterface : GFXInstance
     {
         /// <summary>
         /// All setup is done by GFXInstance from the given definition.

@@ -558,7 +558,7 @@ namespace ToMapEditor.Forms
         private void okAndSave_Click(object sender, EventArgs e)
         {
             string path = PathManager.GetAppPath("userConfig\\unserconfig.xml");
-            XmlSerializable.SaveToFile<List<SaveMemo>>(m_ColorList, path);
+            XmlSerializable.SaveToFile(m_ColorList, path);
         }
 
         /// <summary>

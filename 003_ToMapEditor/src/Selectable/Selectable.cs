@@ -905,10 +905,10 @@ namespace ToMapEditor.Selectable
 
                 // The short name is the part before the last dot. For example, "C:\art\tree.png"
                 // splits into C:, art, tree, png and gives "tree".
-                string[] words = m_filenameFullPath.Split(new char[] { '\\', '.' });
+                string[] words = m_filenameFullPath.Split(new char[] { '\\', System.IO.Path.DirectorySeparatorChar, '.' });
                 m_filename = words[words.Length - 2];
 
-                string[] wordsN = m_nightFilenameFullpath.Split(new char[] { '\\', '.' });
+                string[] wordsN = m_nightFilenameFullpath.Split(new char[] { '\\', System.IO.Path.DirectorySeparatorChar, '.' });
                 nightFilename = wordsN[wordsN.Length - 2];
 
 
@@ -940,7 +940,7 @@ namespace ToMapEditor.Selectable
                     return;
                 }
 
-                string[] wordsN = m_nightFilenameFullpath.Split(new char[] { '\\', '.' });
+                string[] wordsN = m_nightFilenameFullpath.Split(new char[] { '\\', System.IO.Path.DirectorySeparatorChar, '.' });
                 nightFilename = wordsN[wordsN.Length - 2];
             }
         }
@@ -987,6 +987,7 @@ namespace ToMapEditor.Selectable
         /// </summary>
         [XmlIgnore()]
         [Category("Render")]
+        [Editor(typeof(ToMapEditor.Forms.ToMapColorPickerUIEditor), typeof(UITypeEditor))]
         public System.Drawing.Color m_teinte
         {
             get { return System.Drawing.Color.FromArgb(teinte.A, teinte.R, teinte.G, teinte.B); }

@@ -236,7 +236,7 @@ namespace ToMapEditor.Selectable
         /// Returns the hit box centred on the vertex instead of anchored at its top-left corner;
         /// 15x15 at (100,100) gives (93,93).
         /// </summary>
-        public Rectangle GetBox()
+        public override Rectangle GetBox()
         {
             Rectangle rec = this.primitive;
             rec.X = this.primitive.X - this.primitive.Width / 2;

@@ -41,7 +41,7 @@ namespace ToMapEditor.Tools
         {
             // If file is already absolute, Path.Combine returns it unchanged and ExePath is
             // ignored.
-            string Location = Path.Combine(ExePath, file);
+            string Location = Path.Combine(ExePath, file.Replace('\\', Path.DirectorySeparatorChar));
             return Location;
         }
     }

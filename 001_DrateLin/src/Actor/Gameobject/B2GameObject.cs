@@ -1,5 +1,4 @@
 using Fmod.net;
-using DrateLin.Actor.Gameobject.data;
 using DrateLin.Actor.Players;
 using DrateLin.Engine;
 using DrateLin.Engine.Physic;

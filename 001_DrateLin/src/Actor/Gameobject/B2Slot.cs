@@ -1,6 +1,5 @@
 using System;
 
-using FlynTools;
 using DrateLin;
 using DrateLin.Engine;
 using DrateLin.Actor;
@@ -12,7 +11,6 @@ using DrateLin.Engine.Shader;
 using ToMapEditor.Selectable;
 using DrateLin.Engine.Shader.Shaders;
 using DrateLin.Engine.Background;
-using ToMapEditor.Selectable.Background;
 using ToMapEditor.Selectable.Physicobject;
 
 using Microsoft.Xna.Framework;

@@ -9,7 +9,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 
-using FlynEngine;
 using ToMapEditor.Selectable.Physicobject;
 using ToMapEditor.Selectable;
 using ToMapEditor.Selectable.Trigger;

@@ -9,7 +9,6 @@ using DrateLin.Engine.Shader;
 
 using ToMapEditor.Selectable;
 using ToMapEditor.Selectable.Physicobject;
-using FlynTools;
 using DrateLin.Engine.Shader.Shaders;
 using DrateLin.Actor.Players;
 

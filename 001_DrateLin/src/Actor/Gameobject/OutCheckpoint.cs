@@ -2,14 +2,8 @@ using ToMapEditor.Selectable;
 using Microsoft.Xna.Framework;
 using ToMapEditor.Selectable.Physicobject;
 using Microsoft.Xna.Framework.Graphics;
-using DrateLin.Queue;
-using ProceduralPrimitives;
 using DrateLin.Engine;
-using DrateLin.Actor.Sprites;
-using DrateLin.Actor.Effects;
 using DrateLin.Controller;
-using DrateLin.Actor.UI;
-using DrateLin.Engine.Animations;
 
 namespace DrateLin.Actor.Gameobject
 {

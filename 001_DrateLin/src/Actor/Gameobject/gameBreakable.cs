@@ -1,11 +1,7 @@
 using DrateLin.Engine;
 using Microsoft.Xna.Framework;
 using DrateLin.Actor.Players;
-using DrateLin.Actor.Ennemies;
-using Engine;
-using ToMapParticule;
 using ToMapEditor.Selectable.Physicobject;
-using ToMapEditor.Selectable.Physicobject.Ennemies;
 using DrateLin.Engine.Physic;
 using ToMapEditor.Selectable;
 

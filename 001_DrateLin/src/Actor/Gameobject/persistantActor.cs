@@ -1,7 +1,6 @@
 using ToMapEditor.Selectable.Physicobject;
 using Microsoft.Xna.Framework;
 using DrateLin.Engine;
-using DrateLin.Controller.AI;
 using ToMapEditor.Selectable;
 using DrateLin.Engine.ToMapParticule;
 

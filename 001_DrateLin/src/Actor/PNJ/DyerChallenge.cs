@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
 using DrateLin.Engine;
-using DrateLin.Engine.ToMapRenderer;
 using ToMapEditor.Selectable;
 using ToMapEditor.Selectable.Physicobject;
 

@@ -8,9 +8,7 @@ using DrateLin.Actor.Players;
 using ToMapEditor;
 using Microsoft.Xna.Framework.Graphics;
 using ToMapEditor.Selectable.Physicobject;
-using DrateLin.Engine.GameStateManagement;
 using DrateLin.Engine.ToMapParticule;
-using DrateLin.GUI;
 
 namespace DrateLin.Actor.PNJ
 {

@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using ToMapEditor.Selectable;
 using ToMapEditor.Selectable.Physicobject;
-using ToMapParticule;
 
 namespace DrateLin.Actor.PNJ
 {

@@ -8,7 +8,6 @@ using ToMapEditor.Selectable;
 using DrateLin.Engine.ToMapParticule;
 using Microsoft.Xna.Framework.Input;
 using ScaleformNet;
-using DrateLin.Engine.Animation;
 using ToMapEditor.Selectable.Trigger;
 using DrateLin.Actor.Players;
 

@@ -1,13 +1,11 @@
 using DrateLin.Actor.Gameobject;
 using DrateLin.Engine;
 using DrateLin.Actor.Players;
-using DrateLin.GUI;
 using Microsoft.Xna.Framework;
 using ToMapEditor.Selectable.Physicobject;
 using DrateLin.Engine.Physic;
 using DrateLin.Engine.ToMapParticule;
 using ToMapEditor;
-using DrateLin.Engine.GameStateManagement;
 
 namespace DrateLin.Actor.Pet
 {

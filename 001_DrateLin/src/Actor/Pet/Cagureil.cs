@@ -1,7 +1,6 @@
 using System;
 using DrateLin.Engine;
 using ScaleformNet;
-using ToMapEditor.Selectable.Animations;
 using Microsoft.Xna.Framework;
 using ToMapEditor.Selectable.Physicobject;
 using ToMapEditor.Selectable;

@@ -1,10 +1,8 @@
 using Microsoft.Xna.Framework;
 using ToMapEditor.Selectable.Physicobject;
-using DrateLin.Actor.Particles;
 using DrateLin.Actor.Players;
 using DrateLin.Engine;
 using DrateLin.Engine.Sound;
-using DrateLin.Graphics;
 
 namespace DrateLin.Actor.Pet
 {

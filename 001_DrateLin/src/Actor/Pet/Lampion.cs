@@ -1,9 +1,5 @@
 using System;
 using DrateLin.Engine;
-using DrateLin.Engine.Collider.ColliderObject;
-using DrateLin.Engine.Collider.Collid;
-using DrateLin.Engine.ToMapRenderer;
-using DrateLin.Engine.Input;
 using DrateLin.Actor.Players;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;

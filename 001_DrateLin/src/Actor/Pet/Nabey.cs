@@ -10,7 +10,6 @@ using DrateLin.Actor.Players;
 using ToMapEditor.Selectable;
 using ToMapEditor.Selectable.Physicobject;
 using Microsoft.Xna.Framework;
-using AnimationManager;
 namespace DrateLin.Actor.Pet
 {
     internal class Nabey : pet

@@ -1,14 +1,10 @@
 using System;
 using Microsoft.Xna.Framework;
 using DrateLin.Engine;
-using DrateLin.Actor.Animation;
 using DrateLin.Actor.Pet;
-using DrateLin.Engine.Geometry;
 using DrateLin.Actor.Players;
 
-using ToMapEditor.Engine;
 using ToMapEditor.Selectable.Physicobject;
-using ToMapEditor.Selectable.Physicobject.Shape;
 
 namespace DrateLin.Actor.Pet
 {

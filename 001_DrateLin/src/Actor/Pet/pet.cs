@@ -3,7 +3,6 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using DrateLin.Engine;
 using ToMapEditor.Selectable.Physicobject;
-using ToMapParticule;
 using DrateLin.Engine.Physic.ContactSolver;
 using DrateLin.Actor.Players;
 using ToMapEditor.Selectable;

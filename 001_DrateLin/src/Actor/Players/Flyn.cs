@@ -4,11 +4,9 @@ using Microsoft.Xna.Framework.Graphics;
 
 using ToMapEditor.Selectable.Physicobject;
 using ToMapEditor.Selectable;
-using ToMapEditor.Actor;
 using ToMapEditor;
 using DrateLin.Controller;
 using DrateLin.Engine;
-using DrateLin.Actor.ClassPower;
 
 namespace DrateLin.Actor.Players
 {

@@ -10,7 +10,6 @@ using Box2D.net;
 using ToMapEditor;
 using ToMapEditor.Selectable;
 using ToMapEditor.Selectable.Physicobject;
-using FlynEngine;
 
 namespace DrateLin.Actor.Players
 {

@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Input;
 using ToMapEditor.Selectable;
 using Box2D.net;
 using DrateLin.Controller;
-using ToMapEditor.Selectable.Emitter.NorleZa;
 using DrateLin.Engine.ToMapParticule;
 
 using DrateLin.Actor.Gameobject;

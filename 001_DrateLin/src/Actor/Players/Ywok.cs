@@ -4,7 +4,6 @@ using DrateLin.Controller;
 using DrateLin.Engine;
 using DrateLin.Engine.Physic.ContactSolver;
 
-using AnimationManager;
 
 using Box2D.net;
 

@@ -7,6 +7,7 @@ using DrateLin.Actor;
 
 namespace DrateLin.Engine.Background
 {
+    using Background = ToMapEditor.Selectable.Background;
     /// <summary>
     /// A Background is an element that is drawn behind anything else.
     /// </summary>

@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Graphics;
 using ScaleformNet;
 using DrateLin.Engine.Shader;
 
-using ToMapEditorEngine;
 using DrateLin.Engine.Shader.Shaders;
 
 namespace DrateLin.Engine.Background

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using DrateLin.Engine;
-using DrateLin.Engine.Event;
 using DrateLin.Actor;
 using DrateLin.Actor.Players;
 using DrateLin.Actor.Gameobject;
-using DrateLin.Actor.Gameobject.Script;
 
 namespace DrateLin.Engine.Debug
 {

@@ -3,9 +3,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using DrateLin.Engine.Sound;
 using Box2D.net;
-using SlimDX;
-using SlimDX.Direct3D9;
-using ToMapEditor.Utility;
 
 
 namespace DrateLin.Engine.Effect

@@ -8,7 +8,6 @@ using Microsoft.Xna.Framework.Media;
 using DrateLin.Engine.Shader;
 using DrateLin.Engine.Shader.Shaders;
 using ToMapEditor.Selectable;
-using ToMapEditor.Selectable.Spots;
 
 namespace DrateLin.Engine.Effect
 {

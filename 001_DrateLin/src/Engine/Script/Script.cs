@@ -1,5 +1,4 @@
 using DrateLin.Engine.Script;
-using ToMapEditor.Animation;
 
 namespace DrateLin.Engine.Script
 {

@@ -15,18 +15,11 @@ using DrateLin.Engine.Physic.ContactSolver;
 using DrateLin.Engine.Effect;
 using DrateLin.Actor.Players;
 using DrateLin.Actor;
-using ToMapEditor.Actions;
 using DrateLin.Actor.Gameobject;
 using DrateLin.Engine.Script.TempScripts;
 using Microsoft.Xna.Framework.Graphics;
 using DrateLin.Actor.Enemies.Boss;
-using DrateLin.Actor.transform;
-using DrateLin.Actor.transform.head;
-using DrateLin.Actor.transform.climbing;
-using DrateLin.Actor.transform.swim;
-using DrateLin.Actor.transform.fly;
 using DrateLin.Actor.PNJ;
-using DrateLin.Engine.Achievement;
 
 namespace DrateLin.Engine.Script
 {

@@ -3,6 +3,7 @@ using ToMapEditor.Selectable;
 
 namespace DrateLin.Engine.Shader
 {
+    using Effect = Microsoft.Xna.Framework.Graphics.Effect;
     /// The shader base.
     public class ShaderBase
     {

@@ -7,6 +7,7 @@ using Microsoft.Xna.Framework;
 
 namespace DrateLin.Engine.Shader
 {
+    using Effect = Microsoft.Xna.Framework.Graphics.Effect;
     /// <summary>
     /// Owns every compiled effect, keyed by lower-case name, and tracks which one is bound for
     /// drawing; m_effect always mirrors m_currentShader.m_effect except right after ResetDefault.

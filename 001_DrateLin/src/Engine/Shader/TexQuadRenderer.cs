@@ -6,6 +6,7 @@ using Microsoft.Xna.Framework.Graphics;
 
 namespace DrateLin.Engine.Shader
 {
+    using Effect = Microsoft.Xna.Framework.Graphics.Effect;
 	/// <summary>
 	/// Description of TexQuadRenderer.
 	/// </summary>

@@ -2,7 +2,6 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using DrateLin.Engine.Shader.Shaders;
-using DrateLin.Engine.Bullets;
 using NorleZa.ParticleSystem;
 using NorleZa.ParticleEngine;
 namespace DrateLin.Engine.ToMapParticule

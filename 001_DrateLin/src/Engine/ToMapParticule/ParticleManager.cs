@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework;
 using NorleZa.ParticleEngine;
 using NorleZa.ParticleSystem;
 using DrateLin.Actor;
-using DrateLin.Actor.TILE;
 
 namespace DrateLin.Engine.ToMapParticule
 {

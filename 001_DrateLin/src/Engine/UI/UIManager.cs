@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using ToMapEditor.Tools;
-using DrateLin.Engine.Controler;
 using ScaleformNet;
 
 namespace DrateLin.Engine.UI

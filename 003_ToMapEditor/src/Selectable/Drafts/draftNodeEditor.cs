@@ -3,6 +3,7 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using System.ComponentModel;
 using System.Xml.Serialization;
+using ToMapEditor.Xna;
 
 namespace ToMapEditor.Selectable.Drafts
 {

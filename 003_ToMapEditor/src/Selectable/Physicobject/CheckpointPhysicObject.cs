@@ -6,8 +6,6 @@ using Microsoft.Xna.Framework.Graphics;
 using System.Xml.Serialization;
 using Microsoft.Xna.Framework.Input;
 using System.Drawing.Design;
-using ToMapEditor.UndoRedoManagement;
-using Ionic.Zip;
 
 namespace ToMapEditor.Selectable.Physicobject
 {

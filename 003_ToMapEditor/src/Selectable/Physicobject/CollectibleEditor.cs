@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using System.ComponentModel;
 using System.Xml.Serialization;
-using ToMapEditor.Forms.Tools;
 using System.Drawing.Design;
 using ToMapEditor.Xna;
 

@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using System.Xml.Serialization;
 using Microsoft.Xna.Framework.Input;
-using ToMapEditor.UndoRedoManagement;
 
 namespace ToMapEditor.Selectable.Physicobject
 {

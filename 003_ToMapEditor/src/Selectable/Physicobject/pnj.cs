@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Graphics;
 using System.Xml.Serialization;
 using Microsoft.Xna.Framework.Input;
 using System.Drawing.Design;
-using ToMapEditor.UndoRedoManagement;
 
 namespace ToMapEditor.Selectable.Physicobject
 {

@@ -11,6 +11,7 @@ using Microsoft.Xna.Framework.Graphics;
 using System.IO;
 using NorleZa.CurveEngine.CurveType;
 using NorleZa.ParticleEngine;
+using ToMapEditor.Xna;
 
 #endregion
 
@@ -20,7 +21,7 @@ namespace NorleZa.ParticleSystem
     /// <summary>
     /// These are the blend modes applied by SetRenderState. PREMUL is the default.
     /// </summary>
-    public enum FusionType { PREMUL = 0, ALPHA, ADD };
+    public enum FusionType { PREMUL = 0, ALPHA, ADD, ADDITIVE, MDL_PREMULTIPLIED_ALPHA, Premultiplied };
     [Serializable()]
     public class ParticleEmiter : ParticleBaseItem
     {
@@ -204,7 +205,7 @@ namespace NorleZa.ParticleSystem
                 // Only the file name is kept. Every sprite is stored relative to a "sprites"
                 // folder, whatever directory it was picked from. Clearing the texture makes the
                 // next draw or save load it again.
-                string[] splip = value.Split(new char[] { '\\' });
+                string[] splip = value.Split(new char[] { '\\', System.IO.Path.DirectorySeparatorChar });
                 string fileShortName = splip[splip.Length - 1];
                 filename = "sprites\\" + fileShortName;
                 m_sprite = null;
@@ -504,7 +505,7 @@ namespace NorleZa.ParticleSystem
             else
                 fullpath = System.IO.Path.Combine(ParticleControler.Instance.m_Form.currentWorkspace, filename);
 
-            m_sprite = Texture2D.FromFile(ParticleControler.Instance.GDC.GraphicsDevice, fullpath);
+            m_sprite = Texture2D.FromFile(ParticleControler.Instance.GDC.GraphicsDevice, fullpath.Replace('\\', System.IO.Path.DirectorySeparatorChar));
             // Frame size is the texture size divided by the sheet counts, using integer division.
             // For example, 256 px across 3 columns gives 85 px per frame.
             realSpriteSize.Y = m_sprite.Height / m_heigthCount;
@@ -647,6 +648,8 @@ namespace NorleZa.ParticleSystem
             switch (m_fusionType)
             {
                 case FusionType.PREMUL:
+                case FusionType.MDL_PREMULTIPLIED_ALPHA:
+                case FusionType.Premultiplied:
                     ParticleControler.Instance.GDC.GraphicsDevice.RenderState.AlphaBlendEnable = true;
                     // PREMUL leaves BlendFunction as it was set before.
                     ParticleControler.Instance.GDC.GraphicsDevice.RenderState.SeparateAlphaBlendEnabled = false;
@@ -663,6 +666,7 @@ namespace NorleZa.ParticleSystem
                     ParticleControler.Instance.GDC.GraphicsDevice.RenderState.AlphaDestinationBlend = Blend.InverseSourceAlpha;
                     break;
                 case FusionType.ADD:
+                case FusionType.ADDITIVE:
                     ParticleControler.Instance.GDC.GraphicsDevice.RenderState.BlendFunction = BlendFunction.Add;
                     ParticleControler.Instance.GDC.GraphicsDevice.RenderState.AlphaBlendEnable = true;
                     ParticleControler.Instance.GDC.GraphicsDevice.RenderState.SeparateAlphaBlendEnabled = true;

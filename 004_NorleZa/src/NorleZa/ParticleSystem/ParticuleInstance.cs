@@ -6,6 +6,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using NorleZa.CurveEngine;
 using NorleZa.CurveEngine.CurveType;
+using ToMapEditor.Xna;
 namespace NorleZa.ParticleSystem
 {
     /// <summary>

@@ -12,7 +12,6 @@ using DrateLin.Actor.Gameobject;
 using DrateLin.Actor.Players;
 using ScaleformNet;
 
-using DrateLin.Engine.LevelManager;
 using DrateLin.Engine.Script;
 
 namespace DrateLin.Actor.Enemies.Boss

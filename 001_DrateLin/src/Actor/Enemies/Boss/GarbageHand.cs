@@ -1,9 +1,6 @@
 using ToMapEditor.Selectable.Physicobject;
-using DrateLin.Engine.Geometry;
-using ToMapEditor.Selectable.Physicobject.Shape;
 using Microsoft.Xna.Framework;
 using DrateLin.Engine;
-using ToMapEditor.Engine;
 
 namespace DrateLin.Actor.Enemies.Boss
 {

@@ -2,7 +2,6 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Box2D.net;
-using Calvato.Geometry;
 using ToMapEditor.Selectable.Physicobject;
 using DrateLin.Engine;
 using ToMapEditor.Selectable;

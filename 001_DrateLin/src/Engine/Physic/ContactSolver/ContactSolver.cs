@@ -2,7 +2,6 @@ using ToMapEditor;
 using DrateLin.Actor;
 using Microsoft.Xna.Framework;
 using Box2D.net;
-using funEngine.Graphics.SpriteAnim;
 using DrateLin.Actor.Players;
 
 namespace DrateLin.Engine.Physic.ContactSolver

@@ -1,11 +1,9 @@
 using Box2D.net;
 using ToMapEditor.Selectable;
-using DrateLin.Actor.GUI;
 using DrateLin.Actor.Gameobject;
 using DrateLin.Controller;
 using DrateLin.Actor.Players;
 using Microsoft.Xna.Framework;
-using DrateLin.Actor.Puzzle;
 using ToMapEditor;
 using DrateLin.Actor;
 

@@ -2,7 +2,6 @@ using System;
 using Box2D.net;
 using DrateLin.Actor;
 using ToMapEditor;
-using DrateLin.Utility;
 using Microsoft.Xna.Framework;
 using DrateLin.Actor.Players;
 

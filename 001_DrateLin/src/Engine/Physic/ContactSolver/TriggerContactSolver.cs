@@ -1,7 +1,6 @@
 using Box2D.net;
 
 using DrateLin.Actor;
-using DrateLin.Actor.ACTORS;
 using DrateLin.Trigger;
 using DrateLin.Engine.Physic.ContactSolver;
 

@@ -2,7 +2,6 @@ using Box2D.net;
 using DrateLin.Actor.Players;
 using DrateLin.Engine.Physic.ContactSolver;
 using DrateLin.Engine.UI;
-using DrateLin.Util;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;

@@ -1,10 +1,7 @@
 using System;
-using DrateLin.Actor.Gameobject.Environnement;
 using DrateLin.Actor.PNJ;
 using DrateLin.Actor.Gameobject;
 using Microsoft.Xna.Framework;
-using DrateLin.Actor.Base;
-using DrateLin.Actor.Trap;
 using ToMapEditor.Selectable;
 
 namespace DrateLin.Engine.Script.TempScripts

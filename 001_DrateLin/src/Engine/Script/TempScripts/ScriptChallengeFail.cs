@@ -1,7 +1,5 @@
-using FlynTools;
 using DrateLin.Actor;
 using DrateLin.Actor.Gameobject;
-using ToMapEditor.Actions;
 using ToMapEditor.Selectable;
 
 namespace DrateLin.Engine.Script.TempScripts

@@ -1,21 +1,12 @@
 using System;
 using DrateLin.Engine;
 using Microsoft.Xna.Framework;
-using DrateLin.Actor.Gameobject.GUI.HUD_Ingame;
-using DrateLin.Actor.Hero;
-using DrateLin.Tools;
-using DrateLin.Actor.Gameobject.Environnement;
 using DrateLin.Actor.PNJ;
 using Microsoft.Xna.Framework.Audio;
-using DrateLin.Actor.Trap;
-using SlimDX.Direct3D9;
-using SlimDX;
-using DrateLin.Engine.Scaleform;
 using SlimDX.DirectInput;
 using ToMapEditor.Selectable;
 using Scaleform.GFx;
 using Microsoft.Xna.Framework.Input;
-using DrateLin.Actor.Base;
 
 namespace DrateLin.Engine.Script.TempScripts
 {

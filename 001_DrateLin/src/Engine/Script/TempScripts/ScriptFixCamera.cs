@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 
-using FlynTools;
 using DrateLin;
 using DrateLin.Engine;
 using DrateLin.Engine.Script;

@@ -4,11 +4,9 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using ToMapEditor.Selectable;
-using ToMapEditor.Selectable.Spots;
 using DrateLin;
 using DrateLin.Trigger;
 using DrateLin.Actor;
-using DrateLin.Engine.LevelData;
 
 namespace DrateLin.Engine.Script.TempScripts
 {

@@ -1,8 +1,6 @@
-using ToMapEditor.Selectable.Script;
 using ToMapEditor.Selectable;
 using Microsoft.Xna.Framework.Input;
 using ToMapEditor.Selectable.Physicobject;
-using ToMapEditor.Selectable.Particles;
 using DrateLin.Engine;
 using Microsoft.Xna.Framework;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 
-using SlimDX;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework;
 using DrateLin.Engine;
@@ -11,7 +10,6 @@ namespace DrateLin.Engine.Script.TempScripts
 {
     using DrateLin.Actor;
     using DrateLin.Actor.Gameobject;
-    using DrateLin.Actor.Gameobject.Environnement;
 
     class ScriptKillEvmnt : BaseScript 
     {

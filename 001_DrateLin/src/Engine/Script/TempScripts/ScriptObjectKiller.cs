@@ -1,4 +1,3 @@
-using ToMapEditor.Selectable.Script;
 using ToMapEditor.Selectable;
 using Microsoft.Xna.Framework.Input;
 using ToMapEditor.Selectable.Physicobject;

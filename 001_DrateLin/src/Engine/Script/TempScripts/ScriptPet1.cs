@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using FlynTools;
 using DrateLin;
 using DrateLin.Engine;
 using DrateLin.Actor;

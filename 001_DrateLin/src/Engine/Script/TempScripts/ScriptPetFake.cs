@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using FlynTools;
 using DrateLin;
 using DrateLin.Engine;
 using DrateLin.Actor;
@@ -11,7 +10,6 @@ using DrateLin.Engine.Shader;
 using ToMapEditor.Selectable;
 using DrateLin.Engine.Shader.Shaders;
 using DrateLin.Engine.Background;
-using ToMapEditor.Selectable.Background;
 using ToMapEditor.Selectable.Physicobject;
 using Box2D.net.Collision;
 

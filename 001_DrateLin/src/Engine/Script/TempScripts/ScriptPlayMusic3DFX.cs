@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using ToMapEditor.Selectable;
-using ToMapEditor.Selectable.Spots;
 using DrateLin;
 using DrateLin.Trigger;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using ToMapEditor.Selectable.Script;
 using ToMapEditor.Selectable;
 using Microsoft.Xna.Framework.Input;
 using ToMapEditor.Selectable.Physicobject;

@@ -1,6 +1,5 @@
 using DrateLin.Actor.Enemies.Boss;
 using DrateLin.Actor.Enemies;
-using DrateLin.Actor.Base;
 
 namespace DrateLin.Engine.Script.TempScripts
 {

@@ -1,14 +1,12 @@
 using System;
 using System.Linq;
 
-using FlynTools;
 using DrateLin;
 using DrateLin.Engine;
 using DrateLin.Engine.Script;
 using DrateLin.Actor.Gameobject;
 
 using Microsoft.Xna.Framework;
-using ToMapEditor.Selectable.Background;
 using DrateLin.Engine.Background;
 using ScaleformNet;
 

@@ -6,7 +6,6 @@ using DrateLin.Actor.Players;
 using ToMapEditor.Selectable.Physicobject;
 using DrateLin.Actor.Gameobject;
 using ToMapEditor.Selectable;
-using DrateLin.Actor.Monster;
 using Microsoft.Xna.Framework;
 
 namespace DrateLin.Engine.Script.TempScripts

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using DrateLin.Actor;
-using DrateLin.Particles;
 
 namespace DrateLin.Engine.Script.TempScripts
 {

@@ -1,4 +1,3 @@
-using DrateLin.Actor.Enemies.Horror.HorrorBoss;
 
 namespace DrateLin.Engine.Script.TempScripts
 {

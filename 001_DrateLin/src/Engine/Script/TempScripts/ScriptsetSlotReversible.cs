@@ -1,4 +1,3 @@
-using FlynTools;
 using DrateLin;
 using DrateLin.Engine;
 using DrateLin.Actor;

@@ -1,10 +1,7 @@
 using System;
-using SlimDX.Direct3D9;
-using SlimDX;
 using Microsoft.Xna.Framework.Graphics;
 using DrateLin.Engine;
 using Microsoft.Xna.Framework;
-using DrateLin.Tools;
 namespace DrateLin.Engine.Shader.Shaders
 {
     class ChallengeShader : ShaderBase

@@ -3,7 +3,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
-using ToMapEditor.Util;
 #endregion
 
 namespace DrateLin.Engine.Shader.Shaders

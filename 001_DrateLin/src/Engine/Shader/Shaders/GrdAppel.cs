@@ -4,8 +4,6 @@ using ToMapEditor.Selectable;
 using NorleZa.ParticleSystem;
 
 using DrateLin.Actor;
-using DrateLin.Actor.TILE;
-using DrateLin.Actor.GENERIC;
 
 namespace DrateLin.Engine.Shader.Shaders
 {

@@ -1,0 +1,6 @@
+namespace DrateLin.Engine
+{
+    public class LevelContainer
+    {
+    }
+}

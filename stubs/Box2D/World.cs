@@ -1,0 +1,242 @@
+// Stand-in for the Box2D physics engine (Box2D.net dialect), written for this project from the game's
+// calls; it is not the real library. Step moves the bodies, then finds the touching fixtures by their
+// world boxes and reports them to the contact listener; an enabled, solid contact pushes a dynamic
+// body out of a static or kinematic one along the shallower axis.
+
+using System.Collections.Generic;
+using Microsoft.Xna.Framework;
+
+namespace Box2D.net
+{
+    public class World
+    {
+        private Vector2 m_gravity;
+        private List<Body> m_bodies = new List<Body>();
+        private List<Joint> m_joints = new List<Joint>();
+        private List<Contact> m_contacts = new List<Contact>();
+
+        public World(Vector2 gravity, bool doSleep) { m_gravity = gravity; }
+
+        public Vector2 Gravity
+        {
+            get { return m_gravity; }
+            set { m_gravity = value; }
+        }
+
+        public IContactListener ContactListener { get; set; }
+
+        public Body CreateBody(BodyDef def)
+        {
+            Body body = new Body(this, def);
+            m_bodies.Add(body);
+            return body;
+        }
+
+        /// <summary>
+        /// Ends the body's contacts and drops the joints that hold it.
+        /// </summary>
+        public void DestroyBody(Body body)
+        {
+            EndContactsOf(body);
+            m_joints.RemoveAll(j => j._bodyA == body || j._bodyB == body);
+            m_bodies.Remove(body);
+            body.m_world = null;
+        }
+
+        public Joint CreateJoint(JointDef def)
+        {
+            Joint joint = def is RevoluteJointDef ? new RevoluteJoint((RevoluteJointDef)def)
+                : def is PrismaticJointDef ? (Joint)new PrismaticJoint((PrismaticJointDef)def) : new Joint(def);
+            m_joints.Add(joint);
+            return joint;
+        }
+
+        public void DestroyJoint(Joint joint) { m_joints.Remove(joint); }
+
+        public void Step(float dt, int velocityIterations, int positionIterations)
+        {
+            foreach (Body body in m_bodies)
+            {
+                if (body.m_active && body._type == BodyType.Dynamic)
+                {
+                    float invMass = body._mass > 0.0f ? 1.0f / body._mass : 0.0f;
+                    body._linearVelocity += dt * (m_gravity + invMass * body._force);
+                    body._linearVelocity *= MathHelper.Clamp(1.0f - dt * body._linearDamping, 0.0f, 1.0f);
+                }
+                if (body.m_active && body._type != BodyType.Static)
+                {
+                    body.m_position += dt * body._linearVelocity;
+                }
+                body._force = Vector2.Zero;
+            }
+            UpdateContacts();
+        }
+
+        internal void EndContactsOf(Body body)
+        {
+            foreach (Contact contact in m_contacts.ToArray())
+            {
+                if (contact._fixtureA._body == body || contact._fixtureB._body == body)
+                {
+                    m_contacts.Remove(contact);
+                    End(contact);
+                }
+            }
+        }
+
+        private void End(Contact contact)
+        {
+            contact.m_touching = false;
+            contact.m_ended = true;
+            ContactListener?.EndContact(contact);
+        }
+
+        private void UpdateContacts()
+        {
+            List<Fixture> fixtures = new List<Fixture>();
+            List<AABB> boxes = new List<AABB>();
+            foreach (Body body in m_bodies)
+            {
+                for (Fixture f = body._fixtureList; body.m_active && f != null; f = f.m_next)
+                {
+                    AABB box;
+                    f.GetAABB(out box);
+                    fixtures.Add(f);
+                    boxes.Add(box);
+                }
+            }
+            Dictionary<long, Contact> previous = new Dictionary<long, Contact>();
+            foreach (Contact contact in m_contacts)
+            {
+                previous[Contact.Key(contact._fixtureA, contact._fixtureB)] = contact;
+            }
+            List<Contact> current = new List<Contact>();
+            for (int i = 0; i < fixtures.Count; i++)
+            {
+                if (fixtures[i]._body._type == BodyType.Static)
+                {
+                    continue;
+                }
+                for (int j = 0; j < fixtures.Count; j++)
+                {
+                    // A pair of moving fixtures is visited once, from its lower index.
+                    if ((fixtures[j]._body._type != BodyType.Static && j <= i)
+                        || !Overlap(boxes[i], boxes[j]) || !ShouldCollide(fixtures[i], fixtures[j]))
+                    {
+                        continue;
+                    }
+                    long key = Contact.Key(fixtures[i], fixtures[j]);
+                    Contact contact;
+                    if (!previous.TryGetValue(key, out contact))
+                    {
+                        contact = new Contact(fixtures[i], fixtures[j]);
+                    }
+                    previous.Remove(key);
+                    contact.m_enabled = true;
+                    contact.Measure();
+                    current.Add(contact);
+                }
+            }
+            // The deepest contacts are solved first, so a body resting across two grounds is
+            // lifted by the one it sits in before the other can push it sideways.
+            current.Sort((a, b) => b.m_depth.CompareTo(a.m_depth));
+            m_contacts = current;
+            foreach (Contact contact in previous.Values)
+            {
+                End(contact);
+            }
+            foreach (Contact contact in current.ToArray())
+            {
+                Solve(contact);
+            }
+        }
+
+        private static bool Overlap(AABB a, AABB b)
+        {
+            return a.lowerBound.X <= b.upperBound.X && b.lowerBound.X <= a.upperBound.X
+                && a.lowerBound.Y <= b.upperBound.Y && b.lowerBound.Y <= a.upperBound.Y;
+        }
+
+        private bool ShouldCollide(Fixture a, Fixture b)
+        {
+            Body bodyA = a._body;
+            Body bodyB = b._body;
+            if (bodyA == bodyB || (bodyA._type != BodyType.Dynamic && bodyB._type != BodyType.Dynamic))
+            {
+                return false;
+            }
+            foreach (Joint joint in m_joints)
+            {
+                if ((joint._bodyA == bodyA && joint._bodyB == bodyB) || (joint._bodyA == bodyB && joint._bodyB == bodyA))
+                {
+                    return false;
+                }
+            }
+            if (a._filter.groupIndex == b._filter.groupIndex && a._filter.groupIndex != 0)
+            {
+                return a._filter.groupIndex > 0;
+            }
+            return (a._filter.categoryBits & b._filter.maskBits) != 0 && (b._filter.categoryBits & a._filter.maskBits) != 0;
+        }
+
+        /// <summary>
+        /// Begin for a new contact; then, unless a fixture is a sensor, PreSolve, the push and
+        /// PostSolve while the contact stays enabled. A listener may end the contact meanwhile.
+        /// </summary>
+        private void Solve(Contact contact)
+        {
+            if (contact.m_ended)
+            {
+                return;
+            }
+            if (!contact.m_begun)
+            {
+                contact.m_begun = true;
+                ContactListener?.BeginContact(contact);
+            }
+            if (contact.m_ended || contact._fixtureA.m_isSensor || contact._fixtureB.m_isSensor)
+            {
+                return;
+            }
+            Manifold oldManifold = contact.m_oldManifold;
+            ContactListener?.PreSolve(contact, ref oldManifold);
+            if (contact.m_ended || !contact.m_enabled)
+            {
+                return;
+            }
+            PushOut(contact._fixtureA, contact._fixtureB);
+            PushOut(contact._fixtureB, contact._fixtureA);
+            ContactImpulse impulse = new ContactImpulse();
+            ContactListener?.PostSolve(contact, ref impulse);
+        }
+
+        /// <summary>
+        /// Moves a dynamic fixture's body out of a static or kinematic one along the axis of
+        /// shallower overlap, and stops its velocity on that axis if it moves inwards.
+        /// </summary>
+        private static void PushOut(Fixture mover, Fixture other)
+        {
+            Body body = mover._body;
+            if (body._type != BodyType.Dynamic || other._body._type == BodyType.Dynamic)
+            {
+                return;
+            }
+            AABB a;
+            AABB b;
+            float depth;
+            mover.GetAABB(out a);
+            other.GetAABB(out b);
+            Vector2 normal = Contact.Separation(a, b, out depth);
+            if (depth <= 0.0f)
+            {
+                return;
+            }
+            body.m_position -= depth * normal;
+            float inwards = body._linearVelocity.X * normal.X + body._linearVelocity.Y * normal.Y;
+            if (inwards > 0.0f)
+            {
+                body._linearVelocity -= inwards * normal;
+            }
+        }
+    }
+}
