@@ -567,7 +567,7 @@ namespace DrateLin
             LevelContainer.AddPlayer(flyn);
 
 
-            Lyft lyft = new Lyft(new PhysicObject(null, null), LevelContainer, ControlerManager, Camera);
+            Lyft lyft = new Lyft(new B2Player(null, null), LevelContainer, ControlerManager, Camera);
             lyft.po.name = "lyft";
             lyft.m_apm = ScaleformNet.GFXManager.LoadAnimation( PathManager.GetContentPath("SWF\\Pl_Lyft.swf"));
          

@@ -16,6 +16,7 @@ namespace Microsoft.Xna.Framework.Graphics
     public enum PrimitiveType { LineStrip, TriangleStrip }
     public enum TextureAddressMode { Wrap }
     public enum SurfaceFormat { Color }
+    public enum ImageFileFormat { Png }
     public enum DeviceType { Hardware }
 
     public abstract class GraphicsResource : IDisposable
@@ -304,6 +305,15 @@ namespace Microsoft.Xna.Framework.Graphics
             using (System.Drawing.Image image = System.Drawing.Image.FromStream(imageStream, false, false))
             {
                 return new Texture2D(graphicsDevice, image.Width, image.Height);
+            }
+        }
+
+        /// <summary>Nothing is drawn, so the image written is blank, at the texture's size.</summary>
+        public void Save(string filename, ImageFileFormat format)
+        {
+            using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(Math.Max(1, m_width), Math.Max(1, m_height)))
+            {
+                bitmap.Save(filename, System.Drawing.Imaging.ImageFormat.Png);
             }
         }
 

@@ -133,6 +133,12 @@ namespace Tests
                 Assert.Same(TestRenderer.Instance.GDC, Find<GraphicsDeviceControl>(f));
                 Assert.True(Find<PropertyGrid>(f).Visible);
                 Assert.Equal(new[] { "File", "Add", "Edit", "Shape" }, f.MainMenuStrip.Items.Cast<ToolStripItem>().Select(i => i.Text));
+
+                // Every kind can be added, and a frame updates and draws them all.
+                ToolStripItemCollection kinds = FindItem(f.MainMenuStrip.Items, "Add").DropDownItems;
+                foreach (ToolStripItem kind in kinds)
+                    Click(f, kind.Name);
+                Assert.Equal(kinds.Count, L.getElementsAsSelectables().Count + L.Drafts.Count);
                 f.Close();
             }
         }

@@ -2,6 +2,7 @@ using ToMapEditor.Selectable.Physicobject;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 using ToMapEditor.Selectable;
+using Physicobject = ToMapEditor.Selectable.Physicobject;
 using DrateLin.Engine;
 using Box2D.net;
 

@@ -81,6 +81,9 @@ namespace DrateLin.Engine
 
         public Vision_Layer OldVision;
 
+        // Shared scratch manifold the contact solvers fill per contact (passed by ref).
+        public Box2D.net.WorldManifold worldManifold;
+
         public int slotSave = 1;
 
         private CurrentLevelContext m_currentLevelContext;

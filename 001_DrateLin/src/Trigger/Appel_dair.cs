@@ -16,7 +16,7 @@ namespace DrateLin.Trigger
     class Appel_dair : TriggerGeneric
     {
         public Appel_dair(Texture2D sprite, Rectangle prim, Game g) : base(sprite, prim, g) { }
-        public Appel_dair(TriggerGeneric t, Game g) : base(t, g) { }
+        public Appel_dair(ToMapEditor.Selectable.Trigger.TriggerGeneric t, Game g) : base(t, g) { }
         public Appel_dair(TriggerShape t, Game g) : base(t, g) { }
         public override void onCollide(GameObject po)
         {

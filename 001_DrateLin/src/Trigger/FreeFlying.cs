@@ -17,7 +17,7 @@ namespace DrateLin.Trigger
             base(sprite, prim, g)
         {
         }
-        public FreeFlying(TriggerGeneric t, Game g)
+        public FreeFlying(ToMapEditor.Selectable.Trigger.TriggerGeneric t, Game g)
             : base(t, g)
         {
         }

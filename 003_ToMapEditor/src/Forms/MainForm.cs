@@ -335,7 +335,7 @@ namespace ToMapEditor.Forms
                 int corner = s.checkValidity();
                 text += s.name + (corner == -1 ? ": winding ok  " : ": wrong winding at vertex " + corner + "  ");
             });
-            m_status.Text = text;
+            m_status.Text = text.Length > 0 ? text : "No shape selected";
         }
 
         /// <summary>

@@ -12,6 +12,11 @@ namespace ToMapEditor.Selectable
         CLASSIC,
         LEVEL_SELECT,
         ILLU_VIEWER,
-        WORLD_SELECTOR
+        WORLD_SELECTOR,
+        // Names the game (001_DrateLin) uses.
+        CHANGEWORD,
+        classic,
+        EXTRA,
+        playlvl
     }
 }

@@ -54,17 +54,17 @@ namespace ToMapEditor.Selectable
 
         [Category("Button"),
         Editor(typeof(System.ComponentModel.Design.CollectionEditor), typeof(UITypeEditor))]
-        public List<NextButton> nextButtonMap
+        public override List<NextButton> nextButtonMap
         {
             get { return m_NextButtonMap; }
             set { m_NextButtonMap = value; }
         }
 
         [Category("Button")]
-        public bool mustBeOnMenu { get; set; }
+        public override bool mustBeOnMenu { get; set; }
 
         [Category("Button")]
-        public bool canGetOutOfMenu { get; set; }
+        public override bool canGetOutOfMenu { get; set; }
 
 
 

@@ -11,7 +11,13 @@ namespace ToMapEditor.Selectable
     {
         BACKGROUND,
         FRONT,
-        FIRSTFRONT
+        FIRSTFRONT,
+        // Names the game (001_DrateLin) uses.
+        Back,
+        BackPlayer,
+        FirstFront,
+        Front,
+        FrontPlayer
     }
 
     /// <summary>
@@ -21,6 +27,32 @@ namespace ToMapEditor.Selectable
     {
         BOTH,
         NIGHT,
-        DAY
+        DAY,
+        // Names the game (001_DrateLin) uses.
+        ALL,
+        BLACK,
+        Black,
+        BLIND,
+        BLUE,
+        Blue,
+        Classic,
+        DARK,
+        Day,
+        DAY_LAYER,
+        FOREGROUND,
+        Glow,
+        HALLU,
+        INNE,
+        Night,
+        None,
+        NULL,
+        OUTSIDE,
+        SHADOW,
+        SUBTIL,
+        SUBTILE,
+        TERRAIN,
+        UV,
+        Vision_Subtil,
+        YELLOW
     }
 }

@@ -23,7 +23,18 @@ namespace ToMapEditor.Selectable
         NOEUD,
         CONNECTION,
         GAZ,
-        NUAGE
+        NUAGE,
+        // Names the game (001_DrateLin) uses.
+        BULLE_INNE,
+        BULLE_INNE_ROTATE,
+        BULLE_INNE_TENTACULE,
+        BULLE_SUBTLE,
+        BULLE_SUBTLE_ROTATE,
+        BULLE_SUBTLE_TENTACULE,
+        HITZONE_POUSSE,
+        HITZONE_ROTATE,
+        HITZONE_TENTACLE,
+        HITZONE_TENTACULE_POUSSE
     }
     /// <summary>
     /// Kind of shader effect applied.
@@ -34,6 +45,9 @@ namespace ToMapEditor.Selectable
         HIT_ZONE,
         BULLE,
         BORDER,
-        FLASH
+        FLASH,
+        // Names the game (001_DrateLin) uses.
+        GLOW,
+        HITZONE
     }
 }

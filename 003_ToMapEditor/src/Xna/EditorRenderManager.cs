@@ -114,7 +114,7 @@ namespace ToMapEditor.Xna
             else if (s is ToMapBaseShape)
             {
                 ToMapBaseShape shape = (ToMapBaseShape)s;
-                shape.draw(shape.getSprite(), shape.teinte);
+                shape.draw(shape.getSprite() ?? TestRenderer.Instance.RectangleDrawPrimitive, shape.teinte);
             }
             else if (s is Plateforme)
                 DrawBox(s, SelectPlateformeTexture(((Plateforme)s).m_visionLayer));

@@ -55,7 +55,7 @@ namespace DrateLin.Actor.Gameobject
             this.setCenterPosition(new Vector2(po.primitive.X + po.primitive.Width / 2, po.primitive.Y - po.primitive.Height / 2));
             this.m_body.ResetMassData();
             this.m_fixture.SetDensity(0.1f);
-            this.m_fixture._userData = new ContactSolver.fixtureUserData(); 
+            this.m_fixture._userData = new DrateLin.Engine.Physic.ContactSolver.fixtureUserData(); 
 
             this.m_noFlip = true;
             cSolver.m_type = COLLID_WITH.SLOT;
@@ -65,7 +65,7 @@ namespace DrateLin.Actor.Gameobject
             this.m_fixture.SetRestitution(0);
             this.m_body.SetAngularDamping(5f);
             this.m_body.SetLinearDamping(2f);
-            m_rotateCenter = new Vector2(this.GetBox().Width / 2, this.GetBox().Height / 2);
+            m_rotateCenter = new Vector2(po.GetBox().Width / 2, po.GetBox().Height / 2);
 
    
 

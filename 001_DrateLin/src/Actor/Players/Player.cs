@@ -124,8 +124,8 @@ namespace DrateLin.Actor.Players
 
 
             // The rotation center is the hitbox center relative to the draw position.
-            m_rotateCenter.X = GetCenterPosition().X - gameposition.X;
-            m_rotateCenter.Y = GetCenterPosition().Y - gameposition.Y;
+            m_rotateCenter = new Vector2(GetCenterPosition().X - gameposition.X,
+                                         GetCenterPosition().Y - gameposition.Y);
             cSolver.m_type = COLLID_WITH.HERO;
         }
 

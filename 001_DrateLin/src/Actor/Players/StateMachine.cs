@@ -4,6 +4,7 @@ using DrateLin.Controller;
 using Microsoft.Xna.Framework;
 using System.Linq;
 using ToMapEditor.Selectable;
+using Physicobject = ToMapEditor.Selectable.Physicobject;
 
 namespace DrateLin.Actor.Players
 {

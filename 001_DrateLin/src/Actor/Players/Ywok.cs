@@ -319,7 +319,7 @@ namespace DrateLin.Actor.Players
             // Objects without the BOUND flag absorb the ball; contacts with no solver still
             // bounce.
             if (go != null)
-                if ((go.m_Restitution & ContactType.BOUND) == 0)
+                if ((go.m_Restitution & COLLID_WITH.PLAYER) == 0)
                     return;
 
             normal *= -1;

@@ -37,7 +37,7 @@ namespace DrateLin.Engine.Background
             m_firstUpdate = true;
             m_EditorBg = bg;
             m_PositionFloat = m_EditorBg.realpositionFloat;
-            m_randomShader = QuarilinTools.RandomBetween(0.0f, 1.0f);
+            m_randomShader = FlynTools.RandomBetween(0.0f, 1.0f);
         }
 
         //determine if background is in camera frustrum

@@ -103,7 +103,7 @@ namespace DrateLin.Engine.Shader
             {
                 m_effect = s.m_effect;
                 m_currentShader = s;
-                Camera camera = RenderManager.Camera;
+                GameCamera camera = RenderManager.Camera;
                 // A newly bound effect has no view-projection yet, so it is set before any draw.
                 m_effect.Parameters["matVP"].SetValue(camera.ViewProj);
                 setCurrentShaderParams();

@@ -10,6 +10,8 @@ using System.Linq;
 using DrateLin.Engine.Shader;
 using System.ComponentModel.Design;
 using DrateLin.Actor.Gameobject;
+using DrateLin.Actor;
+using Players = DrateLin.Actor.Players;
 
 namespace DrateLin.Engine.UI
 {

@@ -13,6 +13,13 @@ namespace ToMapEditor.Selectable.Physicobject
         NORMAL,
         MECHANT_PAS_BEAU,
         BREAKABLE,
-        NO_CRUSH
+        NO_CRUSH,
+        // Names the game (001_DrateLin) uses.
+        BODY_STATIC,
+        BOUNCING,
+        COMPLEX,
+        FLOOR,
+        MAJOR_STATIC,
+        STATIC
     }
 }

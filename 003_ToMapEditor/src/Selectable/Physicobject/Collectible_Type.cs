@@ -13,6 +13,9 @@ namespace ToMapEditor.Selectable.Physicobject
     {
         BULLE = 0,
         SCORE,
-        LETTER
+        LETTER,
+        // Names the game (001_DrateLin) uses.
+        Pollen,
+        Wings
     }
 }

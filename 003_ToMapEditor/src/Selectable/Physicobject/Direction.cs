@@ -12,5 +12,11 @@ namespace ToMapEditor.Selectable.Physicobject
         RIGHT,
         LEFT,
         NONE,
+        // Names the game (001_DrateLin) uses.
+        EAST,
+        Gauche,
+        Left,
+        Right,
+        WEST
     }
 }

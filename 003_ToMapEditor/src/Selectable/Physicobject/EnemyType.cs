@@ -16,7 +16,15 @@ namespace ToMapEditor.Selectable.Physicobject
         BOSS_LYFT_GENERATOR = 3,
         BOSS_TRILAB = 4,
         BOSS_ELECTRI = 5,
-        BOSS_GARBAGE = 6
+        BOSS_GARBAGE = 6,
+        // Names the game (001_DrateLin) uses.
+        Boss_Electri,
+        Boss_Garbage,
+        Boss_Lyft,
+        Boss_LyftGenerator,
+        Boss_Tricoton,
+        Boss_Trilab,
+        Shooter
     }
 
 

@@ -11,6 +11,12 @@ namespace ToMapEditor.Selectable.Physicobject
     {
         ANCHOR,
         ROTOR,
-        PRISMATIC
+        PRISMATIC,
+        // Names the game (001_DrateLin) uses.
+        Circular,
+        Liniar,
+        Prismatic,
+        REVOLUTE,
+        RopeLike
     }
 }

@@ -24,6 +24,22 @@ namespace ToMapEditor.Selectable.Physicobject
         LAMPADAIRE,
         BOSQUOEIL,
         CROUCROU,
-        SAC
+        SAC,
+        // Names the game (001_DrateLin) uses.
+        Arbrisso,
+        Baleinon,
+        Bosquoeil,
+        Cagureil,
+        Caillarkne,
+        Croucrou,
+        DiaboliChampi,
+        Diodoux,
+        Grolline,
+        Lampadaire,
+        Lampion,
+        Nabey,
+        Sac,
+        Serplante,
+        Tourne_Flyn
     }
 }

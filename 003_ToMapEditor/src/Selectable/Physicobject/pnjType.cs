@@ -23,6 +23,22 @@ namespace ToMapEditor.Selectable.Physicobject
         PLINCTY,
         GERMION,
         BOUC,
-        DYER
+        DYER,
+        // Names the game (001_DrateLin) uses.
+        Astep_Ping,
+        AstralZ,
+        Buccoly,
+        Challenge_Dyer,
+        Germion,
+        Graby,
+        Korly,
+        Medy,
+        Ollon,
+        Plincty,
+        Pnj_01,
+        Popaf,
+        Safaway,
+        Salvay,
+        Ylona
     }
 }

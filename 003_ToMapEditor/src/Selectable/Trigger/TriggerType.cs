@@ -20,6 +20,18 @@ namespace ToMapEditor.Selectable.Trigger
         BUMP,
         RESPAWN_GROUP,
         SCRIPT,
-        TELEPORTATION
+        TELEPORTATION,
+        // Names the game (001_DrateLin) uses.
+        Bumper,
+        CameraTrigger,
+        EndLevelTrigger,
+        executeScript,
+        FlyCall,
+        FlyFreely,
+        gameInnerTrigger,
+        HittingTrigger,
+        SpawnGroupTrigger,
+        TeleportationTrigger,
+        ToSpecificLevel
     }
 }

@@ -501,7 +501,7 @@ namespace DrateLin.Actor.Enemies.Boss
                 B2GameObject popa = LevelLoader.getObjectByName ("popa") as B2GameObject;
                 if (popa != null)
                 {
-                    popa.po.m_type = BODY_STRUCTURE_TYPE.BODY_STATIC;
+                    ((Box2dObject)popa.po).m_type = BODY_STRUCTURE_TYPE.BODY_STATIC;
                     popa.m_apm.SetAnimation ("static_death", true);
                     popa.cSolver.m_collidWith = ToMapEditor.Selectable.COLLID_WITH.NONE;
                     popa.cSolver.m_Restitution = ToMapEditor.Selectable.COLLID_WITH.NONE;

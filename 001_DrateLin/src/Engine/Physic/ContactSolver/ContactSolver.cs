@@ -1,4 +1,5 @@
 using ToMapEditor;
+using Selectable = ToMapEditor.Selectable;
 using DrateLin.Actor;
 using Microsoft.Xna.Framework;
 using Box2D.net;

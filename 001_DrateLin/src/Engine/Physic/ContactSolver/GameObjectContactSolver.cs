@@ -2,6 +2,7 @@ using System;
 using Box2D.net;
 using DrateLin.Actor;
 using ToMapEditor;
+using Selectable = ToMapEditor.Selectable;
 using Microsoft.Xna.Framework;
 using DrateLin.Actor.Players;
 

@@ -4,6 +4,7 @@ using DrateLin.Engine;
 using Microsoft.Xna.Framework;
 using ToMapEditor.Selectable.Physicobject;
 using ToMapEditor.Selectable;
+using Physicobject = ToMapEditor.Selectable.Physicobject;
 using DrateLin.Actor.Gameobject;
 
 namespace DrateLin.Engine.Physic.ContactSolver

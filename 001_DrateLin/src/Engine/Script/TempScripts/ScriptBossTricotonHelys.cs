@@ -28,7 +28,7 @@ namespace DrateLin.Engine.Script.TempScripts
             {
                 // With a boss, a minion spawns only while the boss is idle and no minion exists
                 // yet; without a boss it always spawns.
-                if (boss.m_state == BossTricoton.STATE.IDLE && m_owner.m_manager.getHelysCount() == 0)
+                if (boss.m_state == BossState.BAD && m_owner.m_manager.getHelysCount() == 0)
                     m_owner.m_manager.SpawnActor(args[1], 0);
             }
             else

@@ -32,7 +32,7 @@ namespace DrateLin.Engine.Script.TempScripts
 
             m_owner.m_manager.Game.Camera.m_onGameCinematic = true;
             // Remembered so that Part5 switches the vision back only if it was switched here.
-            if (this.m_owner.m_manager.Game.GameContext.vision == Selectable.Vision_Layer.DARK)
+            if (this.m_owner.m_manager.Game.GameContext.vision == Vision_Layer.DARK)
             {
                 this.switchView = true;
                 this.m_owner.m_manager.Game.LevelContainer.switchVision();
