@@ -50,7 +50,8 @@ namespace DrateLin.Engine
         public List<int> m_remoteLoadGroup = new List<int>();
         private List<KeyValuePair<GameObject, int>> m_objToAdd = new List<KeyValuePair<GameObject, int>>();
 
-        public Dictionary<int, List<DrateLin.Trigger.TriggerGeneric>> m_triggerDictionary = new Dictionary<int, List<DrateLin.Trigger.TriggerGeneric>>();
+        public Dictionary<int, List<DrateLin.Trigger.TriggerGeneric>> m_triggerDictionary =
+            new Dictionary<int, List<DrateLin.Trigger.TriggerGeneric>>();
         private List<DrateLin.Trigger.TriggerGeneric> m_activeTriggers = new List<DrateLin.Trigger.TriggerGeneric>();
         public List<Draft> m_drafts = new List<Draft>();
         public Dictionary<string, WorldTag> m_worldtags = new Dictionary<string, WorldTag>();
@@ -265,7 +266,8 @@ namespace DrateLin.Engine
                     continue;
                 Vector2[] vertices = new Vector2[bodyShape.vertex.Count];
                 for (int j = 0; j < vertices.Length; j++)
-                    vertices[j] = bodyShape.vertex[vertices.Length - 1 - j].realpositionFloat * new Vector2(1, -1) / Constants.BOX2D_SPEED_RATIO;
+                    vertices[j] = bodyShape.vertex[vertices.Length - 1 - j].realpositionFloat * new Vector2(1, -1)
+                        / Constants.BOX2D_SPEED_RATIO;
                 PolygonShape shape = new PolygonShape();
                 shape.Set(vertices, vertices.Length);
                 Fixture fixture = go.addShape(shape);
@@ -367,7 +369,8 @@ namespace DrateLin.Engine
             if (obj.m_body == null)
                 return;
             Body body = obj.m_body;
-            foreach (B2EditorJoin join in m_JointList.Where(j => j.Value._bodyA == body || j.Value._bodyB == body).Select(j => j.Key).ToList())
+            List<B2EditorJoin> joins = m_JointList.Where(j => j.Value._bodyA == body || j.Value._bodyB == body).Select(j => j.Key).ToList();
+            foreach (B2EditorJoin join in joins)
                 m_JointList.Remove(join);
             Game.PhysicEngine.DestroyBody(body);
             obj.m_body = null;
@@ -620,7 +623,7 @@ namespace DrateLin.Engine
             challengeSucces = false;
             challengeSpeed = 0;
             challengePauseTime = 0;
-            garbagePosition = new Vector2(m_Player.gameposition.X, m_Player.gameposition.Y + 1440);
+            garbagePosition.Y = m_Player.gameposition.Y + 1440;
             GameContext.challengePause = challengeNoobAskAllow;
         }
 

@@ -14,7 +14,7 @@ namespace DrateLin.Engine
     /// </summary>
     public class PhysicEngine
     {
-        // Earth gravity in metres per second squared, pointing down the screen.
+        // Box2D's usual 10 m/s per second, pointing down the screen (a jump of 700 on mass 2 rises ~1.7 m).
         private static readonly Vector2 GRAVITY = new Vector2(0.0f, 10.0f);
         // One step per update of the game's fixed 60 Hz loop.
         private const float TIME_STEP = 1.0f / 60.0f;
@@ -80,14 +80,12 @@ namespace DrateLin.Engine
         }
 
         /// <summary>
-        /// The garbage line (the challenge's rising hazard, death below it) starts with its top at
-        /// the level's bottom; a level without bounds has none.
+        /// The garbage of a challenge spans the level from its left edge; its height is moved by
+        /// the level, the checkpoints and the scripts.
         /// </summary>
         public void setChallengeParams(Rectangle boundingLevel)
         {
-            LevelContainer level = m_game.LevelContainer;
-            float bottom = boundingLevel.IsEmpty ? float.MaxValue : boundingLevel.Y + boundingLevel.Height + level.garbageSize.Y;
-            level.garbagePosition = new Vector2(boundingLevel.X, bottom);
+            m_game.LevelContainer.garbagePosition.X = boundingLevel.X;
         }
 
         /// <summary>

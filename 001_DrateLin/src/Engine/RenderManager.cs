@@ -67,8 +67,6 @@ namespace DrateLin.Engine
         public void StartScene()
         {
             drawCount = 0;
-            // The 3D sound listener follows the camera.
-            Game.GameContext.cameraPosition = Camera.Position;
             TexQuadRenderer.ResetDefault();
             ShaderManager.ResetDefault();
         }
@@ -135,7 +133,7 @@ namespace DrateLin.Engine
         {
             Game.BackgroundManager.DrawBack();
             Game.BackgroundManager.DrawTexturedShapes();
-            DrawObjects(Game.LevelContainer.m_allObj);
+            DrawObjects(Game.LevelContainer.m_oObjRenderList);
         }
 
         public void DrawFront()
