@@ -193,7 +193,7 @@ namespace DrateLin
             Window.Title = "Flyn";
             IsMouseVisible = false;
 
-            int activeSlotSave = 0;
+            int activeSlotSave = Launcher.m_slot;
             if (activeSlotSave == 0)
             {
                 activeSlotSave = 1;
@@ -230,7 +230,7 @@ namespace DrateLin
 
         private void checkFilesDataValiditie()
         {
-            int activeSlotSave = 0;
+            int activeSlotSave = Launcher.m_slot;
             if (activeSlotSave == 0)
             {
                 activeSlotSave = 1;
@@ -353,7 +353,7 @@ namespace DrateLin
         {
             m_gameContext = new GameContext(m_config, m_actualRatio);
 
-            int slotToload = 0;
+            int slotToload = Launcher.m_slot;
             if(slotToload == 0)
             {
                 slotToload = 1;
@@ -869,7 +869,7 @@ namespace DrateLin
 
             int worldId = m_levelContainer.getWorldId(LevelId);
 
-            string filePath = PathManager.GetContentPath("Config\\slot" + m_gameContext.slotSave + "\\config.xml");
+            string filePath = PathManager.GetContentPath("Config\\slot" + m_gameContext.slotSave + "\\Config.xml");
             string[] datasString = System.IO.File.ReadAllLines(filePath);
             datasString[2] = "<StartLevel>" + ((worldId - 1) * 10) + "</StartLevel>\t";
             System.IO.File.WriteAllLines(filePath, datasString);

@@ -37,7 +37,8 @@ namespace DrateLin
                 Application.EnableVisualStyles();
                 Application.SetCompatibleTextRenderingDefault(false);
 
-                startGame();
+                if (useLauncher())
+                    startGame();
             }
         }
 

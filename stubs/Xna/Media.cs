@@ -27,9 +27,13 @@ namespace Microsoft.Xna.Framework.Media
         public float Volume { get; set; }
         public MediaState State { get { return m_state; } }
 
+        /// <summary>
+        /// Nothing is decoded: without a video there is nothing to play, so the player is at its end
+        /// (Stopped) at once.
+        /// </summary>
         public void Play(Video video)
         {
-            m_state = MediaState.Playing;
+            m_state = video == null ? MediaState.Stopped : MediaState.Playing;
         }
 
         public void Pause()

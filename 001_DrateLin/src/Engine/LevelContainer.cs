@@ -139,7 +139,7 @@ namespace DrateLin.Engine
             if (isCurrentLevelVideo())
             {
                 // Levels 71 to 74 lead to the worlds' first levels 10 to 40 (as Game.RewriteConfig
-                // maps them); no video asset ships, so the stand-in player shows nothing till skipped.
+                // maps them); no video asset ships, so the player has nothing to play and ends at once.
                 Game.VideoManager.playVideo(null, 10 * (m_levelId - 70), false, Game.getConfig().Volume, true);
             }
         }

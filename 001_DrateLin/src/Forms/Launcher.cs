@@ -8,7 +8,7 @@ namespace DrateLin.Forms
 {
     public partial class Launcher : Form
     {
-        int m_slot = 1;
+        internal static int m_slot;
         public bool m_startGame = true;
 
         List<GameConfig> m_configFiles = new List<GameConfig>();
@@ -80,6 +80,7 @@ namespace DrateLin.Forms
 
         private void playSelected()
         {
+            Hide();
         }
 
         private void Launcher_FormClosed(object sender, FormClosedEventArgs e)
@@ -118,7 +119,7 @@ namespace DrateLin.Forms
             {
                 File.Delete(PathManager.GetAppPath("Content\\Config\\slot" + saveID + "\\Config.xml"));
                 File.Delete(PathManager.GetAppPath("Content\\Config\\slot" + saveID + "\\MappingConfig.xml"));
-                File.Delete(PathManager.GetAppPath("Content\\Config\\slot" + saveID + "\\saveFile.xml"));
+                File.Delete(PathManager.GetAppPath("Content\\Config\\slot" + saveID + "\\saveFile.dat"));
                 
                 rewriteButtons();
             }
