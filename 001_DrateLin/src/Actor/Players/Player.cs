@@ -646,6 +646,7 @@ namespace DrateLin.Actor.Players
                         m_currentCheckpoint.m_onCollid = false;
 
                         m_vulnerable = true;
+                        m_visible = true;
 
 
                         m_myMachine.checkpointOutAnim(bestmatch);
@@ -1155,6 +1156,7 @@ namespace DrateLin.Actor.Players
                 ParticleManager.PlayParticle(
                 po.name + "_back_end", m_RespawnPosition);
                 m_visible = true;
+                po.m_State = PlayerStates.IDLE;
             }
             else
             {
