@@ -57,19 +57,19 @@ namespace Box2D.net
         }
 
         /// <summary>
-        /// The unit axis of shallower overlap between two boxes, pointing from a to b; depth is that
-        /// overlap (zero or less when the boxes only touch or are apart).
+        /// The unit axis of shallower overlap between two boxes, pointing from a to b; depth is how
+        /// far a must move against it to leave b (more than the overlap when b is thinner than a on
+        /// that axis, as a rope pressed from below; zero or less when the boxes only touch or are apart).
         /// </summary>
         internal static Vector2 Separation(AABB a, AABB b, out float depth)
         {
             float overlapX = Math.Min(a.upperBound.X, b.upperBound.X) - Math.Max(a.lowerBound.X, b.lowerBound.X);
             float overlapY = Math.Min(a.upperBound.Y, b.upperBound.Y) - Math.Max(a.lowerBound.Y, b.lowerBound.Y);
-            depth = Math.Min(overlapX, overlapY);
-            if (overlapX < overlapY)
-            {
-                return new Vector2(b.lowerBound.X + b.upperBound.X >= a.lowerBound.X + a.upperBound.X ? 1.0f : -1.0f, 0.0f);
-            }
-            return new Vector2(0.0f, b.lowerBound.Y + b.upperBound.Y >= a.lowerBound.Y + a.upperBound.Y ? 1.0f : -1.0f);
+            Vector2 normal = overlapX < overlapY
+                ? new Vector2(b.lowerBound.X + b.upperBound.X >= a.lowerBound.X + a.upperBound.X ? 1.0f : -1.0f, 0.0f)
+                : new Vector2(0.0f, b.lowerBound.Y + b.upperBound.Y >= a.lowerBound.Y + a.upperBound.Y ? 1.0f : -1.0f);
+            depth = normal.X + normal.Y > 0 ? Vector2.Dot(a.upperBound - b.lowerBound, normal) : Vector2.Dot(a.lowerBound - b.upperBound, normal);
+            return normal;
         }
 
         internal void Measure()

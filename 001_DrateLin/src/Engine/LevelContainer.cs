@@ -545,7 +545,7 @@ namespace DrateLin.Engine
 
         public void switchVision()
         {
-            // OldVision keeps the previous view until the end of the next Update.
+            // OldVision keeps the previous view until the player's next update (Player.updateView).
             GameContext.vision = GameContext.getOtherVision(GameContext.vision);
         }
 
@@ -731,7 +731,6 @@ namespace DrateLin.Engine
             else
                 garbagePosition.Y -= challengeSpeed * ms / 10f;
 
-            GameContext.OldVision = GameContext.vision;
             GameContext.switchingPlayer = false;
         }
 

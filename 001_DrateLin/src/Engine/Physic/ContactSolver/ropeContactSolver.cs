@@ -17,11 +17,13 @@ namespace DrateLin.Engine.Physic.ContactSolver
         }
 
         /// <summary>
-        /// Holds a body above it that is not rising, unless its object is dropping through it.
+        /// Holds a body above it that is not rising, unless its object is dropping through it, and
+        /// an object climbing under it (Player pushes it up against the rope).
         /// </summary>
         protected override bool holds(Body body, GameObject owner, Vector2 normal)
         {
-            bool held = normal.Y > 0 && body.GetLinearVelocity().Y >= 0 && (owner == null || !owner.m_disableRopeCollision);
+            bool held = normal.Y > 0 && body.GetLinearVelocity().Y >= 0 && (owner == null || !owner.m_disableRopeCollision)
+                || normal.Y < 0 && owner != null && owner.po.m_State == ToMapEditor.Selectable.Physicobject.PlayerStates.CLIMB;
             if (held && owner != null)
             {
                 owner.m_onRope = true;
