@@ -869,7 +869,7 @@ namespace DrateLin
 
             int worldId = m_levelContainer.getWorldId(LevelId);
 
-            string filePath = PathManager.GetContentPath("Config\\slot" + m_gameContext.slotSave + "\\config.xml");
+            string filePath = PathManager.GetContentPath("Config\\slot" + m_gameContext.slotSave + "\\Config.xml");
             string[] datasString = System.IO.File.ReadAllLines(filePath);
             datasString[2] = "<StartLevel>" + ((worldId - 1) * 10) + "</StartLevel>\t";
             System.IO.File.WriteAllLines(filePath, datasString);

@@ -193,6 +193,8 @@ namespace DrateLin.Engine.Shader
             // This one texture is resolved through GetAppPath with an explicit Content prefix
             // rather than GetContentPath.
             sv.m_bulletteTex = tx.Load(PathManager.GetAppPath("Content\\Textures\\EffectTextures\\boulettes.png"));
+            // The blur (MyBlurEffect) draws the scene with this technique.
+            sv.beurage = sv.m_effect.Techniques["beurage"];
 
             CollectibleScoreShader csp = LoadEffect<CollectibleScoreShader>("collectibles_score.fx", "score", noiseTexCA4);
             csp.boule = tx.Load(PathManager.GetContentPath("Textures\\EffectTextures\\collectibles_score_boule.png"));
