@@ -172,7 +172,7 @@ namespace Tests
 
         #region Script groups (level 17: the trigger right of the spawn, EndLevel past the wall)
         [Fact]
-        public void LevelFlow_EndLevelSleepsFadesThenEndsTheLevel()
+        public void LevelFlow_EndLevelGoesToItsLevelAfterItsSleepsAndEnds()
         {
             using (DrateLin.Game game = GameHarness.Start(17))
             {
