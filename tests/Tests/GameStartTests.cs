@@ -22,9 +22,12 @@ namespace Tests
                 {
                     foreach (Form f in Application.OpenForms)
                     {
-                        shown = f.Text;
-                        f.Close();
-                        return;
+                        if (f.Modal)
+                        {
+                            shown = f.Text;
+                            f.Close();
+                            return;
+                        }
                     }
                 };
                 closer.Start();

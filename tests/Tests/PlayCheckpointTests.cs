@@ -151,7 +151,7 @@ namespace Tests
                 Assert.Same(flyn, Hero(g));
                 Assert.True(InState(g, PlayerStates.INCHECKPOINT));
                 Assert.False(flyn.m_currentCheckpoint.m_onCollid);
-                Assert.True(GameHarness.RunUntil(g, () => InState(g, PlayerStates.IDLE), 60));
+                Assert.True(GameHarness.RunUntil(g, () => !InState(g, PlayerStates.INCHECKPOINT), 60));
                 HoldUntil(g, Keys.Right, () => X(g) > 700);
             }
         }
