@@ -662,6 +662,9 @@ namespace DrateLin
                     if (m_levelloader.LoadEnded())
                     {
                         m_levelContainer.finishLoadLevel();
+                        // Main menu: on level 70 (where Quit leads; Quit there exits) and on the start level 75 as the game opens.
+                        if (m_levelId == 70 || (m_levelId == 75 && m_previousLevel == 75))
+                            m_uiManager.setMainMenu(true);
                         if (LevelContainer.needLoadPresseValidation())
                         {
                             GameContext.GameState = GameState.LOADING_ENDED;

@@ -141,11 +141,17 @@ namespace Box2D.net
             // lifted by the one it sits in before the other can push it sideways.
             current.Sort((a, b) => b.m_depth.CompareTo(a.m_depth));
             m_contacts = current;
+            Contact[] solved = current.ToArray();
             foreach (Contact contact in previous.Values)
             {
-                End(contact);
+                // A contact between two bodies that no longer move (neither dynamic) is kept as it
+                // was, not updated; it ends once one moves again and they part.
+                if (contact._fixtureA._body._type != BodyType.Dynamic && contact._fixtureB._body._type != BodyType.Dynamic)
+                    m_contacts.Add(contact);
+                else
+                    End(contact);
             }
-            foreach (Contact contact in current.ToArray())
+            foreach (Contact contact in solved)
             {
                 Solve(contact);
             }

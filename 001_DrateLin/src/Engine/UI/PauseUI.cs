@@ -265,6 +265,10 @@ namespace DrateLin.Engine.UI
         {
             if (disposing)
             {
+                // The handler is shared by every movie: a disposed menu stops hearing commands.
+                GFXFSCommandHandlerEx gfxFsCommandHandler = GFXManager.GetFSCommandHandler() as GFXFSCommandHandlerEx;
+                if (gfxFsCommandHandler != null)
+                    gfxFsCommandHandler.OnCommand -= new GFXFSCommandHandlerEx.FSCommandHandlerDelegateEx(this.g_OnCommand);
                 this.m_pauseInterface.Dispose();
             }
         }

@@ -335,7 +335,8 @@ namespace DrateLin.Engine.UI
 
         internal bool CanPressPause()
         {
-            return m_pauseUI.onMappingState;
+            // No pause while a key is being remapped (Escape then cancels the remap).
+            return !m_pauseUI.onMappingState;
         }
 
         internal void unlockPet(int petID, int hunVignettename)
