@@ -144,9 +144,13 @@ namespace Box2D.net
             Contact[] solved = current.ToArray();
             foreach (Contact contact in previous.Values)
             {
-                // A contact between two bodies that no longer move (neither dynamic) is kept as it
-                // was, not updated; it ends once one moves again and they part.
-                if (contact._fixtureA._body._type != BodyType.Dynamic && contact._fixtureB._body._type != BodyType.Dynamic)
+                // A contact whose bodies both stopped being dynamic is kept while they still touch
+                // (Box2D re-filters a pair only when its filter changes).
+                AABB a;
+                AABB b;
+                contact._fixtureA.GetAABB(out a);
+                contact._fixtureB.GetAABB(out b);
+                if (contact._fixtureA._body._type != BodyType.Dynamic && contact._fixtureB._body._type != BodyType.Dynamic && Overlap(a, b))
                     m_contacts.Add(contact);
                 else
                     End(contact);
