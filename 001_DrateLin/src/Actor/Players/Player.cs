@@ -1173,15 +1173,15 @@ namespace DrateLin.Actor.Players
             }
 
             // In a challenge that was failed or ended by death, the garbage line is reset to 1440
-            // pixels below the checkpoint. This uses m_currentCheckpoint, which must not be null
-            // here.
+            // pixels below the checkpoint (below the respawn point when there is none).
             if (LevelLoader.isChallenge && (!LevelLoader.challengeSucces || onDeath))
             {
                 //automatic challenge
 
                 float tmp = LevelLoader.garbagePosition.Y;
-                float n = this.m_currentCheckpoint.gameposition.Y + 1440;
-                float t = this.m_currentCheckpoint.gameposition.Y + Camera.Viewport.Height + 75;
+                Vector2 resetAt = m_currentCheckpoint == null ? m_RespawnPosition : this.m_currentCheckpoint.gameposition;
+                float n = resetAt.Y + 1440;
+                float t = resetAt.Y + Camera.Viewport.Height + 75;
                 LevelLoader.garbagePosition.Y = n;
 
                 LevelLoader.challengeSpeed = 0;
