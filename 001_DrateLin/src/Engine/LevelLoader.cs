@@ -965,7 +965,7 @@ namespace DrateLin.Engine
 					// Only the bare file name of apmFilename is kept and rebuilt under "SWF\\"
 					// with ".swf". Folders set above, such as "Sprite\\Actor\\", are therefore
 					// dropped.
-					string splited = Path.GetFileNameWithoutExtension(p.apmFilename);
+					string splited = Path.GetFileNameWithoutExtension(p.apmFilename.Replace('\\', Path.DirectorySeparatorChar));
 					GFXAnimation apm = GFXManager.LoadAnimation(PathManager.GetContentPath("SWF\\" + splited + ".swf"));
 					pnjGame.m_apm = apm;
 				}

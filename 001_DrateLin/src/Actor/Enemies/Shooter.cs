@@ -70,6 +70,8 @@ namespace DrateLin.Actor.Enemies
                 j.startpos = GetCenterPosition() + new Vector2((float)((po.primitive.Height + 64) / 2)) * new Vector2((float)Math.Cos(angle), (float)Math.Sin(angle));
                 j.force = ((enemy)po).force;
                 j.angle = angle;
+                // The projectile flies the way its spawn object is turned (HitProjectile reads po.rotation).
+                j.po.rotation = angle;
 
                 // Reloads after firing; a shoot rate of zero or less fires every frame.
                 m_shootingTime = m_shootRate;

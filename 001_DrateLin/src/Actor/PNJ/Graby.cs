@@ -406,7 +406,7 @@ namespace DrateLin.Actor.PNJ
                 CompareTo("classic_tuto_static") == 0)
             {
                 List<GameObject> list;
-                list = LevelLoader.getObjectsByName(this.po.Tag);
+                list = LevelLoader.getObjectsByName(this.po.Tag.Split(' ')[0]);
                 if (list == null)
                     return;
                 foreach (GameObject g in list)
@@ -432,7 +432,7 @@ namespace DrateLin.Actor.PNJ
                 if (m_apm.CurrentFrame >= 65)
                 {
                     List<GameObject> list;
-                    list = LevelLoader.getObjectsByName(this.po.Tag);
+                    list = LevelLoader.getObjectsByName(this.po.Tag.Split(' ')[0]);
                     foreach (GameObject g in list)
                     {
                         gameCacheObjet cacheObj = g as gameCacheObjet;
@@ -459,7 +459,7 @@ namespace DrateLin.Actor.PNJ
                 if (m_apm.CurrentFrame >= 15)
                 {
                     List<GameObject> list;
-                    list = LevelLoader.getObjectsByName(this.po.Tag);
+                    list = LevelLoader.getObjectsByName(this.po.Tag.Split(' ')[0]);
                     if (list == null)
                         return;
                     foreach (GameObject g in list)
