@@ -662,6 +662,9 @@ namespace DrateLin
                     if (m_levelloader.LoadEnded())
                     {
                         m_levelContainer.finishLoadLevel();
+                        // Main menu: on level 70 (where Quit leads; Quit there exits) and on the start level 75 as the game opens.
+                        if (m_levelId == 70 || (m_levelId == 75 && m_previousLevel == 75))
+                            m_uiManager.setMainMenu(true);
                         if (LevelContainer.needLoadPresseValidation())
                         {
                             GameContext.GameState = GameState.LOADING_ENDED;
@@ -798,7 +801,7 @@ namespace DrateLin
         private void updateVisionParameter(GameTime dt)
         {
             float TransitionTime = m_gameContext.getParameter("subtil");
-            if (m_gameContext.vision == Vision_Layer.UV)
+            if (m_gameContext.vision == Vision_Layer.DAY)
             {
                 TransitionTime = MathHelper.Clamp(TransitionTime - 4 * dt.ElapsedGameTime.Milliseconds / 1000f, 0, 1);
             }
@@ -842,7 +845,7 @@ namespace DrateLin
             }
 
             m_camera.Reset();
-            m_gameContext.vision = Vision_Layer.UV;
+            m_gameContext.vision = Vision_Layer.DAY;
             m_gameContext.GameState = GameState.LOADING_GAME;
             m_nextLevelId = nextLevelId;
             StatsRecorder.Instance.Tasks.Clear();

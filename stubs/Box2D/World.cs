@@ -141,11 +141,21 @@ namespace Box2D.net
             // lifted by the one it sits in before the other can push it sideways.
             current.Sort((a, b) => b.m_depth.CompareTo(a.m_depth));
             m_contacts = current;
+            Contact[] solved = current.ToArray();
             foreach (Contact contact in previous.Values)
             {
-                End(contact);
+                // A contact whose bodies both stopped being dynamic is kept while they still touch
+                // (Box2D re-filters a pair only when its filter changes).
+                AABB a;
+                AABB b;
+                contact._fixtureA.GetAABB(out a);
+                contact._fixtureB.GetAABB(out b);
+                if (contact._fixtureA._body._type != BodyType.Dynamic && contact._fixtureB._body._type != BodyType.Dynamic && Overlap(a, b))
+                    m_contacts.Add(contact);
+                else
+                    End(contact);
             }
-            foreach (Contact contact in current.ToArray())
+            foreach (Contact contact in solved)
             {
                 Solve(contact);
             }

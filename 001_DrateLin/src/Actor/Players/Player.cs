@@ -646,6 +646,7 @@ namespace DrateLin.Actor.Players
                         m_currentCheckpoint.m_onCollid = false;
 
                         m_vulnerable = true;
+                        m_visible = true;
 
 
                         m_myMachine.checkpointOutAnim(bestmatch);
@@ -930,7 +931,7 @@ namespace DrateLin.Actor.Players
 
                 if (m_controlerManager.DownJustPressed &&
                     po.m_State != PlayerStates.CLIMB && po.m_State != PlayerStates.TOHANG &&
-                    po.m_State != PlayerStates.BACKFROMHANG && po.m_State != PlayerStates.FALLING)
+                    po.m_State != PlayerStates.BACKFROMHANG && po.m_State != PlayerStates.GLIDE)
                 {
                     // Dropping onto a rope requires free space one hitbox height below. The early
                     // return skips the rest of input even when no room is found.
@@ -1155,6 +1156,7 @@ namespace DrateLin.Actor.Players
                 ParticleManager.PlayParticle(
                 po.name + "_back_end", m_RespawnPosition);
                 m_visible = true;
+                po.m_State = PlayerStates.IDLE;
             }
             else
             {
@@ -1173,15 +1175,15 @@ namespace DrateLin.Actor.Players
             }
 
             // In a challenge that was failed or ended by death, the garbage line is reset to 1440
-            // pixels below the checkpoint. This uses m_currentCheckpoint, which must not be null
-            // here.
+            // pixels below the checkpoint (below the respawn point when there is none).
             if (LevelLoader.isChallenge && (!LevelLoader.challengeSucces || onDeath))
             {
                 //automatic challenge
 
                 float tmp = LevelLoader.garbagePosition.Y;
-                float n = this.m_currentCheckpoint.gameposition.Y + 1440;
-                float t = this.m_currentCheckpoint.gameposition.Y + Camera.Viewport.Height + 75;
+                Vector2 resetAt = m_currentCheckpoint == null ? m_RespawnPosition : this.m_currentCheckpoint.gameposition;
+                float n = resetAt.Y + 1440;
+                float t = resetAt.Y + Camera.Viewport.Height + 75;
                 LevelLoader.garbagePosition.Y = n;
 
                 LevelLoader.challengeSpeed = 0;
