@@ -79,11 +79,6 @@ namespace Tests
             ScoreMovie(game).Invoke("fscommand", new List<GFXValue> { new GFXValue(command), new GFXValue("") });
         }
 
-        private static int NextLevelId(DrateLin.Game game)
-        {
-            return (int)typeof(DrateLin.Game).GetField("m_nextLevelId", Any).GetValue(game);
-        }
-
         /// <summary>Each character typed in the game window: a key down for a frame, then up for one.</summary>
         private static void Type(DrateLin.Game game, string text)
         {
@@ -106,7 +101,7 @@ namespace Tests
             }
         }
 
-        private static DebugCommandUI Console(DrateLin.Game game, Echoes echoes)
+        private static DebugCommandUI OpenConsole(DrateLin.Game game, Echoes echoes)
         {
             DebugCommandUI console = (DebugCommandUI)typeof(RenderManager).GetField("m_debugCommandUI", Any).GetValue(game.RenderManager);
             console.RegisterEchoListner(echoes);
@@ -160,6 +155,7 @@ namespace Tests
                 Assert.True(WalkToTheEnd(game));
                 Command(game, "requestLeaderboard");
                 Assert.True(game.UiManager.m_scoreUI.requestingLeaderboard);
+                Assert.Equal("Steam unavailable", game.getLeaderboardDatas(41)[3][1]);
                 game.RunOneFrame();
                 Assert.False(game.UiManager.m_scoreUI.requestingLeaderboard);
                 Assert.True(ScoreMovie(game).GetVariable("_level0.Line4_player.text").IsString());
@@ -173,8 +169,8 @@ namespace Tests
                 Assert.Equal(40, game.LevelContainer.m_levelId);
 
                 Command(game, "ScoreQuit");
-                Assert.Equal(GameState.LOADING_GAME, game.GameState);
-                Assert.Equal(70, NextLevelId(game));
+                Assert.True(GameHarness.RunUntil(game, () => game.GameState == GameState.GAME, 300));
+                Assert.Equal(70, game.LevelContainer.m_levelId);
             }
         }
 
@@ -239,16 +235,17 @@ namespace Tests
         private static bool RunLauncher(Action<Form> onLauncher)
         {
             MethodInfo useLauncher = typeof(DrateLin.Game).Assembly.GetType("DrateLin.Program").GetMethod("useLauncher", Any);
+            int ticks = 0;
             using (Timer user = new Timer { Interval = 200 })
             {
                 user.Tick += (s, e) =>
                 {
-                    // The latest dialog opened is the one the user faces.
+                    // The latest dialog opened is the one the user faces; after 4 s the user gives up.
                     Form form = Application.OpenForms[Application.OpenForms.Count - 1];
                     if (form.Text == "WARNING")
                         form.DialogResult = DialogResult.OK;
                     else if (form is DrateLin.Forms.Launcher)
-                        onLauncher(form);
+                        (++ticks < 20 ? onLauncher : f => f.Close())(form);
                 };
                 user.Start();
                 return (bool)useLauncher.Invoke(null, null);
@@ -299,7 +296,7 @@ namespace Tests
             using (DrateLin.Game game = GameHarness.Start(41))
             {
                 Echoes echoes = new Echoes();
-                Console(game, echoes);
+                OpenConsole(game, echoes);
                 Type(game, "~");
                 Assert.True(game.GameContext.forcePause);
 
@@ -326,7 +323,7 @@ namespace Tests
             using (DrateLin.Game game = GameHarness.Start(41))
             {
                 Echoes echoes = new Echoes();
-                DebugCommandUI console = Console(game, echoes);
+                DebugCommandUI console = OpenConsole(game, echoes);
                 console.ExecuteCommand("   ");
                 console.ExecuteCommand("LEVEL");
                 console.ExecuteCommand("level  abc");
