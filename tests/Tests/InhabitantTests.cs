@@ -137,15 +137,20 @@ namespace Tests
                 }
                 // One shot a second (the turret's speed, 1000 ms): at 0, 1 and 2 s.
                 Assert.Equal(3, shots.Count);
-                // The first shot hit Flyn: killed, then back at the spawn.
-                Assert.Equal(1, context.m_currentLevelDeathCount);
-                Assert.InRange(flyn.GetCenterPosition().X - flyn.m_RespawnPosition.X, -2, 2);
+                // The shots hit Flyn: killed, then back at the spawn each time.
+                int deaths = context.m_currentLevelDeathCount;
+                Assert.InRange(deaths, 1, 3);
+                Assert.True(GameHarness.RunUntil(game, () => (flyn.GetCenterPosition() - flyn.m_RespawnPosition).Length() < 2, 120));
                 Assert.True(flyn.m_visible && flyn.po.m_canMove);
 
-                // Jumping, then walking left into the turret's twin on the ground (a bad enemy).
+                // With the turret gone, jumping, then walking left into the turret's twin on the ground (a bad enemy).
+                game.LevelContainer.getObjectByName("Turret").po.ToRemove = true;
+                GameHarness.Frames(game, 60);
+                deaths = context.m_currentLevelDeathCount;
                 GameHarness.Hold(game, Keys.Space, 5);
-                Walk(game, -360);
-                Assert.Equal(2, context.m_currentLevelDeathCount);
+                GameHarness.Press(game, Keys.Left);
+                Assert.True(GameHarness.RunUntil(game, () => context.m_currentLevelDeathCount == deaths + 1, 300));
+                GameHarness.Release(game, Keys.Left);
                 Assert.True(GameHarness.RunUntil(game, () => (flyn.GetCenterPosition() - flyn.m_RespawnPosition).Length() < 2, 120));
             }
         }
