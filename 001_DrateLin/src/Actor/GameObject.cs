@@ -855,7 +855,7 @@ namespace DrateLin.Actor
         {
             switch (po.shader)
             {
-                case shaderType.GLOW:
+                case shaderType.NORMAL:
                     return "sprite";
                 case shaderType.HITZONE:
                     return "hitzone";

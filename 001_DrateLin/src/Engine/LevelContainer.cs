@@ -663,11 +663,12 @@ namespace DrateLin.Engine
 
             List<KeyValuePair<GameObject, int>> added = m_objToAdd.ToList();
             m_objToAdd.Clear();
+            // Found by name before they are initialised, as loaded objects are (a slot finds its parent).
+            added.ForEach(e => addToLists(e.Key));
             foreach (KeyValuePair<GameObject, int> entry in added)
             {
                 GameObject obj = entry.Key;
                 obj.intialise();
-                addToLists(obj);
                 checkDicoKey(entry.Value);
                 if (!m_groupeDictionary[entry.Value].Contains(obj))
                     m_groupeDictionary[entry.Value].Add(obj);

@@ -556,7 +556,7 @@ namespace DrateLin.Actor.Enemies.Boss
         }
 
         /// <summary>
-        /// A core hit only counts when the player is in PrepareDash; any other contact hurts the
+        /// A core hit only counts when the player is curled in a ball (KIRBY); any other contact hurts the
         /// player.
         /// </summary>
         public void onEnteringHeart()
@@ -566,7 +566,7 @@ namespace DrateLin.Actor.Enemies.Boss
             if (player == null)
                 return;
 
-            if (player.po.m_State == PlayerStates.PrepareDash)
+            if (player.po.m_State == PlayerStates.KIRBY)
             {
                 AudioEngine.PlayFx("Bosses", "Boss_03_explosion_ampoule", false);
                 playexplodeTicules();

@@ -9,7 +9,8 @@ namespace DrateLin.Engine.Physic.ContactSolver
     /// <summary>
     /// Solver of a level's ground body. The ground is solid for a body when it is in the current
     /// view and both restitution masks accept the other's type; a solid contact gives the game
-    /// object touching it the normal towards the ground, and the ground under its feet.
+    /// object touching it the normal towards the ground, and the ground under its feet (landing on
+    /// it: onGroundCollide).
     /// </summary>
     public class groundShapeContactSolver : contactSolver
     {
@@ -81,6 +82,8 @@ namespace DrateLin.Engine.Physic.ContactSolver
             if (Math.Abs(normal.Y) > Math.Abs(normal.X) && normal.Y > 0)
             {
                 owner.m_groundCollidDeteced = true;
+                if (!owner.m_onGround)
+                    owner.onGroundCollide();
             }
         }
 
