@@ -856,6 +856,7 @@ namespace DrateLin.Actor
             switch (po.shader)
             {
                 case shaderType.NORMAL:
+                case shaderType.GLOW:
                     return "sprite";
                 case shaderType.HITZONE:
                     return "hitzone";
