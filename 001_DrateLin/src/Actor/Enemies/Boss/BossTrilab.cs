@@ -556,8 +556,8 @@ namespace DrateLin.Actor.Enemies.Boss
         }
 
         /// <summary>
-        /// A core hit only counts when the player is curled in a ball (KIRBY); any other contact hurts the
-        /// player.
+        /// A core hit only counts when Ywok is curled in a ball (KIRBY); any other contact hurts
+        /// the player.
         /// </summary>
         public void onEnteringHeart()
         {
