@@ -44,15 +44,10 @@ namespace ToMapEditor.Selectable
         HALLU,
         INNE,
         Night,
-        None,
-        NULL,
         OUTSIDE,
         SHADOW,
         SUBTIL,
         SUBTILE,
-        TERRAIN,
-        UV,
-        Vision_Subtil,
-        YELLOW
+        TERRAIN
     }
 }

@@ -15,7 +15,6 @@ namespace ToMapEditor.Selectable.Physicobject
         // Names the game (001_DrateLin) uses.
         Circular,
         Liniar,
-        Prismatic,
         REVOLUTE,
         RopeLike
     }
