@@ -43,14 +43,5 @@ namespace ToMapEditor.Xna
         {
             return new Vector2(position.X + (x - m_width / 2f) / zoom, -position.Y + (y - m_height / 2f) / zoom);
         }
-
-        /// <summary>
-        /// The visible frame in editor space.
-        /// </summary>
-        public Rectangle GetCadre()
-        {
-            Vector2 topLeft = ScreenToWorld(0, 0);
-            return new Rectangle((int)topLeft.X, (int)topLeft.Y, (int)(m_width / zoom) + 1, (int)(m_height / zoom) + 1);
-        }
     }
 }

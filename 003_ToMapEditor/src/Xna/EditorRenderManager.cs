@@ -20,11 +20,6 @@ namespace ToMapEditor.Xna
 
         public TexQuadRenderer m_tqr;
 
-        /// <summary>
-        /// Folder searched first for a texture, by its file name.
-        /// </summary>
-        public string m_workspace = PathManager.GetContentPath("Textures");
-
         public static EditorRenderManager Instance
         {
             get
@@ -40,16 +35,22 @@ namespace ToMapEditor.Xna
             return m_textureManager.loadSprite(filename);
         }
 
+        /// <summary>
+        /// The editor's texture folder, searched first for a texture, by its file name.
+        /// </summary>
         public string getWorkspacePath(string filename)
         {
-            if (string.IsNullOrEmpty(filename))
-                return m_workspace;
-            return Path.Combine(m_workspace, Path.GetFileName(filename.Replace('\\', Path.DirectorySeparatorChar)));
+            return PathManager.GetContentPath("Textures\\" + Path.GetFileName(filename.Replace('\\', Path.DirectorySeparatorChar)));
         }
 
+        /// <summary>
+        /// The visible frame in editor space.
+        /// </summary>
         public Rectangle GetCadre()
         {
-            return Camera.Instance.GetCadre();
+            Camera c = Camera.Instance;
+            Vector2 topLeft = c.ScreenToWorld(0, 0);
+            return new Rectangle((int)topLeft.X, (int)topLeft.Y, (int)(c.m_width / c.zoom) + 1, (int)(c.m_height / c.zoom) + 1);
         }
 
         /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Windows.Forms;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
@@ -74,14 +73,11 @@ namespace ToMapEditor.Xna
         }
 
         /// <summary>
-        /// Keeps the message for the status bar; a modal box only when asked, since texture
-        /// misses are reported from the frame loop.
+        /// Keeps the message for the status bar: texture misses are reported from the frame loop.
         /// </summary>
         public void showErreurbox(string message, bool modal)
         {
             m_lastError = message.Replace('\n', ' ');
-            if (modal)
-                MessageBox.Show(message, "ToMapEditor", MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
 
         public void HandleInput(MouseState m, KeyboardState k, float elapsedTime)
