@@ -29,8 +29,7 @@ namespace Tests
     {
         static EditorTests()
         {
-            // The editor finds Content/ beside its exe; under the test host that is this folder.
-            typeof(PathManager).GetField("ExePath").SetValue(null, AppDomain.CurrentDomain.BaseDirectory);
+            GameHarness.UseTestContent();
         }
 
         private static ListSaveData L
@@ -53,7 +52,7 @@ namespace Tests
         {
             foreach (ToolStripMenuItem i in items.OfType<ToolStripMenuItem>())
             {
-                ToolStripMenuItem found = i.Name == name ? i : FindItem(i.DropDownItems, name);
+                ToolStripMenuItem found = i.Text == name ? i : FindItem(i.DropDownItems, name);
                 if (found != null)
                     return found;
             }
@@ -137,7 +136,7 @@ namespace Tests
                 // Every kind can be added, and a frame updates and draws them all.
                 ToolStripItemCollection kinds = FindItem(f.MainMenuStrip.Items, "Add").DropDownItems;
                 foreach (ToolStripItem kind in kinds)
-                    Click(f, kind.Name);
+                    Click(f, kind.Text);
                 Assert.Equal(kinds.Count, L.getElementsAsSelectables().Count + L.Drafts.Count);
                 f.Close();
             }

@@ -39,7 +39,6 @@ namespace ToMapEditor.Forms
             Text = "ToMapEditor";
             ClientSize = new System.Drawing.Size(1280, 800);
             m_gdc.Dock = DockStyle.Fill;
-            m_gdc.BackColor = System.Drawing.Color.DimGray;
             m_grid.Dock = DockStyle.Right;
             m_grid.Width = 320;
             StatusStrip status = new StatusStrip();
@@ -50,47 +49,47 @@ namespace ToMapEditor.Forms
             Item(file, "New", NewLevel, Keys.Control | Keys.N);
             Item(file, "Open...", () => WithFile(new OpenFileDialog(), OpenLevel), Keys.Control | Keys.O);
             Item(file, "Save...", () => WithFile(new SaveFileDialog { FileName = m_fileName }, SaveLevel), Keys.Control | Keys.S);
-            Item(file, "Import...", () => WithFile(new OpenFileDialog(), path => ImportLevel(path, -Here)), Keys.None);
-            Item(file, "Exit", Close, Keys.None);
+            Item(file, "Import...", () => WithFile(new OpenFileDialog(), path => ImportLevel(path, -Here)));
+            Item(file, "Exit", Close);
 
             ToolStripMenuItem add = Menu(menu, "Add");
-            Add(add, "Platform", () => Put(L.Rectangles, new Plateforme(X, Y, 200, 20)));
-            Add(add, "Rope", () => Put(L.Rectangles, new Rope(X, Y, 200, 5)));
-            Add(add, "Trigger", () => Put(L.Triggers, new TriggerGeneric(new Rectangle(X, Y, 100, 100))));
-            Add(add, "Polygon shape", () => Put(L.Shape, Placed(new ToMapShape(true))));
-            Add(add, "Trigger shape", () => Put(L.TriggerShape, Placed(new TriggerShape(true))));
-            Add(add, "Body shape", () => Put(L.BodyShape, Placed(new BodyShape(true))));
-            Add(add, "Wind current", () => Put(L.Drafts, new draftsEditor(true)));
-            Add(add, "World tag", () => Put(L.worldtags, Boxed(new WorldTag())));
-            Add(add, "Sound emitter", () => Put(L.emitters, Boxed(new EditorEmiter())));
-            Add(add, "Particle", () => Put(L.particules, new EditorParticule(Sprite("particule"), Here)));
-            Add(add, "Background", () => Put(L.Backgrounds, Textured(new Background(Sprite("object"), Layer.BACKGROUND, Here))));
-            Add(add, "Front background", () => Put(L.FrontBackgounds, Textured(new Background(Sprite("object"), Layer.FRONT, Here))));
-            Add(add, "First front", () => Put(L.FirstFronts, Textured(new Background(Sprite("object"), Layer.FIRSTFRONT, Here))));
-            Add(add, "Checkpoint", () => Put(L.checkpoints, Textured(new checkpointEditor(Sprite("object"), Prim))));
-            Add(add, "Collectible", () => Put(L.collectibles, Textured(new CollectibleEditor(Sprite("object"), Prim))));
-            Add(add, "Enemy", () => Put(L.enemies, Textured(new enemy(Sprite("object"), Prim))));
-            Add(add, "Pnj", () => Put(L.Pnjs, Textured(new pnj(Sprite("object"), Prim))));
-            Add(add, "Pet", () => Put(L.pets, Textured(new petEditor(Sprite("object"), Prim))));
-            Add(add, "Cache", () => Put(L.caches, Textured(new cacheObject(Sprite("object"), Prim))));
-            Add(add, "Breakable", () => Put(L.breakables, Textured(new Breakable(Sprite("object"), Prim))));
-            Add(add, "Button", () => Put(L.Buttons, Textured(new EditorButton(Sprite("object"), Prim))));
-            Add(add, "Box2D object", () => Put(L.B2Object, Textured(new Box2dObject(Sprite("object"), Prim))));
-            Add(add, "Joint", () => Put(L.B2Joins, Textured(new B2EditorJoin(Sprite("object"), Prim))));
-            Add(add, "Bubble slot", () => Put(L.B2Slots, Textured(new B2BulleSlot(Sprite("object"), Prim))));
+            Item(add, "Platform", () => Put(L.Rectangles, new Plateforme(X, Y, 200, 20)));
+            Item(add, "Rope", () => Put(L.Rectangles, new Rope(X, Y, 200, 5)));
+            Item(add, "Trigger", () => Put(L.Triggers, new TriggerGeneric(new Rectangle(X, Y, 100, 100))));
+            Item(add, "Polygon shape", () => Put(L.Shape, Placed(new ToMapShape(true))));
+            Item(add, "Trigger shape", () => Put(L.TriggerShape, Placed(new TriggerShape(true))));
+            Item(add, "Body shape", () => Put(L.BodyShape, Placed(new BodyShape(true))));
+            Item(add, "Wind current", () => Put(L.Drafts, new draftsEditor(true)));
+            Item(add, "World tag", () => Put(L.worldtags, Boxed(new WorldTag())));
+            Item(add, "Sound emitter", () => Put(L.emitters, Boxed(new EditorEmiter())));
+            Item(add, "Particle", () => Put(L.particules, new EditorParticule(Sprite("particule"), Here)));
+            Item(add, "Background", () => Put(L.Backgrounds, Textured(new Background(Sprite("object"), Layer.BACKGROUND, Here))));
+            Item(add, "Front background", () => Put(L.FrontBackgounds, Textured(new Background(Sprite("object"), Layer.FRONT, Here))));
+            Item(add, "First front", () => Put(L.FirstFronts, Textured(new Background(Sprite("object"), Layer.FIRSTFRONT, Here))));
+            Item(add, "Checkpoint", () => Put(L.checkpoints, Textured(new checkpointEditor(Sprite("object"), Prim))));
+            Item(add, "Collectible", () => Put(L.collectibles, Textured(new CollectibleEditor(Sprite("object"), Prim))));
+            Item(add, "Enemy", () => Put(L.enemies, Textured(new enemy(Sprite("object"), Prim))));
+            Item(add, "Pnj", () => Put(L.Pnjs, Textured(new pnj(Sprite("object"), Prim))));
+            Item(add, "Pet", () => Put(L.pets, Textured(new petEditor(Sprite("object"), Prim))));
+            Item(add, "Cache", () => Put(L.caches, Textured(new cacheObject(Sprite("object"), Prim))));
+            Item(add, "Breakable", () => Put(L.breakables, Textured(new Breakable(Sprite("object"), Prim))));
+            Item(add, "Button", () => Put(L.Buttons, Textured(new EditorButton(Sprite("object"), Prim))));
+            Item(add, "Box2D object", () => Put(L.B2Object, Textured(new Box2dObject(Sprite("object"), Prim))));
+            Item(add, "Joint", () => Put(L.B2Joins, Textured(new B2EditorJoin(Sprite("object"), Prim))));
+            Item(add, "Bubble slot", () => Put(L.B2Slots, Textured(new B2BulleSlot(Sprite("object"), Prim))));
 
             ToolStripMenuItem edit = Menu(menu, "Edit");
-            Item(edit, "Delete", EditorUpdater.Instance.DeleteSelection, Keys.None);
+            Item(edit, "Delete", EditorUpdater.Instance.DeleteSelection);
             Item(edit, "Duplicate", DuplicateSelection, Keys.Control | Keys.D);
-            Item(edit, "Flip", () => FlipSelection(false), Keys.None);
-            Item(edit, "Vertical flip", () => FlipSelection(true), Keys.None);
+            Item(edit, "Flip", () => FlipSelection(false));
+            Item(edit, "Vertical flip", () => FlipSelection(true));
             ToolStripMenuItem shape = Menu(menu, "Shape");
-            Item(shape, "Check winding", CheckWinding, Keys.None);
-            Item(shape, "Solve winding", () => ForShapes(s => s.solve()), Keys.None);
-            Item(shape, "Tessellate", () => ForShapes(s => s.Tesselate()), Keys.None);
-            Item(shape, "Split", SplitSelection, Keys.None);
-            Item(shape, "Merge", MergeSelection, Keys.None);
-            Item(shape, "Box trigger", () => ForShapes(s => { if (s is TriggerShape) L.Triggers.Add(((TriggerShape)s).CreateBoxTrigger()); }), Keys.None);
+            Item(shape, "Check winding", CheckWinding);
+            Item(shape, "Solve winding", () => ForShapes(s => s.solve()));
+            Item(shape, "Tessellate", () => ForShapes(s => s.Tesselate()));
+            Item(shape, "Split", SplitSelection);
+            Item(shape, "Merge", MergeSelection);
+            Item(shape, "Box trigger", () => ForShapes(s => { if (s is TriggerShape) L.Triggers.Add(((TriggerShape)s).CreateBoxTrigger()); }));
 
             Controls.Add(m_gdc);
             Controls.Add(m_grid);
@@ -242,7 +241,7 @@ namespace ToMapEditor.Forms
 
         #region objects
 
-        private T Put<T>(List<T> list, T item) where T : SelectableItem
+        private void Put<T>(List<T> list, T item) where T : SelectableItem
         {
             list.Add(item);
             EditorUpdater.Instance.ClearSelection();
@@ -251,7 +250,6 @@ namespace ToMapEditor.Forms
                 item.isSelected = true;
                 EditorUpdater.Instance.m_SelectedObject.Add(item);
             }
-            return item;
         }
 
         private static T Placed<T>(T shape) where T : ToMapBaseShape
@@ -272,9 +270,8 @@ namespace ToMapEditor.Forms
         /// </summary>
         private static T Textured<T>(T item) where T : DrawableSelectable
         {
-            Texture2D sprite = Sprite("object");
             item.filenameFullpath = SpritePath("object");
-            item.primitive = new Rectangle(X, Y, sprite.Width, sprite.Height);
+            item.primitive = new Rectangle(X, Y, (int)item.SpriteSize.X, (int)item.SpriteSize.Y);
             return item;
         }
 
@@ -382,23 +379,16 @@ namespace ToMapEditor.Forms
         private static ToolStripMenuItem Menu(MenuStrip strip, string text)
         {
             ToolStripMenuItem menu = new ToolStripMenuItem(text);
-            menu.Name = text;
             strip.Items.Add(menu);
             return menu;
         }
 
-        private static void Item(ToolStripMenuItem menu, string text, Action action, Keys keys)
+        private static void Item(ToolStripMenuItem menu, string text, Action action, Keys keys = Keys.None)
         {
             ToolStripMenuItem item = new ToolStripMenuItem(text);
-            item.Name = text;
             item.ShortcutKeys = keys;
             item.Click += (s, e) => action();
             menu.DropDownItems.Add(item);
-        }
-
-        private static void Add(ToolStripMenuItem menu, string text, Func<SelectableItem> make)
-        {
-            Item(menu, text, () => make(), Keys.None);
         }
 
         #endregion
