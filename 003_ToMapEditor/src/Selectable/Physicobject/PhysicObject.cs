@@ -46,11 +46,11 @@ namespace ToMapEditor.Selectable.Physicobject
         [XmlIgnore][Browsable(false)]
         public float m_scrollSpeed { get; set;}
 
-        [Category("Button"), Description("The button reacts only to a player already in the menu.")]
+        [Category("Button")]
         public virtual bool mustBeOnMenu { get; set; }
-        [Category("Button"), Description("The player may leave the menu from this button.")]
+        [Category("Button")]
         public virtual bool canGetOutOfMenu { get; set; }
-        [Category("Button"), Description("Neighbour buttons, each with the stick direction that leads to it.")]
+        [Category("Button")]
         public virtual List<NextButton> nextButtonMap { get; set; }
 
         

@@ -70,12 +70,7 @@ namespace NorleZa.ParticleEngine
 
         public ParticleSystem.ParticleSystem getSystemById(int id, List<ParticleSystem.ParticleSystem> lsys)
         {
-            foreach (ParticleSystem.ParticleSystem sys in lsys)
-            {
-                if (sys.uniqueId == id)
-                    return sys;
-            }
-            return null;
+            return lsys.Find(sys => sys.uniqueId == id);
         }
 
         /// <summary>
