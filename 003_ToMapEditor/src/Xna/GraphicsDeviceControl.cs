@@ -12,8 +12,6 @@ namespace ToMapEditor.Xna
 
         public GraphicsDeviceControl()
         {
-            SetStyle(ControlStyles.Selectable, true);
-            TabStop = true;
             Microsoft.Xna.Framework.Input.Keyboard.AttachTo(this);
             Microsoft.Xna.Framework.Input.Mouse.AttachTo(this);
         }
