@@ -50,7 +50,6 @@ namespace ToMapEditor.Forms
             Item(file, "Open...", () => WithFile(new OpenFileDialog(), OpenLevel), Keys.Control | Keys.O);
             Item(file, "Save...", () => WithFile(new SaveFileDialog { FileName = m_fileName }, SaveLevel), Keys.Control | Keys.S);
             Item(file, "Import...", () => WithFile(new OpenFileDialog(), path => ImportLevel(path, -Here)));
-            Item(file, "Exit", Close);
 
             ToolStripMenuItem add = Menu(menu, "Add");
             Item(add, "Platform", () => Put(L.Rectangles, new Plateforme(X, Y, 200, 20)));
