@@ -77,7 +77,6 @@ namespace DrateLin.Engine
         public float challengePauseTime;
 
         private int m_worldId = 1;
-        private SteamStats m_steamStats = new SteamStats();
         private Dictionary<string, string> m_assetIndex;
 
         public LevelContainer(Game game, string assetPathTxt)
@@ -562,7 +561,7 @@ namespace DrateLin.Engine
 
         public void modifieSteamStats(string name, float value)
         {
-            m_steamStats.Add(name, value);
+            // The store's client takes no stats, so nothing keeps them.
         }
 
         /// <summary>

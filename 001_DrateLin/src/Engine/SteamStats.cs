@@ -1,10 +1,7 @@
-using System.Collections.Generic;
-
 namespace DrateLin.Engine
 {
     /// <summary>
-    /// The store's achievement ids the game names, and the player's stats (sing time, dashes,
-    /// bounces, ...) added up for the session.
+    /// The store's achievement ids the game names.
     /// </summary>
     public class SteamStats
     {
@@ -13,15 +10,6 @@ namespace DrateLin.Engine
             // Ids 4 and 10 are unlocked by number (ScriptSingWithDyerCo, ScoreUi); these follow them.
             VIGNETTE = 11,
             COLLEC_VIGNETTE = 12
-        }
-
-        public Dictionary<string, float> m_stats = new Dictionary<string, float>();
-
-        public void Add(string name, float value)
-        {
-            float current;
-            m_stats.TryGetValue(name, out current);
-            m_stats[name] = current + value;
         }
     }
 }

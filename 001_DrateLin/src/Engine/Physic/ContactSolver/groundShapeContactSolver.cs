@@ -14,14 +14,11 @@ namespace DrateLin.Engine.Physic.ContactSolver
     /// </summary>
     public class groundShapeContactSolver : contactSolver
     {
-        public ToMapShape m_shape;
-
         protected Vision_Layer m_visionLayer;
 
         public groundShapeContactSolver(ToMapShape shape, GameContext gc)
             : this(shape.m_vision_layer, gc)
         {
-            m_shape = shape;
         }
 
         protected groundShapeContactSolver(Vision_Layer visionLayer, GameContext gc)
