@@ -239,21 +239,13 @@ namespace DrateLin.Engine
                     rs.DestinationBlend = Blend.InverseSourceAlpha;
                     break;
                 case FusionType.ALPHA:
-                    rs.BlendFunction = BlendFunction.Add;
-                    rs.AlphaBlendEnable = true;
-                    rs.SeparateAlphaBlendEnabled = true;
-                    rs.SourceBlend = Blend.SourceAlpha;
-                    rs.DestinationBlend = Blend.InverseSourceAlpha;
-                    rs.AlphaSourceBlend = Blend.One;
-                    rs.AlphaDestinationBlend = Blend.InverseSourceAlpha;
-                    break;
                 case FusionType.ADD:
                 case FusionType.ADDITIVE:
                     rs.BlendFunction = BlendFunction.Add;
                     rs.AlphaBlendEnable = true;
                     rs.SeparateAlphaBlendEnabled = true;
                     rs.SourceBlend = Blend.SourceAlpha;
-                    rs.DestinationBlend = Blend.One;
+                    rs.DestinationBlend = fusion == FusionType.ALPHA ? Blend.InverseSourceAlpha : Blend.One;
                     rs.AlphaSourceBlend = Blend.One;
                     rs.AlphaDestinationBlend = Blend.InverseSourceAlpha;
                     break;
@@ -355,11 +347,9 @@ namespace DrateLin.Engine
                 texture = Game.TextureManager.primitive;
             }
             SetDeviceTexture(texture);
-            ShaderManager.CheckSetTexture();
+            ShaderManager.applyParameter(texture.Width, texture.Height, color, Vector2.One);
             Microsoft.Xna.Framework.Graphics.Effect e = ShaderManager.getEffect();
             e.Parameters["matW"].SetValue(Matrix.Identity);
-            e.Parameters["ambientColor"].SetValue(color.ToVector4());
-            e.Parameters["ratio"].SetValue(Vector2.One);
 
             VertexPositionTexture[] vertices = new VertexPositionTexture[shape.m_trianglePts.Count];
             for (int i = 0; i < vertices.Length; i++)
