@@ -82,17 +82,12 @@ namespace DrateLin.Engine
         public LevelContainer(Game game, string assetPathTxt)
         {
             Game = game;
-            // AssetPath.txt: one folder per line, relative to the exe folder.
-            if (File.Exists(assetPathTxt))
+            // AssetPath.txt (shipped): one folder per line, relative to the exe folder.
+            foreach (string line in File.ReadAllLines(assetPathTxt))
             {
-                foreach (string line in File.ReadAllLines(assetPathTxt))
-                {
-                    if (line.Trim().Length > 0)
-                        m_AssetFolders.Add(PathManager.GetAppPath(line.Trim()));
-                }
+                if (line.Trim().Length > 0)
+                    m_AssetFolders.Add(PathManager.GetAppPath(line.Trim()));
             }
-            if (m_AssetFolders.Count == 0)
-                m_AssetFolders.Add(PathManager.GetAppPath(PathManager.ContentPath));
         }
 
         #region Loading
@@ -425,7 +420,7 @@ namespace DrateLin.Engine
 
         public Joint getJointByName(string name)
         {
-            return m_JointList.Where(j => j.Key.name == name).Select(j => j.Value).FirstOrDefault();
+            return m_JointList.FirstOrDefault(j => j.Key.name == name).Value;
         }
 
         public B2EditorJoin getEditorJointByName(string name)
@@ -435,7 +430,7 @@ namespace DrateLin.Engine
 
         public Body getShape(string name)
         {
-            return m_shape.Where(s => s.Key.name == name).Select(s => s.Value).FirstOrDefault();
+            return m_shape.FirstOrDefault(s => s.Key.name == name).Value;
         }
 
         /// <summary>
@@ -448,8 +443,7 @@ namespace DrateLin.Engine
 
         public GameBackground getBgByName(string name)
         {
-            return m_pbackgrounds.Concat(m_Fronts).Concat(m_FrontsPlayer).Concat(m_FirstFront).Concat(m_Borders)
-                .FirstOrDefault(b => b.m_EditorBg.name == name);
+            return allBackgrounds().FirstOrDefault(b => b.m_EditorBg.name == name);
         }
 
         public Draft getDraftByName(string name)
@@ -459,19 +453,13 @@ namespace DrateLin.Engine
 
         public ScriptInstance getScript(string name)
         {
-            if (string.IsNullOrEmpty(name))
-                return null;
-            ScriptInstance script;
-            if (Game.ScriptManager.m_scripts.TryGetValue(name, out script))
-                return script;
             // The script classes are found ignoring case, so are their names.
-            return Game.ScriptManager.m_scripts.Where(s => string.Equals(s.Key, name, StringComparison.OrdinalIgnoreCase))
-                .Select(s => s.Value).FirstOrDefault();
+            return Game.ScriptManager.m_scripts.FirstOrDefault(s => string.Equals(s.Key, name, StringComparison.OrdinalIgnoreCase)).Value;
         }
 
         /// <summary>
-        /// Looks for the file as given, then under each asset folder, then by file name anywhere
-        /// below them (ignoring case). Null when not found.
+        /// Looks for the file as given, then by file name anywhere below the asset folders
+        /// (ignoring case). Null when not found.
         /// </summary>
         public string FindAsset(string fileName)
         {
@@ -480,11 +468,6 @@ namespace DrateLin.Engine
             string name = fileName.Replace('\\', Path.DirectorySeparatorChar);
             if (File.Exists(name))
                 return name;
-            foreach (string folder in m_AssetFolders)
-            {
-                if (File.Exists(Path.Combine(folder, name)))
-                    return Path.Combine(folder, name);
-            }
             if (m_assetIndex == null)
             {
                 m_assetIndex = new Dictionary<string, string>();
@@ -758,7 +741,8 @@ namespace DrateLin.Engine
 
         #region Clearing
         /// <summary>
-        /// Empties the level (the players stay): objects unloaded and disposed, bodies destroyed.
+        /// Empties the level (the players stay): objects unloaded and disposed. Their bodies go with
+        /// PhysicEngine.clear, which follows.
         /// </summary>
         public void clear()
         {
@@ -767,18 +751,10 @@ namespace DrateLin.Engine
             foreach (GameObject obj in objects)
             {
                 obj.unload(Game.TextureManager);
-                destroyBody(obj);
                 obj.Dispose();
             }
-            if (Game.PhysicEngine != null)
-            {
-                foreach (DrateLin.Trigger.TriggerGeneric trigger in m_activeTriggers)
-                    Game.PhysicEngine.DestroyBody(trigger.m_body);
-                foreach (Body body in m_shape.Values)
-                    Game.PhysicEngine.DestroyBody(body);
-                foreach (Draft draft in m_drafts)
-                    draft.clearDraft();
-            }
+            foreach (Draft draft in m_drafts)
+                draft.clearDraft();
             foreach (GameBackground bg in allBackgrounds())
                 bg.Dispose();
             m_allObj.Clear();
