@@ -1,4 +1,3 @@
-using Box2D.net;
 using ToMapEditor.Selectable;
 
 namespace DrateLin.Engine.Physic.ContactSolver
