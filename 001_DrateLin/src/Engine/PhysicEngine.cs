@@ -100,20 +100,9 @@ namespace DrateLin.Engine
             return new Rectangle(rect.X + (rect.Width - width) / 2, rect.Y + (rect.Height - height) / 2, width, height);
         }
 
-        /// <summary>
-        /// The game object of that name among those with a body, or null.
-        /// </summary>
         public GameObject getInGameObjByName(string name)
         {
-            foreach (Body body in m_bodies)
-            {
-                gameobjectContactSolver cs = body._userData as gameobjectContactSolver;
-                if (cs != null && cs.m_owner.po.name == name)
-                {
-                    return cs.m_owner;
-                }
-            }
-            return null;
+            return m_game.LevelContainer.getObjectByName(name);
         }
 
         /// <summary>
