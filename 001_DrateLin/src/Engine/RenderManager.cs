@@ -67,8 +67,7 @@ namespace DrateLin.Engine
         public void StartScene()
         {
             drawCount = 0;
-            TexQuadRenderer.ResetDefault();
-            ShaderManager.ResetDefault();
+            resetDefaultSprite();
         }
 
         /// <summary>
@@ -118,8 +117,7 @@ namespace DrateLin.Engine
         public void DrawRenderTargetFullscreen()
         {
             Device.SetRenderTarget(0, null);
-            ShaderManager.SwitchShader("sprite", "normal");
-            DrawFullScreen(m_finalTarget.GetTexture());
+            forceDrawFullScreen(m_finalTarget.GetTexture());
             if (ScreenShot)
             {
                 ScreenShot = false;
