@@ -118,8 +118,7 @@ namespace DrateLin.Engine
         /// </summary>
         public void finishLoadLevel()
         {
-            garbageSize = Game.TextureManager.GarbageSprite == null ? Vector2.Zero
-                : new Vector2(Game.TextureManager.GarbageSprite.Width, Game.TextureManager.GarbageSprite.Height);
+            garbageSize = new Vector2(Game.TextureManager.GarbageSprite.Width, Game.TextureManager.GarbageSprite.Height);
             foreach (Player p in m_players.Values)
             {
                 p.resetPlayer();
