@@ -2,9 +2,8 @@
 // it; written for this project, not the real library. A movie is read from its .swf file: frame count,
 // frame rate and size come from the header, and the stop() actions of its frames are noted. Frames
 // advance with time, looping unless a stop() is reached; labels are unknown, so going to one restarts
-// at frame 0. Variables set are kept. Scripts are not run, apart from the player's own fscommand,
-// flash.external.ExternalInterface.call and Key.getCode, which reach the handlers installed on the
-// loader. Nothing is drawn.
+// at frame 0. Variables set are kept. Scripts are not run, apart from the player's own fscommand and
+// flash.external.ExternalInterface.call, which reach the handlers installed on the loader. Nothing is drawn.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,7 +25,7 @@ internal unsafe partial class Module1
     {
         public MovieDefData Def;
         public IntPtr DefHandle;
-        public int Frame, LastKey;
+        public int Frame;
         public double Time;
         public bool Playing;
         public Value ExternalInterfaceRetVal;
@@ -291,9 +290,9 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
-    /// Runs a method of the movie. Only the player's own functions are known: fscommand(command, arg),
-    /// flash.external.ExternalInterface.call(name, args...) answering what the handler set, and
-    /// Key.getCode() answering the last key pressed. Other methods answer undefined.
+    /// Runs a method of the movie. Only the player's own functions are known: fscommand(command, arg) and
+    /// flash.external.ExternalInterface.call(name, args...) answering what the handler set. Other methods
+    /// answer undefined.
     /// </summary>
     internal static bool InvokeMovie(Movie* pmovie, sbyte* path, Value* args, uint count, Value* ret)
     {
@@ -310,28 +309,19 @@ internal unsafe partial class Module1
             ScaleformNet.CustomExternalInterface.Callback((ScaleformNet.CustomExternalInterface*)s_externalInterface, pmovie, StringArg(args, count, 0), args + 1, count - 1);
             answer = movie.ExternalInterfaceRetVal;
         }
-        else if (method == "Key.getCode")
-        {
-            answer = new Value(movie.LastKey);
-        }
         if (ret != null)
             *ret = answer;
         return true;
     }
 
     /// <summary>
-    /// Mouse events move the pointer (the movie's _root._xmouse and _root._ymouse); a key press is
-    /// what Key.getCode answers next.
+    /// Mouse events move the pointer (the movie's _root._xmouse and _root._ymouse).
     /// </summary>
     internal static void HandleMovieEvent(Movie* pmovie, Scaleform.Event* ev)
     {
         MovieData movie = Get<MovieData>(pmovie);
         Scaleform.Event.EventType type = *(Scaleform.Event.EventType*)ev;
-        if (type == Scaleform.Event.EventType.KeyDown)
-        {
-            movie.LastKey = *(int*)((byte*)ev + 8);
-        }
-        else if (type >= Scaleform.Event.EventType.MouseMove && type <= Scaleform.Event.EventType.MouseUp)
+        if (type >= Scaleform.Event.EventType.MouseMove && type <= Scaleform.Event.EventType.MouseUp)
         {
             Value x = new Value((double)*(float*)((byte*)ev + 8)), y = new Value((double)*(float*)((byte*)ev + 12));
             SetVariable(movie, "_root._xmouse", &x);

@@ -100,13 +100,14 @@ namespace Microsoft.Xna.Framework.Graphics
         {
             get
             {
-                EffectTechnique technique = m_techniques.Find(t => t.Name == name);
-                if (technique == null)
+                foreach (EffectTechnique technique in m_techniques)
                 {
-                    technique = new EffectTechnique(name);
-                    m_techniques.Add(technique);
+                    if (technique.Name == name)
+                        return technique;
                 }
-                return technique;
+                EffectTechnique added = new EffectTechnique(name);
+                m_techniques.Add(added);
+                return added;
             }
         }
 

@@ -265,9 +265,9 @@ namespace Microsoft.Xna.Framework
             form.Text = m_window.Title;
             Keyboard.AttachTo(form);
             Mouse.AttachTo(form);
-            form.Activated += (s, e) => OnActivated(this, e);
-            form.Deactivate += (s, e) => OnDeactivated(this, e);
-            form.FormClosed += (s, e) => m_closed = true;
+            form.Activated += new EventHandler(form_Activated);
+            form.Deactivate += new EventHandler(form_Deactivate);
+            form.FormClosed += new FormClosedEventHandler(form_FormClosed);
             int width = 800;
             int height = 600;
             if (m_graphicsDeviceManager != null)
@@ -279,6 +279,21 @@ namespace Microsoft.Xna.Framework
             form.ClientSize = new System.Drawing.Size(width, height);
             form.Show();
             Initialize();
+        }
+
+        private void form_Activated(object sender, EventArgs e)
+        {
+            OnActivated(this, e);
+        }
+
+        private void form_Deactivate(object sender, EventArgs e)
+        {
+            OnDeactivated(this, e);
+        }
+
+        private void form_FormClosed(object sender, FormClosedEventArgs e)
+        {
+            m_closed = true;
         }
 
         private void Tick()

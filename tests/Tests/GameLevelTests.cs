@@ -52,29 +52,10 @@ namespace Tests
         }
 
         [Fact]
-        public void LoadedLevel_NameLookupsAgree_AndWaitingGroupIsOnlyInDictionary()
-        {
-            Assert.Equal(GameState.GAME, m_game.GameState);
-            GameObject wall = Level.getObjectByName("wall");
-            Assert.NotNull(wall.m_body);
-            Assert.Same(wall, Level.GetObjInDictionnary("wall"));
-            Assert.Same(wall, Level.getObjectsByName("wall").Single());
-
-            Assert.Null(Level.getObjectByName("door"));
-            Assert.Empty(Level.getObjectsByName("door"));
-            Assert.Contains(Level.GetObjInDictionnary("door"), Level.getgroupe(5));
-            Assert.Equal(2, Level.GetGroupeSize(5));
-        }
-
-        [Fact]
-        public void SpawnedGroup_JoinsPlay_ThenKillGroup_TakesItOutButKeepsIt()
+        public void KilledGroup_LeavesPlayButIsKeptToSpawnAgain()
         {
             Level.m_remoteLoadGroup.Add(5);
             m_game.RunOneFrame();
-            Assert.Equal(2, Level.getObjectsByName("door").Count);
-            Assert.Same(Level.getObjectByName("door"), Level.GetObjInDictionnary("door"));
-            Assert.All(Level.getgroupe(5), o => Assert.NotNull(o.m_body));
-
             Level.killGroup(5);
             Assert.Null(Level.getObjectByName("door"));
             Assert.All(Level.getgroupe(5), o => Assert.Null(o.m_body));

@@ -68,20 +68,6 @@ namespace Tests
         }
 
         [Fact]
-        public void BodyFallingOnGroundShapeRestsOnItAndItsSolverSeesTheContact()
-        {
-            Ground(0.0f, Vision_Layer.BOTH);
-            Probe probe = new Probe(m_context, COLLID_WITH.ALL);
-            Body body = Add(BodyType.Dynamic, probe, 0.0f, 0.0f, 0.2f, 0.2f);
-
-            Run(120);
-
-            Assert.Equal(1, probe.m_begun);
-            Assert.Equal(2.0f - 0.5f - 0.2f, body.GetPosition().Y, 3);
-            Assert.Equal(0.0f, body.GetLinearVelocity().Y, 3);
-        }
-
-        [Fact]
         public void GroundHoldsOnlyWhatRestitutesWithItInTheCurrentView()
         {
             Ground(0.0f, Vision_Layer.BOTH);

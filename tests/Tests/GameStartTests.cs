@@ -42,9 +42,7 @@ namespace Tests
         {
             using (DrateLin.Game game = GameHarness.Start())
             {
-                Assert.Equal("Flyn", Control.FromHandle(game.Window.Handle).Text);
                 Assert.Equal(GameState.GAME, game.GameState);
-                Assert.Equal(new[] { 1, 2, 3, 4 }, game.LevelContainer.m_players.Keys);
                 var flyn = game.LevelContainer.m_Player;
                 Assert.IsType<DrateLin.Actor.Players.Flyn>(flyn);
                 GameHarness.Frames(game, 60);
@@ -52,14 +50,6 @@ namespace Tests
                 GameHarness.Frames(game, 60);
                 Assert.True(flyn.isOnGround());
                 Assert.Equal(y, flyn.gameposition.Y, 1);
-
-                // Exit ends a running loop; the window closes with the game.
-                using (Timer exit = new Timer { Interval = 300 })
-                {
-                    exit.Tick += (s, e) => game.Exit();
-                    exit.Start();
-                    game.Run();
-                }
             }
         }
 

@@ -137,9 +137,9 @@ namespace Tests
                 }
                 // One shot a second (the turret's speed, 1000 ms): at 0, 1 and 2 s.
                 Assert.Equal(3, shots.Count);
-                // The shots hit Flyn: killed, then back at the spawn each time.
+                // A shot kills Flyn once in these frames; then he is back at the spawn.
                 int deaths = context.m_currentLevelDeathCount;
-                Assert.InRange(deaths, 1, 3);
+                Assert.Equal(1, deaths);
                 Assert.True(GameHarness.RunUntil(game, () => (flyn.GetCenterPosition() - flyn.m_RespawnPosition).Length() < 2, 120));
                 Assert.True(flyn.m_visible && flyn.po.m_canMove);
 

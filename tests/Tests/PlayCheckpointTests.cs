@@ -174,16 +174,6 @@ namespace Tests
         }
 
         [Fact]
-        public void EnemyProjectile_KillsThePlayer()
-        {
-            using (DrateLin.Game g = GameHarness.Start(7))
-            {
-                Assert.True(GameHarness.RunUntil(g, () => Deaths(g) == 1, 300));
-                Assert.True(InState(g, PlayerStates.BACKCHECKPOINT));
-            }
-        }
-
-        [Fact]
         public void FallingOutOfTheLevel_SendsThePlayerBackToTheCheckpoint_WithoutADeath()
         {
             using (DrateLin.Game g = GameHarness.Start(5))

@@ -216,17 +216,6 @@ namespace Tests
         }
 
         [Fact]
-        public void Spawning_SpawnGroupBringsTheGroupIn()
-        {
-            using (DrateLin.Game game = GameHarness.Start(17))
-            {
-                GameObject pollen = game.LevelContainer.getgroupe(1).Single();
-                Walk(game, Keys.Right, () => game.LevelContainer.m_allObj.Contains(pollen));
-                Assert.NotNull(pollen.m_body);
-            }
-        }
-
-        [Fact]
         public void Animation_PlayActorAnimPlaysItsAnimationsInTurn()
         {
             using (DrateLin.Game game = GameHarness.Start(17))

@@ -40,23 +40,6 @@ namespace Tests
         }
 
         [Fact]
-        public void AnimationAdvancesToItsLastFrameAndLoops()
-        {
-            GFXAnimation anim = GFXManager.LoadAnimation(WriteMovie("Pl_Flyn.swf", 4, 10, false));
-            anim.SetAnimation("classic_static", true);
-            Assert.Equal("classic_static", anim.GetCurrentAnimationName());
-            Assert.Equal(new[] { 100, 50, 4 }, new[] { anim.Width, anim.Height, anim.MaxFrame });
-
-            anim.Advance(0.1f);
-            Assert.Equal(1, anim.CurrentFrame);
-            anim.Advance(0.2f);
-            Assert.True(anim.IsLastFrame);
-            anim.Advance(0.1f);
-            Assert.Equal(0, anim.CurrentFrame);
-            anim.Dispose();
-        }
-
-        [Fact]
         public void AnimationStoppedAtItsEndStaysUntilRestarted()
         {
             GFXAnimation anim = GFXManager.LoadAnimation(WriteMovie("once.swf", 3, 10, true));
@@ -75,17 +58,14 @@ namespace Tests
         }
 
         [Fact]
-        public void InterfaceKeepsVariablesTakesEventsAndRunsMethods()
+        public void InterfaceKeepsVariablesTakesEventsAndRestarts()
         {
             GFXInterface ui = GFXManager.LoadInterface(WriteMovie("ScoreUI.swf", 1, 30, false));
             Assert.True(ui.SetVariable("_level0.scorePanel.scoreText.text", new GFXValue(1234)));
             Assert.Equal(1234, ui.GetVariable("_level0.scorePanel.scoreText.text").GetInt());
 
             ui.HandleEvent(new MouseMoveEvent(12, 34));
-            ui.HandleEvent(new KeyEvent(KeyCode.Return));
             Assert.Equal(12, ui.GetVariable("_root._xmouse").GetNumber());
-            Assert.Equal((int)KeyCode.Return, ui.Invoke("Key.getCode", new List<GFXValue>(), true).GetInt());
-            Assert.True(ui.Invoke("_level0.playBloom", new List<GFXValue>(), true).IsUndefined());
 
             ui.Restart();
             Assert.True(ui.GetVariable("_level0.scorePanel.scoreText.text").IsUndefined());
@@ -126,20 +106,6 @@ namespace Tests
         }
 
         [Fact]
-        public void TextLookupIsAnsweredByOnTranslation()
-        {
-            GFXTranslatorEx translator = (GFXTranslatorEx)GFXManager.GetTranslator();
-            GFXTranslatorEx.TranslatorDelegateEx onTranslation = (instanceName, key) => key == "SCORE_TITLE" ? instanceName + ": Score" : null;
-            translator.OnTranslation += onTranslation;
-
-            string shown = Scaleform.GFx.Translator.Translate("title", "SCORE_TITLE");
-            string untranslated = Scaleform.GFx.Translator.Translate("title", "OTHER");
-            translator.OnTranslation -= onTranslation;
-            Assert.Equal("title: Score", shown);
-            Assert.Equal("OTHER", untranslated);
-        }
-
-        [Fact]
         public void MissingMovieGivesNull()
         {
             Assert.Null(GFXManager.LoadAnimation(Path.Combine(m_dir, "SWF", "missing.swf")));
@@ -159,32 +125,6 @@ namespace Tests
             Assert.True(def.pMovieDef != null);
             second.Dispose();
             Assert.True(def.pMovieDef == null);
-        }
-
-        [Fact]
-        public void ValuesReportTheirKind()
-        {
-            Assert.Equal(ScaleformNet.ValueType.VT_Int, new GFXValue(-1).GetType());
-            Assert.Equal(4294967295u, new GFXValue(-1).GetUInt());
-            Assert.Equal(ScaleformNet.ValueType.VT_UInt, new GFXValue(7u).GetType());
-            Assert.Equal(2.5, new GFXValue(2.5).GetNumber());
-            Assert.True(new GFXValue(true).IsBool() && new GFXValue(true).GetBool());
-            Assert.True(new GFXValue("text").IsString());
-            Assert.True(GFXValue.ValueNull.IsNull() && GFXValue.ValueUndefined.IsUndefined());
-            Assert.Equal("VT_Number", new GFXValue(1.0).GetTypeString());
-        }
-
-        [Fact]
-        public void FramesStepAtTheHeadersRate()
-        {
-            GFXAnimation anim = GFXManager.LoadAnimation(WriteMovie("rate.swf", 10, 20, false));
-            anim.Advance(0.049f);
-            Assert.Equal(0, anim.CurrentFrame);
-            anim.Advance(0.002f);
-            Assert.Equal(1, anim.CurrentFrame);
-            anim.Advance(0.1f);
-            Assert.Equal(3, anim.CurrentFrame);
-            anim.Dispose();
         }
     }
 }

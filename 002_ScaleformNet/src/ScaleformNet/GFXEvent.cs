@@ -13,25 +13,30 @@ namespace ScaleformNet
         {
             byte* native = stackalloc byte[32];
             Event* ev = (Event*)native;
-            if (this is MouseMoveEvent move)
+            MouseMoveEvent move = this as MouseMoveEvent;
+            MouseDownEvent down = this as MouseDownEvent;
+            MouseClickEvent click = this as MouseClickEvent;
+            KeyEvent key = this as KeyEvent;
+            CharEvent character = this as CharEvent;
+            if (move != null)
             {
                 Module1.InitMouseEvent((MouseEvent*)native, Event.EventType.MouseMove, 0, move.x, move.y, 0, 0);
             }
-            else if (this is MouseDownEvent down)
+            else if (down != null)
             {
                 Module1.InitMouseEvent((MouseEvent*)native, Event.EventType.MouseDown, down.Button, down.x, down.y, 0, 0);
             }
-            else if (this is MouseClickEvent click)
+            else if (click != null)
             {
                 Module1.InitMouseEvent((MouseEvent*)native, Event.EventType.MouseDown, click.Button, click.x, click.y, 0, 0);
                 Module1.HandleMovieEvent(movie, ev);
                 Module1.InitMouseEvent((MouseEvent*)native, Event.EventType.MouseUp, click.Button, click.x, click.y, 0, 0);
             }
-            else if (this is KeyEvent key)
+            else if (key != null)
             {
                 Module1.InitKeyEvent((Scaleform.KeyEvent*)native, Event.EventType.KeyDown, (Key.Code)key.code, 0, 0, 0);
             }
-            else if (this is CharEvent character)
+            else if (character != null)
             {
                 Module1.InitCharEvent((Scaleform.CharEvent*)native, character.wCharCode, 0);
             }

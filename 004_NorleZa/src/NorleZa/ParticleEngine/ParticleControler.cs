@@ -70,7 +70,12 @@ namespace NorleZa.ParticleEngine
 
         public ParticleSystem.ParticleSystem getSystemById(int id, List<ParticleSystem.ParticleSystem> lsys)
         {
-            return lsys.Find(sys => sys.uniqueId == id);
+            foreach (ParticleSystem.ParticleSystem sys in lsys)
+            {
+                if (sys.uniqueId == id)
+                    return sys;
+            }
+            return null;
         }
 
         /// <summary>
