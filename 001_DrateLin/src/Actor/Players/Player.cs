@@ -150,6 +150,8 @@ namespace DrateLin.Actor.Players
             m_currentCheckpoint = null;
             m_vulnerable = true;
             m_freezeControl = -1;
+            // The level's end took the player's contacts away (EndLevelTrigger, toSpecificLevel); the new level gives them back.
+            cSolver.m_collidWith = COLLID_WITH.AUDIO_ZONE | COLLID_WITH.HAZARD | COLLID_WITH.HERO_ZONE | COLLID_WITH.OBJECT | COLLID_WITH.OBJECTIF | COLLID_WITH.PASSE;
         }
 
         public virtual void onPause(bool pause)
