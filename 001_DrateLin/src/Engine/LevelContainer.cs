@@ -636,7 +636,9 @@ namespace DrateLin.Engine
         public void Update(GameTime dt)
         {
             int ms = dt.ElapsedGameTime.Milliseconds;
-            GameContext.update(dt);
+            // The level's clock stops with the end trigger: the score screen shows the time that was saved.
+            if (GameContext.GameState != GameState.SCORE_LEVEL)
+                GameContext.update(dt);
             List<int> groups = m_remoteLoadGroup.ToList();
             m_remoteLoadGroup.Clear();
             foreach (int groupe in groups)
