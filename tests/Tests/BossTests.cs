@@ -17,9 +17,9 @@ using Keys = Microsoft.Xna.Framework.Input.Keys;
 namespace Tests
 {
     /// <summary>
-    /// The five bosses on their levels (9, 19, 29, 39, 49), played from the keyboard: each starts,
+    /// The five bosses on their levels (8, 18, 28, 38, 48), played from the keyboard: each starts,
     /// attacks, loses its lives the way its code says and, beaten, runs the script that ends the
-    /// level; then the rules of their lives and phases.
+    /// level and leads to the level after the fight (x9); then the rules of their lives and phases.
     /// </summary>
     public class BossTests
     {
@@ -113,7 +113,7 @@ namespace Tests
         [Fact]
         public void TricotonLosesItsLivesToSlotBoomerangsAndEndBossPart1EndsTheLevel()
         {
-            using (DrateLin.Game game = GameHarness.Start(9))
+            using (DrateLin.Game game = GameHarness.Start(8))
             {
                 var lc = game.LevelContainer;
                 var boss = (BossTricoton)lc.getObjectByName("boss");
@@ -159,7 +159,7 @@ namespace Tests
         [Fact]
         public void LyftLosesALifeForEachMissileLuredIntoAScreenThenGroup3EndsTheLevel()
         {
-            using (DrateLin.Game game = GameHarness.Start(19))
+            using (DrateLin.Game game = GameHarness.Start(18))
             {
                 var lc = game.LevelContainer;
                 var boss = (BossLyft)lc.getObjectByName("boss");
@@ -205,7 +205,7 @@ namespace Tests
         [Fact]
         public void TrilabLosesALifeForEachBallDashIntoItsHeartThenTheHeartEndsTheLevel()
         {
-            using (DrateLin.Game game = GameHarness.Start(29))
+            using (DrateLin.Game game = GameHarness.Start(28))
             {
                 var lc = game.LevelContainer;
                 var boss = (BossTrilab)lc.getObjectByName("boss");
@@ -241,7 +241,7 @@ namespace Tests
         [Fact]
         public void ElectriLosesAPhaseToEachDashAfterItsRunAndTheLastEndsTheLevel()
         {
-            using (DrateLin.Game game = GameHarness.Start(39))
+            using (DrateLin.Game game = GameHarness.Start(38))
             {
                 var lc = game.LevelContainer;
                 Func<int, BossElectri> phaseBoss = life => lc.getObjectsByName("popa").OfType<BossElectri>().FirstOrDefault(b => b.m_life == life);
@@ -274,7 +274,7 @@ namespace Tests
         [Fact]
         public void GarbageGoesThroughItsPhasesFromBossFinalActiveThenEndLevelEndsTheLevel()
         {
-            using (DrateLin.Game game = GameHarness.Start(49))
+            using (DrateLin.Game game = GameHarness.Start(48))
             {
                 var lc = game.LevelContainer;
                 var boss = (BossGarbage)lc.getObjectByName("boss");
@@ -298,7 +298,7 @@ namespace Tests
         [Fact]
         public void TricotonCounterAttacksOnlyWithWingsAndLosesLivesOnlyThen()
         {
-            using (DrateLin.Game game = GameHarness.Start(9))
+            using (DrateLin.Game game = GameHarness.Start(8))
             {
                 var boss = (BossTricoton)game.LevelContainer.getObjectByName("boss");
                 boss.onHit();
@@ -326,7 +326,7 @@ namespace Tests
         [Fact]
         public void LyftIgnoresHitsWhileStunnedOpensItsNextScreenAndStopsWhenThePlayerDies()
         {
-            using (DrateLin.Game game = GameHarness.Start(19))
+            using (DrateLin.Game game = GameHarness.Start(18))
             {
                 var lc = game.LevelContainer;
                 var boss = (BossLyft)lc.getObjectByName("boss");
@@ -352,7 +352,7 @@ namespace Tests
         [Fact]
         public void TrilabHeartHurtsAWalkingYwokAndPhaseOneOnlyStartsAtFullLife()
         {
-            using (DrateLin.Game game = GameHarness.Start(29))
+            using (DrateLin.Game game = GameHarness.Start(28))
             {
                 var lc = game.LevelContainer;
                 var boss = (BossTrilab)lc.getObjectByName("boss");
@@ -377,7 +377,7 @@ namespace Tests
         [Fact]
         public void ElectriLifeComesFromItsGroupAndItsContactHurtsUnlessDashing()
         {
-            using (DrateLin.Game game = GameHarness.Start(39))
+            using (DrateLin.Game game = GameHarness.Start(38))
             {
                 var lc = game.LevelContainer;
                 Console(game, "player 4");
@@ -408,7 +408,7 @@ namespace Tests
         [Fact]
         public void GarbageIgnoresTriggersOfOtherPhasesAndADeathStopsItsPhase()
         {
-            using (DrateLin.Game game = GameHarness.Start(49))
+            using (DrateLin.Game game = GameHarness.Start(48))
             {
                 var lc = game.LevelContainer;
                 var boss = (BossGarbage)lc.getObjectByName("boss");

@@ -11,10 +11,11 @@ using Keys = Microsoft.Xna.Framework.Input.Keys;
 namespace Tests
 {
     /// <summary>
-    /// Challenge mode on level 8 (Content/Levels/level8.xml, made by /work/notes/gen-challenge): spawn at (0, 0) under
+    /// Challenge mode on level 4 (Content/Levels/level4.xml): spawn at (0, 0) under
     /// the challenge world tag; checkpoint at x -600 whose script is ChallengeFail; from x 200 the race zone
-    /// (StartChallenge + SetChallengeSpeed 100); at x 800 SetChallengePause 1500; the caged Korly at x 2000; at x 2300
-    /// ChallengeEnded fall; the wall EndShape at x 2600 and behind it the exit (group 10). The rival "dyer" is group 1000.
+    /// (StartChallenge + SetChallengeSpeed 100, once) and at x 200 SetChallengeSpeed 100 again on each way in; at x 800
+    /// SetChallengePause 1500; the caged Korly at x 2000; at x 2300
+    /// ChallengeEnded fall; the wall EndShape at x 2600 and behind it the exit to level 5 (group 10). The rival "dyer" is group 1000.
     /// </summary>
     public class ChallengeTests
     {
@@ -102,7 +103,7 @@ namespace Tests
         [Fact]
         public void NoobMode_IsOfferedWhenTheLevelStarts_AndTaken()
         {
-            using (DrateLin.Game game = GameHarness.Start(8))
+            using (DrateLin.Game game = GameHarness.Start(4))
             {
                 DrateLin.Engine.LevelContainer lc = game.LevelContainer;
                 Assert.True(game.GameContext.challengePause);
@@ -177,14 +178,14 @@ namespace Tests
                 Assert.True(lc.challengeNoobMode);
 
                 // Within the reference time (60 s, the spawn tag's): 10000, without the bonus for no death.
-                game.GameSaveData.SaveLevelData(8, 1, lc);
+                game.GameSaveData.SaveLevelData(4, 1, lc);
                 Assert.Equal(10000, game.GameContext.CurrentLevelContext.m_currentTotalScore);
             }
         }
 
         private static DrateLin.Game Answered(string command, string dontAskAgain = "false")
         {
-            DrateLin.Game game = GameHarness.Start(8);
+            DrateLin.Game game = GameHarness.Start(4);
             Answer(game, command, dontAskAgain);
             return game;
         }
