@@ -75,13 +75,13 @@ namespace Tests
             {
                 Walk(game, Keys.Right, () => game.GameState == GameState.SCORE_LEVEL);
                 Assert.Equal(PlayerStates.LOCK, game.LevelContainer.m_Player.po.m_State);
-                Assert.Contains(12, game.GameSaveData.m_unlockedLevel);
+                Assert.Contains(13, game.GameSaveData.m_unlockedLevel);
                 Hashtable saved;
                 using (FileStream f = File.OpenRead(Path.Combine(m_slot, "saveFile.dat")))
                     saved = (Hashtable)new BinaryFormatter().Deserialize(f);
-                Assert.Contains(12, (System.Collections.Generic.List<int>)saved["level"]);
+                Assert.Contains(13, (System.Collections.Generic.List<int>)saved["level"]);
                 Assert.StartsWith(game.GameContext.CurrentLevelContext.m_currentTotalScore + ";", (string)saved["levelData11"]);
-                // Level 12 done leads to world 2, whose first level is 10.
+                // Level 13 next is in world 2, whose first level is 10.
                 Assert.Equal(10, game.getConfig().StartLevel);
                 Assert.Equal(10, XmlSerializable.LoadFromFile<DrateLin.GameConfig>(Path.Combine(m_slot, "Config.xml")).StartLevel);
             }
