@@ -13,9 +13,9 @@ namespace ToMapEditor.Selectable.Physicobject
         ROTOR,
         PRISMATIC,
         // Names the game (001_DrateLin) uses.
-        Circular,
-        Liniar,
-        REVOLUTE,
-        RopeLike
+        Circular = ROTOR,
+        Liniar = PRISMATIC,
+        REVOLUTE = ROTOR,
+        RopeLike = ANCHOR
     }
 }
