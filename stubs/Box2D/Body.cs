@@ -1,6 +1,6 @@
 // Stand-in for the Box2D physics engine (Box2D.net dialect), written for this project from the game's
 // calls; it is not the real library. A body holds its transform, velocity, force and mass; the world
-// moves it (see World.Step). No rotation dynamics.
+// moves it (see World.Step). No rotation dynamics: a body turns only as a joint turns it.
 
 using System;
 using Microsoft.Xna.Framework;
@@ -53,9 +53,9 @@ namespace Box2D.net
         private float m_angle;
         private Vector2 m_localCenter;
         private float m_I;
-        private float m_angularDamping;
+        internal float m_angularDamping;
         private bool m_allowSleep = true;
-        private bool m_fixedRotation;
+        internal bool m_fixedRotation;
 
         internal Body(World world, BodyDef def)
         {
@@ -99,6 +99,8 @@ namespace Box2D.net
         public Vector2 GetWorldPoint(Vector2 localPoint) { return m_position + Rotate(localPoint, m_angle); }
 
         public Vector2 GetWorldCenter() { return GetWorldPoint(m_localCenter); }
+
+        internal Vector2 GetLocalPoint(Vector2 worldPoint) { return Rotate(worldPoint - m_position, -m_angle); }
 
         public Vector2 GetLinearVelocity() { return _linearVelocity; }
 

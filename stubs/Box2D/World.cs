@@ -1,7 +1,8 @@
 // Stand-in for the Box2D physics engine (Box2D.net dialect), written for this project from the game's
-// calls; it is not the real library. Step moves the bodies, then finds the touching fixtures by their
-// world boxes and reports them to the contact listener; an enabled, solid contact pushes a dynamic
-// body out of a static or kinematic one along the shallower axis.
+// calls; it is not the real library. Step moves the bodies, finds the touching fixtures by their world
+// boxes and reports them to the contact listener, and holds the bodies on their joints; an enabled,
+// solid contact pushes its bodies apart along the shallower axis, each by its share of the inverse
+// masses (so a static or kinematic body stays put).
 
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
@@ -46,13 +47,18 @@ namespace Box2D.net
         public Joint CreateJoint(JointDef def)
         {
             Joint joint = def is RevoluteJointDef ? new RevoluteJoint((RevoluteJointDef)def)
-                : def is PrismaticJointDef ? (Joint)new PrismaticJoint((PrismaticJointDef)def) : new Joint(def);
+                : def is PrismaticJointDef ? (Joint)new PrismaticJoint((PrismaticJointDef)def) : new DistanceJoint((DistanceJointDef)def);
             m_joints.Add(joint);
             return joint;
         }
 
         public void DestroyJoint(Joint joint) { m_joints.Remove(joint); }
 
+        /// <summary>
+        /// Forces, gravity and damping change the velocities of dynamic bodies, the joints keep
+        /// what they allow of them, the bodies move and turn, the contacts push them apart, and
+        /// the joints take them back onto themselves (a joint's limit holds against a contact).
+        /// </summary>
         public void Step(float dt, int velocityIterations, int positionIterations)
         {
             foreach (Body body in m_bodies)
@@ -62,14 +68,33 @@ namespace Box2D.net
                     float invMass = body._mass > 0.0f ? 1.0f / body._mass : 0.0f;
                     body._linearVelocity += dt * (m_gravity + invMass * body._force);
                     body._linearVelocity *= MathHelper.Clamp(1.0f - dt * body._linearDamping, 0.0f, 1.0f);
-                }
-                if (body.m_active && body._type != BodyType.Static)
-                {
-                    body.m_position += dt * body._linearVelocity;
+                    body._angularVelocity *= MathHelper.Clamp(1.0f - dt * body.m_angularDamping, 0.0f, 1.0f);
                 }
                 body._force = Vector2.Zero;
             }
+            foreach (Joint joint in m_joints)
+            {
+                if (joint._bodyA.m_active && joint._bodyB.m_active)
+                {
+                    joint.SolveVelocity(dt);
+                }
+            }
+            foreach (Body body in m_bodies)
+            {
+                if (body.m_active && body._type != BodyType.Static)
+                {
+                    body.m_position += dt * body._linearVelocity;
+                    body.Rotation += dt * body._angularVelocity;
+                }
+            }
             UpdateContacts();
+            foreach (Joint joint in m_joints)
+            {
+                if (joint._bodyA.m_active && joint._bodyB.m_active)
+                {
+                    joint.SolvePosition();
+                }
+            }
         }
 
         internal void EndContactsOf(Body body)
@@ -215,37 +240,38 @@ namespace Box2D.net
                 return;
             }
             PushOut(contact._fixtureA, contact._fixtureB);
-            PushOut(contact._fixtureB, contact._fixtureA);
             ContactImpulse impulse = new ContactImpulse();
             ContactListener?.PostSolve(contact, ref impulse);
         }
 
         /// <summary>
-        /// Moves a dynamic fixture's body out of a static or kinematic one along the axis of
-        /// shallower overlap, and stops its velocity on that axis if it moves inwards.
+        /// Moves the fixtures' bodies apart along the axis of shallower overlap, each by its share of
+        /// the inverse masses (none for a static or kinematic body), and stops their velocity
+        /// towards each other on that axis the same way.
         /// </summary>
-        private static void PushOut(Fixture mover, Fixture other)
+        private static void PushOut(Fixture a, Fixture b)
         {
-            Body body = mover._body;
-            if (body._type != BodyType.Dynamic || other._body._type == BodyType.Dynamic)
-            {
-                return;
-            }
-            AABB a;
-            AABB b;
+            Body bodyA = a._body;
+            Body bodyB = b._body;
+            float invA = Joint.InverseMass(bodyA);
+            float invB = Joint.InverseMass(bodyB);
+            AABB boxA;
+            AABB boxB;
             float depth;
-            mover.GetAABB(out a);
-            other.GetAABB(out b);
-            Vector2 normal = Contact.Separation(a, b, out depth);
+            a.GetAABB(out boxA);
+            b.GetAABB(out boxB);
+            Vector2 normal = Contact.Separation(boxA, boxB, out depth);
             if (depth <= 0.0f)
             {
                 return;
             }
-            body.m_position -= depth * normal;
-            float inwards = body._linearVelocity.X * normal.X + body._linearVelocity.Y * normal.Y;
+            bodyA.m_position -= depth * invA / (invA + invB) * normal;
+            bodyB.m_position += depth * invB / (invA + invB) * normal;
+            float inwards = Vector2.Dot(bodyA._linearVelocity - bodyB._linearVelocity, normal);
             if (inwards > 0.0f)
             {
-                body._linearVelocity -= inwards * normal;
+                bodyA._linearVelocity -= inwards * invA / (invA + invB) * normal;
+                bodyB._linearVelocity += inwards * invB / (invA + invB) * normal;
             }
         }
     }

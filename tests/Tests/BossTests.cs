@@ -127,20 +127,13 @@ namespace Tests
                     if (!GameHarness.RunUntil(game, () => boss.m_ActiveBoomerangList.Any(c => c.m_body != null && c.GetCenterPosition().Y > 0 && Math.Abs(c.speed.Y) < 0.01f), 60 * 45))
                         continue;
                     cubeBoomerang cube = boss.m_ActiveBoomerangList[0];
-                    // The stand-in's joints hold nothing: the slot is kept beside its cube as its joint would.
-                    Vector2 hold = cube.GetCenterPosition() - new Vector2(70, 0);
-                    Action keep = () =>
-                    {
-                        if (!cube.m_slot.isFull && cube.m_slot.m_body != null)
-                            cube.m_slot.setCenterPosition(hold);
-                    };
-                    Go(game, hold.X - 20, null, 600, keep);
+                    Go(game, cube.GetCenterPosition().X - 90, null, 600);
                     if (game.GameContext.vision != Vision_Layer.NIGHT)
                         GameHarness.Hold(game, Keys.Tab, 2);
                     int life = boss.m_life;
                     // Flyn sings (X) the wing into the slot; full, it lifts the boomerang into the boss.
                     GameHarness.Press(game, Keys.X);
-                    GameHarness.RunUntil(game, () => { keep(); return boss.m_life < life || cube.m_body == null; }, 400);
+                    GameHarness.RunUntil(game, () => boss.m_life < life || cube.m_body == null, 400);
                     GameHarness.Release(game, Keys.X);
                     if (boss.m_life < life)
                         lives.Add(boss.m_life);
