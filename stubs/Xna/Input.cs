@@ -181,36 +181,70 @@ namespace Microsoft.Xna.Framework.Input
 
     public struct GamePadThumbSticks
     {
-        public Vector2 Left { get { return Vector2.Zero; } }
+        private Vector2 m_left;
+
+        public GamePadThumbSticks(Vector2 leftThumbstick, Vector2 rightThumbstick)
+        {
+            m_left = leftThumbstick;
+        }
+
+        public Vector2 Left { get { return m_left; } }
     }
 
-    /// <summary>No pad is ever connected.</summary>
+    /// <summary>A pad's buttons and sticks; the default state is that of no pad.</summary>
     public struct GamePadState
     {
-        public bool IsConnected { get { return false; } }
-        public GamePadThumbSticks ThumbSticks { get { return new GamePadThumbSticks(); } }
+        private bool m_connected;
+        private GamePadThumbSticks m_thumbSticks;
+        private Buttons m_buttons;
+
+        /// <summary>A connected pad holding these buttons (a trigger is held when its button is given).</summary>
+        public GamePadState(Vector2 leftThumbStick, Vector2 rightThumbStick, float leftTrigger, float rightTrigger, params Buttons[] buttons)
+        {
+            m_connected = true;
+            m_thumbSticks = new GamePadThumbSticks(leftThumbStick, rightThumbStick);
+            m_buttons = 0;
+            foreach (Buttons button in buttons)
+            {
+                m_buttons |= button;
+            }
+        }
+
+        public bool IsConnected { get { return m_connected; } }
+        public GamePadThumbSticks ThumbSticks { get { return m_thumbSticks; } }
 
         public bool IsButtonDown(Buttons button)
         {
-            return false;
+            return (m_buttons & button) == button;
         }
 
         public bool IsButtonUp(Buttons button)
         {
-            return true;
+            return !IsButtonDown(button);
         }
     }
 
+    /// <summary>
+    /// The machine has no pad: none is connected unless a test's own call attaches one (Attach).
+    /// </summary>
     public static class GamePad
     {
+        private static GamePadState s_playerOne;
+
         public static GamePadState GetState(PlayerIndex playerIndex)
         {
-            return new GamePadState();
+            return playerIndex == PlayerIndex.One ? s_playerOne : new GamePadState();
+        }
+
+        /// <summary>Not in XNA: player one's pad reports this state from now on (a default state: no pad).</summary>
+        public static void Attach(GamePadState state)
+        {
+            s_playerOne = state;
         }
 
         public static bool SetVibration(PlayerIndex playerIndex, float leftMotor, float rightMotor)
         {
-            return false;
+            return GetState(playerIndex).IsConnected;
         }
     }
 }

@@ -14,6 +14,14 @@ namespace DrateLin.Controller
     {
         private const float VerticalThresold = 0.7f;
         private const float HorizontalThresold = 0.8f;
+        /// <summary>
+        /// Input's dead zone: a stick below this length counts as centred.
+        /// </summary>
+        private const float TRESHOLD = 0.3f;
+        /// <summary>
+        /// The middle of DirectInput's default axis range, 0 to 65535.
+        /// </summary>
+        private const float AxisCentre = 32767.5f;
 
         /// <summary>
         /// The buttons getButtonsPressed reports, in Input's order.
@@ -29,11 +37,16 @@ namespace DrateLin.Controller
         public DirectInputPad(Joystick joystick)
         {
             m_joystick = joystick;
+            if (m_joystick != null)
+            {
+                m_joystick.Acquire();
+            }
         }
 
         /// <summary>
-        /// Shifts this frame's state into the last one; the device's state (none without a
-        /// joystick, and the stand-in offers no state to read) becomes the current one.
+        /// Shifts this frame's state into the last one and reads the joystick's: its first buttons
+        /// are the ones getButtonsPressed reports, in that order, and its X/Y axes (Y downwards)
+        /// give the left stick from -1 to 1 (Y upwards, centred within the dead zone).
         /// </summary>
         public void update()
         {
@@ -41,6 +54,25 @@ namespace DrateLin.Controller
             m_lastLeftStick = m_leftStick;
             m_down = new List<Buttons>();
             m_leftStick = Vector2.Zero;
+            if (m_joystick == null)
+            {
+                return;
+            }
+            m_joystick.Poll();
+            JoystickState state = m_joystick.GetCurrentState();
+            bool[] buttons = state.GetButtons();
+            for (int i = 0; i < s_reported.Length && i < buttons.Length; i++)
+            {
+                if (buttons[i])
+                {
+                    m_down.Add(s_reported[i]);
+                }
+            }
+            Vector2 stick = new Vector2(state.X - AxisCentre, AxisCentre - state.Y) / AxisCentre;
+            if (stick.Length() > TRESHOLD)
+            {
+                m_leftStick = stick;
+            }
         }
 
         public bool IsButtonDown(Buttons b)
