@@ -13,6 +13,7 @@ namespace SteamNet
         public ulong userID = 1;
         private List<int> m_achievements = new List<int>();
         private Dictionary<int, int> m_scores = new Dictionary<int, int>();
+        private Dictionary<string, float> m_stats = new Dictionary<string, float>();
 
         public static bool CanStart() { return false; }
 
@@ -35,6 +36,23 @@ namespace SteamNet
         public bool IsAchievementUnlocked(int id) { return m_achievements.Contains(id); }
 
         public void UpdateScore(int levelID, int score) { m_scores[levelID] = score; }
+
+        /// <summary>
+        /// Adds value to the stat (a count or a time the game adds up).
+        /// </summary>
+        public void AddStat(string name, float value)
+        {
+            float current;
+            m_stats.TryGetValue(name, out current);
+            m_stats[name] = current + value;
+        }
+
+        public float GetStat(string name)
+        {
+            float value;
+            m_stats.TryGetValue(name, out value);
+            return value;
+        }
 
         public void RequestLeaderboard(int levelID)
         {

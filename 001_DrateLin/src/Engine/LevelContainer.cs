@@ -543,7 +543,7 @@ namespace DrateLin.Engine
 
         public void modifieSteamStats(string name, float value)
         {
-            // The store's client takes no stats, so nothing keeps them.
+            Game.m_SteamWrapper.AddStat(name, value);
         }
 
         /// <summary>
