@@ -98,10 +98,6 @@ namespace SlimDX.DirectInput
 
         public void Poll() { }
 
-        /// <summary>The state last attached; centred with nothing held once detached.</summary>
-        public JoystickState GetCurrentState()
-        {
-            return DirectInput.s_attached ?? new JoystickState(32767, 32767, new bool[Capabilities.ButtonCount]);
-        }
+        public JoystickState GetCurrentState() { return DirectInput.s_attached; }
     }
 }

@@ -244,7 +244,7 @@ namespace Microsoft.Xna.Framework.Input
 
         public static bool SetVibration(PlayerIndex playerIndex, float leftMotor, float rightMotor)
         {
-            return GetState(playerIndex).IsConnected;
+            return false;
         }
     }
 }
