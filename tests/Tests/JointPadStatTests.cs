@@ -69,6 +69,17 @@ namespace Tests
             }
         }
 
+        /// <summary>Runs frames while the boomerang lasts, its slot at the offset from it (up to float rounding).</summary>
+        private static void RunWithTheSlotAt(DrateLin.Game game, cubeBoomerang cube, Vector2 offset, int frames)
+        {
+            for (int frame = 0; frame < frames && cube.m_body != null; frame++)
+            {
+                Assert.Equal(offset.X, cube.m_slot.m_body.Position.X - cube.m_body.Position.X, 5);
+                Assert.Equal(offset.Y, cube.m_slot.m_body.Position.Y - cube.m_body.Position.Y, 5);
+                game.RunOneFrame();
+            }
+        }
+
         [Fact]
         public void TricotonsSlotStaysOnItsBoomerangAndAWingSungIntoItCostsTheBossALife()
         {
@@ -86,16 +97,11 @@ namespace Tests
                     GameHarness.Hold(game, Keys.Tab, 2);
                 }
                 // It lands by Flyn, who sings (X) the wing into the slot; full, the slot lifts it into the boss.
-                GameHarness.Frames(game, 60);
+                RunWithTheSlotAt(game, cube, offset, 60);
                 Assert.Equal(new Vector2(101, 55), cube.GetCenterPosition());
                 GameHarness.Press(game, Keys.X);
-                for (int frame = 0; frame < 300 && cube.m_body != null; frame++)
-                {
-                    // The same up to float rounding.
-                    Assert.Equal(offset.X, cube.m_slot.m_body.Position.X - cube.m_body.Position.X, 5);
-                    Assert.Equal(offset.Y, cube.m_slot.m_body.Position.Y - cube.m_body.Position.Y, 5);
-                    game.RunOneFrame();
-                }
+                RunWithTheSlotAt(game, cube, offset, 300);
+                Assert.Null(cube.m_body);
                 GameHarness.Release(game, Keys.X);
                 Assert.True(cube.m_slot.isFull);
                 Assert.Equal(0, game.GameContext.CurrentLevelContext.m_currentLevelWings);
