@@ -117,7 +117,7 @@ namespace Microsoft.Xna.Framework.Input
         internal static void AttachKeyboard(Control control)
         {
             s_keys.Clear();
-            control.PreviewKeyDown += (s, e) => e.IsInputKey = true;
+            control.PreviewKeyDown += OnPreviewKeyDown;
             control.KeyDown += (s, e) => { Keys k = ToXna(e.KeyCode); if (!s_keys.Contains(k)) s_keys.Add(k); };
             control.KeyUp += (s, e) => s_keys.Remove(ToXna(e.KeyCode));
             Form form = control as Form;
@@ -129,6 +129,15 @@ namespace Microsoft.Xna.Framework.Input
             {
                 control.LostFocus += (s, e) => s_keys.Clear();
             }
+        }
+
+        /// <summary>
+        /// Keys pressed without Ctrl or Alt (arrows and Tab included) are read as plain keys; Ctrl and
+        /// Alt combinations go on to the window's menu shortcuts.
+        /// </summary>
+        private static void OnPreviewKeyDown(object sender, PreviewKeyDownEventArgs e)
+        {
+            e.IsInputKey = !e.Control && !e.Alt;
         }
 
         internal static void AttachMouse(Control control)

@@ -1,9 +1,11 @@
 // Stand-in for XNA 3.1 (math and value types of Microsoft.Xna.Framework), written for this project.
 using System;
+using System.ComponentModel;
 using System.Globalization;
 
 namespace Microsoft.Xna.Framework
 {
+    [TypeConverter(typeof(Design.Vector2Converter))]
     public struct Vector2
     {
         public float X;
@@ -251,6 +253,7 @@ namespace Microsoft.Xna.Framework
         }
     }
 
+    [TypeConverter(typeof(Design.RectangleConverter))]
     public struct Rectangle
     {
         public int X;
