@@ -490,10 +490,9 @@ namespace ToMapEditor.Selectable
         #endregion
 
         /// <summary>
-        /// Not an override. Calls through a Selectable reference, including base.findSelect, still
-        /// use the unshifted primitive. This version moves Y from the top edge to the bottom edge.
+        /// The box as drawn: Y moved from the top edge to the bottom edge. base.findSelect tests it.
         /// </summary>
-        public Rectangle GetBox()
+        public override Rectangle GetBox()
         {
             Rectangle r = this.primitive;
             r.Y = this.primitive.Y - this.primitive.Height;
@@ -550,6 +549,8 @@ namespace ToMapEditor.Selectable
         public override void findSelect(Rectangle collid, ref bool found, bool ctrlPressed, bool EPressed)
         {
             base.findSelect(collid, ref found, ctrlPressed, EPressed);
+            if (found)
+                return;
 
             if (collid.Intersects(this.getAABBBox()) && !found)
             {
