@@ -76,10 +76,9 @@ namespace ToMapEditor.Selectable
             m_ButtonType = BUTTON_TYPE.CLASSIC;
         }
         /// <summary>
-        /// Only the size comes from the sprite; both textures are otherwise ignored and the base
-        /// default constructor is used.
+        /// The size comes from the sprite.
         /// </summary>
-        public EditorButton(Texture2D sprite, Texture2D prim):base()
+        public EditorButton(Texture2D sprite, Texture2D prim):base(sprite, prim)
         {
             this.primitive = new Rectangle(0, 0, sprite.Width, sprite.Height);
             m_NextButtonMap = new List<NextButton>();

@@ -42,9 +42,10 @@ namespace ToMapEditor.Selectable.Physicobject
         }
 
         /// <summary>
-        /// The prim texture is unused; only the sprite size sets the bounds.
+        /// The sprite size sets the bounds.
         /// </summary>
         public Breakable(Texture2D texture, Texture2D prim)
+            : base(texture, prim)
         {
             this.primitive = new Rectangle(0, 0, texture.Width, texture.Height);
             this.filename = "";
