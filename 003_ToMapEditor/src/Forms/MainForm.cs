@@ -45,50 +45,35 @@ namespace ToMapEditor.Forms
             status.Items.Add(m_status);
             MenuStrip menu = new MenuStrip();
 
+            EventHandler fileClick = new EventHandler(this.file_Click);
             ToolStripMenuItem file = Menu(menu, "File");
-            Item(file, "New", NewLevel, Keys.Control | Keys.N);
-            Item(file, "Open...", () => WithFile(new OpenFileDialog(), OpenLevel), Keys.Control | Keys.O);
-            Item(file, "Save...", () => WithFile(new SaveFileDialog { FileName = m_fileName }, SaveLevel), Keys.Control | Keys.S);
-            Item(file, "Import...", () => WithFile(new OpenFileDialog(), path => ImportLevel(path, -Here)));
+            Item(file, "New", fileClick, Keys.Control | Keys.N);
+            Item(file, "Open...", fileClick, Keys.Control | Keys.O);
+            Item(file, "Save...", fileClick, Keys.Control | Keys.S);
+            Item(file, "Import...", fileClick);
 
             ToolStripMenuItem add = Menu(menu, "Add");
-            Item(add, "Platform", () => Put(L.Rectangles, new Plateforme(X, Y, 200, 20)));
-            Item(add, "Rope", () => Put(L.Rectangles, new Rope(X, Y, 200, 5)));
-            Item(add, "Trigger", () => Put(L.Triggers, new TriggerGeneric(new Rectangle(X, Y, 100, 100))));
-            Item(add, "Polygon shape", () => Put(L.Shape, Placed(new ToMapShape(true))));
-            Item(add, "Trigger shape", () => Put(L.TriggerShape, Placed(new TriggerShape(true))));
-            Item(add, "Body shape", () => Put(L.BodyShape, Placed(new BodyShape(true))));
-            Item(add, "Wind current", () => Put(L.Drafts, new draftsEditor(true)));
-            Item(add, "World tag", () => Put(L.worldtags, Boxed(new WorldTag())));
-            Item(add, "Sound emitter", () => Put(L.emitters, Boxed(new EditorEmiter())));
-            Item(add, "Particle", () => Put(L.particules, new EditorParticule(Sprite("particule"), Here)));
-            Item(add, "Background", () => Put(L.Backgrounds, Textured(new Background(Sprite("object"), Layer.BACKGROUND, Here))));
-            Item(add, "Front background", () => Put(L.FrontBackgounds, Textured(new Background(Sprite("object"), Layer.FRONT, Here))));
-            Item(add, "First front", () => Put(L.FirstFronts, Textured(new Background(Sprite("object"), Layer.FIRSTFRONT, Here))));
-            Item(add, "Checkpoint", () => Put(L.checkpoints, Textured(new checkpointEditor(Sprite("object"), Prim))));
-            Item(add, "Collectible", () => Put(L.collectibles, Textured(new CollectibleEditor(Sprite("object"), Prim))));
-            Item(add, "Enemy", () => Put(L.enemies, Textured(new enemy(Sprite("object"), Prim))));
-            Item(add, "Pnj", () => Put(L.Pnjs, Textured(new pnj(Sprite("object"), Prim))));
-            Item(add, "Pet", () => Put(L.pets, Textured(new petEditor(Sprite("object"), Prim))));
-            Item(add, "Cache", () => Put(L.caches, Textured(new cacheObject(Sprite("object"), Prim))));
-            Item(add, "Breakable", () => Put(L.breakables, Textured(new Breakable(Sprite("object"), Prim))));
-            Item(add, "Button", () => Put(L.Buttons, Textured(new EditorButton(Sprite("object"), Prim))));
-            Item(add, "Box2D object", () => Put(L.B2Object, Textured(new Box2dObject(Sprite("object"), Prim))));
-            Item(add, "Joint", () => Put(L.B2Joins, Textured(new B2EditorJoin(Sprite("object"), Prim))));
-            Item(add, "Bubble slot", () => Put(L.B2Slots, Textured(new B2BulleSlot(Sprite("object"), Prim))));
+            string[] kinds = { "Platform", "Rope", "Trigger", "Polygon shape", "Trigger shape", "Body shape", "Wind current",
+                "World tag", "Sound emitter", "Particle", "Background", "Front background", "First front", "Checkpoint",
+                "Collectible", "Enemy", "Pnj", "Pet", "Cache", "Breakable", "Button", "Box2D object", "Joint", "Bubble slot" };
+            foreach (string kind in kinds)
+                Item(add, kind, new EventHandler(this.add_Click));
 
+            EventHandler editClick = new EventHandler(this.edit_Click);
             ToolStripMenuItem edit = Menu(menu, "Edit");
-            Item(edit, "Delete", EditorUpdater.Instance.DeleteSelection);
-            Item(edit, "Duplicate", DuplicateSelection, Keys.Control | Keys.D);
-            Item(edit, "Flip", () => FlipSelection(false));
-            Item(edit, "Vertical flip", () => FlipSelection(true));
+            Item(edit, "Delete", editClick);
+            Item(edit, "Duplicate", editClick, Keys.Control | Keys.D);
+            Item(edit, "Flip", editClick);
+            Item(edit, "Vertical flip", editClick);
+            Item(edit, "Add node", editClick);
+            EventHandler shapeClick = new EventHandler(this.shape_Click);
             ToolStripMenuItem shape = Menu(menu, "Shape");
-            Item(shape, "Check winding", CheckWinding);
-            Item(shape, "Solve winding", () => ForShapes(s => s.solve()));
-            Item(shape, "Tessellate", () => ForShapes(s => s.Tesselate()));
-            Item(shape, "Split", SplitSelection);
-            Item(shape, "Merge", MergeSelection);
-            Item(shape, "Box trigger", () => ForShapes(s => { if (s is TriggerShape) L.Triggers.Add(((TriggerShape)s).CreateBoxTrigger()); }));
+            Item(shape, "Check winding", shapeClick);
+            Item(shape, "Solve winding", shapeClick);
+            Item(shape, "Tessellate", shapeClick);
+            Item(shape, "Split", shapeClick);
+            Item(shape, "Merge", shapeClick);
+            Item(shape, "Box trigger", shapeClick);
 
             Controls.Add(m_gdc);
             Controls.Add(m_grid);
@@ -100,7 +85,7 @@ namespace ToMapEditor.Forms
             EditorRenderManager.Instance.m_tqr = new TexQuadRenderer(m_gdc.GraphicsDevice);
             NewLevel();
             m_timer.Interval = 16;
-            m_timer.Tick += (s, e) => Frame();
+            m_timer.Tick += new EventHandler(this.timer_Tick);
         }
 
         private static ListSaveData L
@@ -139,6 +124,11 @@ namespace ToMapEditor.Forms
         private static string SpritePath(string name)
         {
             return PathManager.GetContentPath("Textures\\" + name + ".png");
+        }
+
+        private void timer_Tick(object sender, EventArgs e)
+        {
+            Frame();
         }
 
         protected override void OnLoad(EventArgs e)
@@ -226,13 +216,45 @@ namespace ToMapEditor.Forms
             m_status.Text = (path ?? "New level") + ": " + lsd.getElementsAsSelectables().Count + " objects";
         }
 
-        private void WithFile(FileDialog dialog, Action<string> action)
+        /// <summary>
+        /// The file the user picks, or null.
+        /// </summary>
+        private string AskFile(FileDialog dialog)
         {
             using (dialog)
             {
                 dialog.Filter = "Level (*.xml)|*.xml|All files (*.*)|*.*";
                 if (dialog.ShowDialog(this) == DialogResult.OK)
-                    action(dialog.FileName);
+                    return dialog.FileName;
+                return null;
+            }
+        }
+
+        private void file_Click(object sender, EventArgs e)
+        {
+            string path;
+            switch (((ToolStripItem)sender).Text)
+            {
+                case "New":
+                    NewLevel();
+                    break;
+                case "Open...":
+                    path = AskFile(new OpenFileDialog());
+                    if (path != null)
+                        OpenLevel(path);
+                    break;
+                case "Save...":
+                    SaveFileDialog save = new SaveFileDialog();
+                    save.FileName = m_fileName;
+                    path = AskFile(save);
+                    if (path != null)
+                        SaveLevel(path);
+                    break;
+                case "Import...":
+                    path = AskFile(new OpenFileDialog());
+                    if (path != null)
+                        ImportLevel(path, -Here);
+                    break;
             }
         }
 
@@ -240,15 +262,43 @@ namespace ToMapEditor.Forms
 
         #region objects
 
+        private void add_Click(object sender, EventArgs e)
+        {
+            switch (((ToolStripItem)sender).Text)
+            {
+                case "Platform": Put(L.Rectangles, new Plateforme(X, Y, 200, 20)); break;
+                case "Rope": Put(L.Rectangles, new Rope(X, Y, 200, 5)); break;
+                case "Trigger": Put(L.Triggers, new TriggerGeneric(new Rectangle(X, Y, 100, 100))); break;
+                case "Polygon shape": Put(L.Shape, Placed(new ToMapShape(true))); break;
+                case "Trigger shape": Put(L.TriggerShape, Placed(new TriggerShape(true))); break;
+                case "Body shape": Put(L.BodyShape, Placed(new BodyShape(true))); break;
+                case "Wind current": Put(L.Drafts, new draftsEditor(true)); break;
+                case "World tag": Put(L.worldtags, Boxed(new WorldTag())); break;
+                case "Sound emitter": Put(L.emitters, Boxed(new EditorEmiter())); break;
+                case "Particle": Put(L.particules, new EditorParticule(Sprite("particule"), Here)); break;
+                case "Background": Put(L.Backgrounds, Textured(new Background(Sprite("object"), Layer.BACKGROUND, Here))); break;
+                case "Front background": Put(L.FrontBackgounds, Textured(new Background(Sprite("object"), Layer.FRONT, Here))); break;
+                case "First front": Put(L.FirstFronts, Textured(new Background(Sprite("object"), Layer.FIRSTFRONT, Here))); break;
+                case "Checkpoint": Put(L.checkpoints, Textured(new checkpointEditor(Sprite("object"), Prim))); break;
+                case "Collectible": Put(L.collectibles, Textured(new CollectibleEditor(Sprite("object"), Prim))); break;
+                case "Enemy": Put(L.enemies, Textured(new enemy(Sprite("object"), Prim))); break;
+                case "Pnj": Put(L.Pnjs, Textured(new pnj(Sprite("object"), Prim))); break;
+                case "Pet": Put(L.pets, Textured(new petEditor(Sprite("object"), Prim))); break;
+                case "Cache": Put(L.caches, Textured(new cacheObject(Sprite("object"), Prim))); break;
+                case "Breakable": Put(L.breakables, Textured(new Breakable(Sprite("object"), Prim))); break;
+                case "Button": Put(L.Buttons, Textured(new EditorButton(Sprite("object"), Prim))); break;
+                case "Box2D object": Put(L.B2Object, Textured(new Box2dObject(Sprite("object"), Prim))); break;
+                case "Joint": Put(L.B2Joins, Textured(new B2EditorJoin(Sprite("object"), Prim))); break;
+                case "Bubble slot": Put(L.B2Slots, Textured(new B2BulleSlot(Sprite("object"), Prim))); break;
+            }
+        }
+
         private void Put<T>(List<T> list, T item) where T : SelectableItem
         {
             list.Add(item);
             EditorUpdater.Instance.ClearSelection();
-            if (!(item is draftsEditor))
-            {
-                item.isSelected = true;
-                EditorUpdater.Instance.m_SelectedObject.Add(item);
-            }
+            item.isSelected = true;
+            EditorUpdater.Instance.m_SelectedObject.Add(item);
         }
 
         private static T Placed<T>(T shape) where T : ToMapBaseShape
@@ -274,12 +324,29 @@ namespace ToMapEditor.Forms
             return item;
         }
 
+        private void edit_Click(object sender, EventArgs e)
+        {
+            switch (((ToolStripItem)sender).Text)
+            {
+                case "Delete": EditorUpdater.Instance.DeleteSelection(); break;
+                case "Duplicate": DuplicateSelection(); break;
+                case "Flip": FlipSelection(false); break;
+                case "Vertical flip": FlipSelection(true); break;
+                case "Add node": AddDraftNodes(); break;
+            }
+        }
+
         public void DuplicateSelection()
         {
             foreach (SelectableItem s in EditorUpdater.Instance.m_SelectedObject.ToArray())
             {
                 SelectableItem copy = s.Clone() as SelectableItem;
-                IList list = EditorUpdater.Lists(L).FirstOrDefault(l => l.Contains(s));
+                IList list = null;
+                foreach (IList l in EditorUpdater.Lists(L))
+                {
+                    if (l.Contains(s))
+                        list = l;
+                }
                 if (copy == null || list == null)
                     continue;
                 ToMapBaseShape shape = copy as ToMapBaseShape;
@@ -313,24 +380,65 @@ namespace ToMapEditor.Forms
             }
         }
 
+        /// <summary>
+        /// Adds a node after each selected node of a wind current (AddNodeAt's rule: halfway to the
+        /// next node, or 100 units up after the last one).
+        /// </summary>
+        public void AddDraftNodes()
+        {
+            foreach (draftsEditor draft in L.Drafts)
+            {
+                foreach (draftNodeEditor node in draft.NodeList.ToArray())
+                {
+                    if (node.isSelected)
+                        draft.AddNodeAt(draft.NodeList.IndexOf(node));
+                }
+            }
+        }
+
         #endregion
 
         #region shapes
 
-        private void ForShapes(Action<ToMapBaseShape> action)
+        private void shape_Click(object sender, EventArgs e)
         {
-            foreach (ToMapBaseShape shape in EditorUpdater.Instance.m_SelectedObject.OfType<ToMapBaseShape>().ToArray())
-                action(shape);
+            switch (((ToolStripItem)sender).Text)
+            {
+                case "Check winding": CheckWinding(); break;
+                case "Solve winding":
+                    foreach (ToMapBaseShape s in SelectedShapes())
+                        s.solve();
+                    break;
+                case "Tessellate":
+                    foreach (ToMapBaseShape s in SelectedShapes())
+                        s.Tesselate();
+                    break;
+                case "Split": SplitSelection(); break;
+                case "Merge": MergeSelection(); break;
+                case "Box trigger":
+                    foreach (ToMapBaseShape s in SelectedShapes())
+                    {
+                        TriggerShape trigger = s as TriggerShape;
+                        if (trigger != null)
+                            L.Triggers.Add(trigger.CreateBoxTrigger());
+                    }
+                    break;
+            }
+        }
+
+        private static ToMapBaseShape[] SelectedShapes()
+        {
+            return EditorUpdater.Instance.m_SelectedObject.OfType<ToMapBaseShape>().ToArray();
         }
 
         public void CheckWinding()
         {
             string text = "";
-            ForShapes(s =>
+            foreach (ToMapBaseShape s in SelectedShapes())
             {
                 int corner = s.checkValidity();
                 text += s.name + (corner == -1 ? ": winding ok  " : ": wrong winding at vertex " + corner + "  ");
-            });
+            }
             m_status.Text = text.Length > 0 ? text : "No shape selected";
         }
 
@@ -340,19 +448,30 @@ namespace ToMapEditor.Forms
         /// </summary>
         public void SplitSelection()
         {
-            foreach (IGrouping<ToMapBaseShape, ToMapVertex> cut in EditorUpdater.Instance.m_SelectedObject.OfType<ToMapVertex>()
-                .Where(v => v.m_Parent != null).GroupBy(v => v.m_Parent).ToArray())
+            List<ToMapBaseShape> cuts = new List<ToMapBaseShape>();
+            foreach (SelectableItem s in EditorUpdater.Instance.m_SelectedObject)
             {
-                ToMapVertex[] v = cut.OrderBy(x => cut.Key.vertex.IndexOf(x)).ToArray();
-                ToMapShape shape = cut.Key as ToMapShape;
-                TriggerShape trigger = cut.Key as TriggerShape;
-                BodyShape body = cut.Key as BodyShape;
+                ToMapVertex selected = s as ToMapVertex;
+                if (selected != null && selected.m_Parent != null && !cuts.Contains(selected.m_Parent))
+                    cuts.Add(selected.m_Parent);
+            }
+            foreach (ToMapBaseShape cut in cuts)
+            {
+                List<ToMapVertex> v = new List<ToMapVertex>();
+                foreach (ToMapVertex x in cut.vertex)
+                {
+                    if (x.isSelected)
+                        v.Add(x);
+                }
+                ToMapShape shape = cut as ToMapShape;
+                TriggerShape trigger = cut as TriggerShape;
+                BodyShape body = cut as BodyShape;
                 if (shape != null)
-                    L.Shape.Add(v.Length == 1 ? shape.split(v[0]) : shape.splitDoubleVertex(v[0], v[1]));
+                    L.Shape.Add(v.Count == 1 ? shape.split(v[0]) : shape.splitDoubleVertex(v[0], v[1]));
                 if (trigger != null)
-                    L.TriggerShape.Add(v.Length == 1 ? trigger.split(v[0]) : trigger.splitDoubleVertex(v[0], v[1]));
+                    L.TriggerShape.Add(v.Count == 1 ? trigger.split(v[0]) : trigger.splitDoubleVertex(v[0], v[1]));
                 if (body != null)
-                    L.BodyShape.Add(v.Length == 1 ? body.split(v[0]) : body.splitDoubleVertex(v[0], v[1]));
+                    L.BodyShape.Add(v.Count == 1 ? body.split(v[0]) : body.splitDoubleVertex(v[0], v[1]));
                 foreach (ToMapVertex x in v)
                     x.isSelected = false;
             }
@@ -382,11 +501,14 @@ namespace ToMapEditor.Forms
             return menu;
         }
 
-        private static void Item(ToolStripMenuItem menu, string text, Action action, Keys keys = Keys.None)
+        /// <summary>
+        /// Each menu's items share one click handler, which tells them apart by their text.
+        /// </summary>
+        private static void Item(ToolStripMenuItem menu, string text, EventHandler click, Keys keys = Keys.None)
         {
             ToolStripMenuItem item = new ToolStripMenuItem(text);
             item.ShortcutKeys = keys;
-            item.Click += (s, e) => action();
+            item.Click += click;
             menu.DropDownItems.Add(item);
         }
 

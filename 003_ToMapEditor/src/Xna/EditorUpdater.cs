@@ -64,8 +64,9 @@ namespace ToMapEditor.Xna
             }
             if (m_input.MOUSEUNCLICKLEFT && !m_moving)
             {
+                // A click covers the pixel under the mouse: draft nodes take a plain click by overlap.
                 Rectangle box = new Rectangle((int)Math.Min(m_pressPoint.X, mouse.X), (int)Math.Min(m_pressPoint.Y, mouse.Y),
-                    (int)Math.Abs(mouse.X - m_pressPoint.X), (int)Math.Abs(mouse.Y - m_pressPoint.Y));
+                    Math.Max(1, (int)Math.Abs(mouse.X - m_pressPoint.X)), Math.Max(1, (int)Math.Abs(mouse.Y - m_pressPoint.Y)));
                 Select(box, m_input.CTRL, m_input.E);
             }
             if (m_input.IsJustPressed(Keys.Delete))
@@ -100,6 +101,7 @@ namespace ToMapEditor.Xna
             }
             foreach (SelectableItem s in AllItems())
             {
+                // A click reaches the nodes through their draft (draftsEditor.findSelect).
                 if (click && s is draftNodeEditor)
                     continue;
                 if (click)
@@ -165,7 +167,7 @@ namespace ToMapEditor.Xna
                 for (int i = list.Count - 1; i >= 0; i--)
                 {
                     ToMapBaseShape shape = list[i] as ToMapBaseShape;
-                    if (shape != null && shape.vertex.RemoveAll(v => v.ToRemove) > 0)
+                    if (shape != null && shape.vertex.RemoveAll(IsToRemove) > 0)
                     {
                         shape.resetAABB();
                         shape.computeTesselation();
@@ -176,6 +178,11 @@ namespace ToMapEditor.Xna
                         list.RemoveAt(i);
                 }
             }
+        }
+
+        private static bool IsToRemove(ToMapVertex v)
+        {
+            return v.ToRemove;
         }
 
         /// <summary>

@@ -206,11 +206,21 @@ namespace ToMapEditor.Selectable.Drafts
 
         }
 
+        /// <summary>
+        /// The draft is picked by the mark drawn on its first node (see Draw); one left with no node
+        /// keeps its own box until Update drops it.
+        /// </summary>
+        public override Rectangle GetBox()
+        {
+            if (this.m_nodeListe.Count == 0)
+                return base.GetBox();
+            Rectangle first = this.m_nodeListe[0].primitive;
+            return new Rectangle(first.X, first.Y - 35, 35, 35);
+        }
+
         public override void findSelect(Rectangle collid, ref Boolean found, Boolean ctrlPressed, Boolean EPressed)
         {
             base.findSelect(collid,ref found,ctrlPressed,EPressed);
-            // Deselects the draft itself so only its nodes stay selectable.
-            this.onUnselect();
             foreach (draftNodeEditor oDraftNode in this.NodeList)
             {
                 oDraftNode.findSelect(collid,ref found,ctrlPressed,EPressed,false);
