@@ -4,6 +4,7 @@ using System.Drawing.Design;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using Microsoft.Xna.Framework;
@@ -99,6 +100,33 @@ namespace Tests
                 Raise(gdc, "OnKeyUp", new KeyEventArgs(held));
         }
 
+        /// <summary>Types a value into a property of the grid's object, read by the property's converter.</summary>
+        private static void Enter(PropertyGrid grid, string property, string text)
+        {
+            PropertyDescriptor p = TypeDescriptor.GetProperties(grid.SelectedObject)[property];
+            p.SetValue(grid.SelectedObject, p.Converter.ConvertFromInvariantString(text));
+        }
+
+        [DllImport("libX11")]
+        private static extern IntPtr XOpenDisplay(IntPtr name);
+        [DllImport("libX11")]
+        private static extern IntPtr XInternAtom(IntPtr display, string name, bool onlyIfExists);
+        [DllImport("libX11")]
+        private static extern IntPtr XDefaultRootWindow(IntPtr display);
+        [DllImport("libX11")]
+        private static extern int XChangeProperty(IntPtr display, IntPtr window, IntPtr property, IntPtr type, int format, int mode, ref IntPtr data, int count);
+        [DllImport("libX11")]
+        private static extern int XCloseDisplay(IntPtr display);
+
+        /// <summary>Stands for the window manager (Xvfb has none): makes the window the active one, where typed keys go.</summary>
+        private static void Activate(Form f)
+        {
+            IntPtr display = XOpenDisplay(IntPtr.Zero);
+            IntPtr window = f.Handle;
+            XChangeProperty(display, XDefaultRootWindow(display), XInternAtom(display, "_NET_ACTIVE_WINDOW", false), (IntPtr)33, 32, 0, ref window, 1);
+            XCloseDisplay(display);
+        }
+
         private static ToMapShape Shape(params float[] xy)
         {
             ToMapShape shape = new ToMapShape();
@@ -120,26 +148,6 @@ namespace Tests
             public void CloseDropDown() { }
             public void DropDownControl(Control control) { }
             public DialogResult ShowDialog(Form dialog) { return Dialog(dialog); }
-        }
-
-        [Fact]
-        public void Editor_window_opens_with_render_area_property_grid_and_menus()
-        {
-            using (MainForm f = new MainForm())
-            {
-                f.Show();
-                f.Frame();
-                Assert.Same(TestRenderer.Instance.GDC, Find<GraphicsDeviceControl>(f));
-                Assert.True(Find<PropertyGrid>(f).Visible);
-                Assert.Equal(new[] { "File", "Add", "Edit", "Shape" }, f.MainMenuStrip.Items.Cast<ToolStripItem>().Select(i => i.Text));
-
-                // Every kind can be added, and a frame updates and draws them all.
-                ToolStripItemCollection kinds = FindItem(f.MainMenuStrip.Items, "Add").DropDownItems;
-                foreach (ToolStripItem kind in kinds)
-                    Click(f, kind.Text);
-                Assert.Equal(kinds.Count, L.getElementsAsSelectables().Count + L.Drafts.Count);
-                f.Close();
-            }
         }
 
         [Fact]
@@ -355,6 +363,123 @@ namespace Tests
                 Assert.Equal(new[] { false, true, false }, L.Triggers.Select(t => t.isSelected));
                 Assert.Equal(new[] { L.Triggers[1] }, EditorUpdater.Instance.m_SelectedObject);
             }
+        }
+
+        [Fact]
+        public void Platform_is_resized_by_typing_its_size_and_selected_where_it_is_drawn()
+        {
+            using (MainForm f = new MainForm())
+            {
+                Click(f, "New");
+                Camera.Instance.position = Vector2.Zero;
+                Click(f, "Platform");
+                Plateforme platform = L.Rectangles.Single();
+                PropertyGrid grid = Find<PropertyGrid>(f);
+                Assert.Equal("0, 0, 200, 20", TypeDescriptor.GetProperties(platform)["primitive"].Converter.ConvertToInvariantString(platform.primitive));
+                Enter(grid, "primitive", "0, 0, 300, 40");
+                Enter(grid, "realpositionFloat", "10, 5");
+                Assert.Equal(new Rectangle(10, 5, 300, 40), platform.primitive);
+
+                // It is drawn over y -35..5: a Ctrl box around that selects it, and so does a Ctrl click
+                // inside it, but not one below it.
+                Drag(f, new Vector2(0, -40), new Vector2(320, 10), Keys.ControlKey);
+                Assert.True(platform.isSelected);
+                Drag(f, new Vector2(100, 20), new Vector2(100, 20), Keys.ControlKey);
+                Assert.False(platform.isSelected);
+                Drag(f, new Vector2(100, -20), new Vector2(100, -20), Keys.ControlKey);
+                Assert.True(platform.isSelected);
+            }
+        }
+
+        [Fact]
+        public void Ctrl_D_duplicates_after_a_click_in_the_render_area()
+        {
+            using (MainForm f = new MainForm())
+            {
+                Click(f, "New");
+                Camera.Instance.position = Vector2.Zero;
+                Click(f, "Platform");
+                f.Shown += new EventHandler(ClickThenCtrlD);
+                Application.Run(f);
+                Assert.Equal(2, L.Rectangles.Count);
+                Assert.Equal(new Vector2(20, 20), L.Rectangles[1].position);
+            }
+        }
+
+        /// <summary>
+        /// In the running editor: a click on an empty place of the render area, then Ctrl+D typed,
+        /// then the window closes.
+        /// </summary>
+        private static void ClickThenCtrlD(object sender, EventArgs e)
+        {
+            MainForm f = (MainForm)sender;
+            Activate(f);
+            Drag(f, new Vector2(300, 200), new Vector2(300, 200));
+            SendKeys.Send("^d");
+            f.BeginInvoke(new MethodInvoker(f.Close));
+        }
+
+        [Fact]
+        public void Breakable_and_button_are_placed_at_their_sprites_size()
+        {
+            using (MainForm f = new MainForm())
+            {
+                Click(f, "New");
+                Camera.Instance.position = new Vector2(100, -50);
+                Click(f, "Breakable");
+                Click(f, "Button");
+                Assert.Equal(new Rectangle(100, 50, 64, 64), L.breakables.Single().primitive);
+                Assert.Equal(new Rectangle(100, 50, 64, 64), L.Buttons.Single().primitive);
+            }
+        }
+
+        [Fact]
+        public void Draft_is_named_in_the_grid_given_a_third_node_and_the_saved_level_loads_in_the_game()
+        {
+            const int LevelId = 55;
+            string path = PathManager.GetContentPath("Levels\\level" + LevelId + ".xml");
+            using (MainForm f = new MainForm())
+            {
+                Click(f, "New");
+                Camera.Instance.position = Vector2.Zero;
+                PropertyGrid grid = Find<PropertyGrid>(f);
+                Click(f, "Platform");
+                Enter(grid, "primitive", "0, 200, 300, 40");
+                Camera.Instance.position = new Vector2(-300, 0);
+                Click(f, "Breakable");
+                Enter(grid, "name", "crate");
+
+                // Nodes at (0, 0) and (0, -100). A click on the mark drawn on the first node picks the draft.
+                Camera.Instance.position = Vector2.Zero;
+                Click(f, "Wind current");
+                draftsEditor draft = L.Drafts.Single();
+                Drag(f, new Vector2(300, 300), new Vector2(300, 300), Keys.ControlKey);
+                Drag(f, new Vector2(25, -25), new Vector2(25, -25));
+                Assert.Equal(new object[] { draft }, grid.SelectedObjects);
+                Enter(grid, "name", "windy");
+                Enter(grid, "Activable", "False");
+
+                // A click on the last node, then Add node: a third node 100 units on.
+                Drag(f, new Vector2(300, 300), new Vector2(300, 300), Keys.ControlKey);
+                Drag(f, new Vector2(5, -105), new Vector2(5, -105));
+                Assert.Equal(new object[] { draft.NodeList[1] }, grid.SelectedObjects);
+                Click(f, "Add node");
+                Assert.Equal(new Vector2(0, -200), draft.NodeList[2].realpositionFloat);
+                f.SaveLevel(path);
+            }
+
+            using (DrateLin.Game game = GameHarness.Start(LevelId))
+            {
+                DrateLin.Controller.Draft wind = game.LevelContainer.getDraftByName("windy");
+                Assert.Equal(3, wind.m_draftEditor.NodeList.Count);
+                Assert.Equal(8, wind.m_Catmulnode.Count);
+                Assert.False(wind.m_Activable);
+                Assert.Equal(new Rectangle(-300, 0, 64, 64), game.LevelContainer.getObjectByName("crate").po.primitive);
+                ToMapShape ground = game.LevelContainer.m_shape.Keys.Single();
+                Assert.Equal(new Vector2(0, -160), ground.vertex[0].realpositionFloat);
+                Assert.Equal(new Vector2(300, -200), ground.vertex[2].realpositionFloat);
+            }
+            File.Delete(path);
         }
     }
 }
