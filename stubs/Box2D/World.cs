@@ -39,7 +39,11 @@ namespace Box2D.net
         public void DestroyBody(Body body)
         {
             EndContactsOf(body);
-            m_joints.RemoveAll(j => j._bodyA == body || j._bodyB == body);
+            foreach (Joint joint in m_joints.ToArray())
+            {
+                if (joint._bodyA == body || joint._bodyB == body)
+                    m_joints.Remove(joint);
+            }
             m_bodies.Remove(body);
             body.m_world = null;
         }
@@ -113,7 +117,8 @@ namespace Box2D.net
         {
             contact.m_touching = false;
             contact.m_ended = true;
-            ContactListener?.EndContact(contact);
+            if (ContactListener != null)
+                ContactListener.EndContact(contact);
         }
 
         private void UpdateContacts()
@@ -164,7 +169,7 @@ namespace Box2D.net
             }
             // The deepest contacts are solved first, so a body resting across two grounds is
             // lifted by the one it sits in before the other can push it sideways.
-            current.Sort((a, b) => b.m_depth.CompareTo(a.m_depth));
+            current.Sort(DeeperFirst);
             m_contacts = current;
             Contact[] solved = current.ToArray();
             foreach (Contact contact in previous.Values)
@@ -184,6 +189,11 @@ namespace Box2D.net
             {
                 Solve(contact);
             }
+        }
+
+        private static int DeeperFirst(Contact a, Contact b)
+        {
+            return b.m_depth.CompareTo(a.m_depth);
         }
 
         private static bool Overlap(AABB a, AABB b)
@@ -227,21 +237,24 @@ namespace Box2D.net
             if (!contact.m_begun)
             {
                 contact.m_begun = true;
-                ContactListener?.BeginContact(contact);
+                if (ContactListener != null)
+                    ContactListener.BeginContact(contact);
             }
             if (contact.m_ended || contact._fixtureA.m_isSensor || contact._fixtureB.m_isSensor)
             {
                 return;
             }
             Manifold oldManifold = contact.m_oldManifold;
-            ContactListener?.PreSolve(contact, ref oldManifold);
+            if (ContactListener != null)
+                ContactListener.PreSolve(contact, ref oldManifold);
             if (contact.m_ended || !contact.m_enabled)
             {
                 return;
             }
             PushOut(contact._fixtureA, contact._fixtureB);
             ContactImpulse impulse = new ContactImpulse();
-            ContactListener?.PostSolve(contact, ref impulse);
+            if (ContactListener != null)
+                ContactListener.PostSolve(contact, ref impulse);
         }
 
         /// <summary>

@@ -33,8 +33,6 @@ namespace SteamNet
             }
         }
 
-        public bool IsAchievementUnlocked(int id) { return m_achievements.Contains(id); }
-
         public void UpdateScore(int levelID, int score) { m_scores[levelID] = score; }
 
         /// <summary>
@@ -45,13 +43,6 @@ namespace SteamNet
             float current;
             m_stats.TryGetValue(name, out current);
             m_stats[name] = current + value;
-        }
-
-        public float GetStat(string name)
-        {
-            float value;
-            m_stats.TryGetValue(name, out value);
-            return value;
         }
 
         public void RequestLeaderboard(int levelID)

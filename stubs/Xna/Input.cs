@@ -118,17 +118,34 @@ namespace Microsoft.Xna.Framework.Input
         {
             s_keys.Clear();
             control.PreviewKeyDown += OnPreviewKeyDown;
-            control.KeyDown += (s, e) => { Keys k = ToXna(e.KeyCode); if (!s_keys.Contains(k)) s_keys.Add(k); };
-            control.KeyUp += (s, e) => s_keys.Remove(ToXna(e.KeyCode));
+            control.KeyDown += OnKeyDown;
+            control.KeyUp += OnKeyUp;
             Form form = control as Form;
             if (form != null)
             {
-                form.Deactivate += (s, e) => s_keys.Clear();
+                form.Deactivate += OnLeave;
             }
             else
             {
-                control.LostFocus += (s, e) => s_keys.Clear();
+                control.LostFocus += OnLeave;
             }
+        }
+
+        private static void OnKeyDown(object sender, KeyEventArgs e)
+        {
+            Keys k = ToXna(e.KeyCode);
+            if (!s_keys.Contains(k))
+                s_keys.Add(k);
+        }
+
+        private static void OnKeyUp(object sender, KeyEventArgs e)
+        {
+            s_keys.Remove(ToXna(e.KeyCode));
+        }
+
+        private static void OnLeave(object sender, EventArgs e)
+        {
+            s_keys.Clear();
         }
 
         /// <summary>
@@ -143,9 +160,27 @@ namespace Microsoft.Xna.Framework.Input
         internal static void AttachMouse(Control control)
         {
             s_mouseButtons = MouseButtons.None;
-            control.MouseMove += (s, e) => { s_mouseX = e.X; s_mouseY = e.Y; };
-            control.MouseDown += (s, e) => { s_mouseX = e.X; s_mouseY = e.Y; s_mouseButtons |= e.Button; };
-            control.MouseUp += (s, e) => { s_mouseX = e.X; s_mouseY = e.Y; s_mouseButtons &= ~e.Button; };
+            control.MouseMove += OnMouseMove;
+            control.MouseDown += OnMouseDown;
+            control.MouseUp += OnMouseUp;
+        }
+
+        private static void OnMouseMove(object sender, MouseEventArgs e)
+        {
+            s_mouseX = e.X;
+            s_mouseY = e.Y;
+        }
+
+        private static void OnMouseDown(object sender, MouseEventArgs e)
+        {
+            OnMouseMove(sender, e);
+            s_mouseButtons |= e.Button;
+        }
+
+        private static void OnMouseUp(object sender, MouseEventArgs e)
+        {
+            OnMouseMove(sender, e);
+            s_mouseButtons &= ~e.Button;
         }
 
         private static Keys ToXna(System.Windows.Forms.Keys key)

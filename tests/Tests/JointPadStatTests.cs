@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Reflection;
 using Box2D.net;
 using DrateLin.Actor.Enemies.Boss;
 using DrateLin.Actor.Enemies.Projectile;
@@ -21,7 +23,7 @@ namespace Tests
     {
         private const int MovingPlatformLevel = 25;
         /// <summary>The shipped level of the Tricoton fight.</summary>
-        private const int TricotonLevel = 9;
+        private const int TricotonLevel = 8;
 
         private static void Tap(DrateLin.Game game, params Keys[] keys)
         {
@@ -183,13 +185,16 @@ namespace Tests
             using (DrateLin.Game game = Play(Keys.D4))
             {
                 Assert.IsType<Nyls>(game.LevelContainer.m_Player);
-                Assert.Equal(0f, game.m_SteamWrapper.GetStat("dashCount"));
+                // The stats the store client holds.
+                Dictionary<string, float> stats = (Dictionary<string, float>)typeof(SteamNet.SteamWrapper)
+                    .GetField("m_stats", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game.m_SteamWrapper);
+                Assert.False(stats.ContainsKey("dashCount"));
                 for (int dash = 1; dash <= 2; dash++)
                 {
                     // X held hovers; let go, Nyls dashes.
                     GameHarness.Hold(game, Keys.X, 2);
                     GameHarness.Frames(game, 3);
-                    Assert.Equal(dash, game.m_SteamWrapper.GetStat("dashCount"));
+                    Assert.Equal(dash, stats["dashCount"]);
                 }
             }
         }
