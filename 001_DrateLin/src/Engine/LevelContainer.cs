@@ -127,7 +127,12 @@ namespace DrateLin.Engine
                 p.m_body.SetActive(p == m_Player);
             }
             // A level without a spawn point (menus) keeps the player hidden.
-            m_Player.m_visible = LSD.worldtags.Any(t => t.SpawnPoint);
+            m_Player.m_visible = false;
+            foreach (WorldTag tag in LSD.worldtags)
+            {
+                if (tag.SpawnPoint)
+                    m_Player.m_visible = true;
+            }
             spawnGroup(0);
             if (isCurrentLevelVideo())
             {
@@ -342,8 +347,11 @@ namespace DrateLin.Engine
                 if (m_activeTriggers.Remove(trigger))
                     Game.PhysicEngine.DestroyBody(trigger.m_body);
             }
-            foreach (B2EditorJoin join in m_JointList.Keys.Where(j => j.m_groupe == groupe).ToList())
-                m_JointList.Remove(join);
+            foreach (B2EditorJoin join in new List<B2EditorJoin>(m_JointList.Keys))
+            {
+                if (join.m_groupe == groupe)
+                    m_JointList.Remove(join);
+            }
         }
 
         public List<GameObject> getgroupe(int groupe)
@@ -362,9 +370,11 @@ namespace DrateLin.Engine
             if (obj.m_body == null)
                 return;
             Body body = obj.m_body;
-            List<B2EditorJoin> joins = m_JointList.Where(j => j.Value._bodyA == body || j.Value._bodyB == body).Select(j => j.Key).ToList();
-            foreach (B2EditorJoin join in joins)
-                m_JointList.Remove(join);
+            foreach (KeyValuePair<B2EditorJoin, Joint> join in new List<KeyValuePair<B2EditorJoin, Joint>>(m_JointList))
+            {
+                if (join.Value._bodyA == body || join.Value._bodyB == body)
+                    m_JointList.Remove(join.Key);
+            }
             Game.PhysicEngine.DestroyBody(body);
             obj.m_body = null;
         }
@@ -377,7 +387,11 @@ namespace DrateLin.Engine
             removeFromLists(obj);
             foreach (List<GameObject> list in m_groupeDictionary.Values)
                 list.Remove(obj);
-            LSD.B2Joins.RemoveAll(j => j.objectA == obj.po.name || j.objectB == obj.po.name);
+            foreach (B2EditorJoin join in LSD.B2Joins.ToArray())
+            {
+                if (join.objectA == obj.po.name || join.objectB == obj.po.name)
+                    LSD.B2Joins.Remove(join);
+            }
             destroyBody(obj);
             obj.Dispose();
         }
@@ -389,7 +403,12 @@ namespace DrateLin.Engine
         /// </summary>
         public GameObject getObjectByName(string name)
         {
-            return m_allObj.FirstOrDefault(o => o.po.name == name);
+            foreach (GameObject obj in m_allObj)
+            {
+                if (obj.po.name == name)
+                    return obj;
+            }
+            return null;
         }
 
         /// <summary>
@@ -397,7 +416,13 @@ namespace DrateLin.Engine
         /// </summary>
         public List<GameObject> getObjectsByName(string name)
         {
-            return m_allObj.Where(o => o.po.name == name).ToList();
+            List<GameObject> found = new List<GameObject>();
+            foreach (GameObject obj in m_allObj)
+            {
+                if (obj.po.name == name)
+                    found.Add(obj);
+            }
+            return found;
         }
 
         /// <summary>
@@ -408,7 +433,15 @@ namespace DrateLin.Engine
             GameObject obj = getObjectByName(name);
             if (obj != null)
                 return obj;
-            return m_groupeDictionary.Values.SelectMany(l => l).FirstOrDefault(o => o.po.name == name);
+            foreach (List<GameObject> list in m_groupeDictionary.Values)
+            {
+                foreach (GameObject inGroup in list)
+                {
+                    if (inGroup.po.name == name)
+                        return inGroup;
+                }
+            }
+            return null;
         }
 
         public WorldTag getWorldTag(string name)
@@ -419,17 +452,32 @@ namespace DrateLin.Engine
 
         public Joint getJointByName(string name)
         {
-            return m_JointList.FirstOrDefault(j => j.Key.name == name).Value;
+            foreach (KeyValuePair<B2EditorJoin, Joint> join in m_JointList)
+            {
+                if (join.Key.name == name)
+                    return join.Value;
+            }
+            return null;
         }
 
         public B2EditorJoin getEditorJointByName(string name)
         {
-            return LSD.B2Joins.FirstOrDefault(j => j.name == name);
+            foreach (B2EditorJoin join in LSD.B2Joins)
+            {
+                if (join.name == name)
+                    return join;
+            }
+            return null;
         }
 
         public Body getShape(string name)
         {
-            return m_shape.FirstOrDefault(s => s.Key.name == name).Value;
+            foreach (KeyValuePair<ToMapShape, Body> shape in m_shape)
+            {
+                if (shape.Key.name == name)
+                    return shape.Value;
+            }
+            return null;
         }
 
         /// <summary>
@@ -437,23 +485,44 @@ namespace DrateLin.Engine
         /// </summary>
         public List<BodyShape> getBodyShape(string parentName)
         {
-            return LSD.BodyShape.Where(b => b.parentName == parentName).ToList();
+            List<BodyShape> shapes = new List<BodyShape>();
+            foreach (BodyShape shape in LSD.BodyShape)
+            {
+                if (shape.parentName == parentName)
+                    shapes.Add(shape);
+            }
+            return shapes;
         }
 
         public GameBackground getBgByName(string name)
         {
-            return allBackgrounds().FirstOrDefault(b => b.m_EditorBg.name == name);
+            foreach (GameBackground bg in allBackgrounds())
+            {
+                if (bg.m_EditorBg.name == name)
+                    return bg;
+            }
+            return null;
         }
 
         public Draft getDraftByName(string name)
         {
-            return m_drafts.FirstOrDefault(d => d.m_draftEditor.name == name);
+            foreach (Draft draft in m_drafts)
+            {
+                if (draft.m_draftEditor.name == name)
+                    return draft;
+            }
+            return null;
         }
 
         public ScriptInstance getScript(string name)
         {
             // The script classes are found ignoring case, so are their names.
-            return Game.ScriptManager.m_scripts.FirstOrDefault(s => string.Equals(s.Key, name, StringComparison.OrdinalIgnoreCase)).Value;
+            foreach (KeyValuePair<string, ScriptInstance> script in Game.ScriptManager.m_scripts)
+            {
+                if (string.Equals(script.Key, name, StringComparison.OrdinalIgnoreCase))
+                    return script.Value;
+            }
+            return null;
         }
 
         /// <summary>
@@ -566,11 +635,27 @@ namespace DrateLin.Engine
         /// </summary>
         public Rectangle GetBoundingLevel()
         {
-            List<Vector2> points = m_worldtags.Values.Where(t => t.BorderLimit).Select(t => t.getposition()).ToList();
-            if (points.Count == 0)
+            bool bounded = false;
+            Vector2 min = Vector2.Zero;
+            Vector2 max = Vector2.Zero;
+            foreach (WorldTag tag in m_worldtags.Values)
+            {
+                if (!tag.BorderLimit)
+                    continue;
+                Vector2 point = tag.getposition();
+                if (!bounded)
+                {
+                    min = point;
+                    max = point;
+                    bounded = true;
+                }
+                min.X = Math.Min(min.X, point.X);
+                min.Y = Math.Min(min.Y, point.Y);
+                max.X = Math.Max(max.X, point.X);
+                max.Y = Math.Max(max.Y, point.Y);
+            }
+            if (!bounded)
                 return new Rectangle();
-            Vector2 min = new Vector2(points.Min(p => p.X), points.Min(p => p.Y));
-            Vector2 max = new Vector2(points.Max(p => p.X), points.Max(p => p.Y));
             return new Rectangle((int)min.X, (int)min.Y, (int)(max.X - min.X), (int)(max.Y - min.Y));
         }
 
@@ -626,9 +711,14 @@ namespace DrateLin.Engine
 
         public void removeConciergerieHelys()
         {
-            GameObject helys = m_allObj.FirstOrDefault(o => o is ConciergerieHelys && !o.po.ToRemove);
-            if (helys != null)
-                helys.po.ToRemove = true;
+            foreach (GameObject helys in m_allObj)
+            {
+                if (helys is ConciergerieHelys && !helys.po.ToRemove)
+                {
+                    helys.po.ToRemove = true;
+                    return;
+                }
+            }
         }
         #endregion
 
@@ -647,7 +737,8 @@ namespace DrateLin.Engine
             List<KeyValuePair<GameObject, int>> added = m_objToAdd.ToList();
             m_objToAdd.Clear();
             // Found by name before they are initialised, as loaded objects are (a slot finds its parent).
-            added.ForEach(e => addToLists(e.Key));
+            foreach (KeyValuePair<GameObject, int> entry in added)
+                addToLists(entry.Key);
             foreach (KeyValuePair<GameObject, int> entry in added)
             {
                 GameObject obj = entry.Key;
@@ -659,7 +750,13 @@ namespace DrateLin.Engine
                 if (b2 != null)
                     recreateBossTricotonBodies(b2, obj.po.name);
             }
-            foreach (int groupe in added.Select(e => e.Key.po.m_groupe).Distinct())
+            List<int> addedGroups = new List<int>();
+            foreach (KeyValuePair<GameObject, int> entry in added)
+            {
+                if (!addedGroups.Contains(entry.Key.po.m_groupe))
+                    addedGroups.Add(entry.Key.po.m_groupe);
+            }
+            foreach (int groupe in addedGroups)
                 Game.levelLoader.RecreateJoin(groupe);
             if (added.Count > 0)
             {
@@ -701,8 +798,11 @@ namespace DrateLin.Engine
                 }
             }
 
-            foreach (GameObject obj in m_allObj.Where(o => o.po.ToRemove).ToList())
-                removeObject(obj);
+            foreach (GameObject obj in m_allObj.ToArray())
+            {
+                if (obj.po.ToRemove)
+                    removeObject(obj);
+            }
 
             // Rotors killed by a script stop turning.
             foreach (RevoluteJoint joint in m_JointToStop)
@@ -721,8 +821,16 @@ namespace DrateLin.Engine
         public List<iRenderTargetUser> getRenderTagetUsers()
         {
             List<iRenderTargetUser> users = new List<iRenderTargetUser>();
-            users.AddRange(allBackgrounds().Where(b => b.m_apm != null && b.m_EditorBg.RenderToTexture));
-            users.AddRange(m_allObj.Where(o => o.m_apm != null && o.m_renderToTexture));
+            foreach (GameBackground bg in allBackgrounds())
+            {
+                if (bg.m_apm != null && bg.m_EditorBg.RenderToTexture)
+                    users.Add(bg);
+            }
+            foreach (GameObject obj in m_allObj)
+            {
+                if (obj.m_apm != null && obj.m_renderToTexture)
+                    users.Add(obj);
+            }
             return users;
         }
 
@@ -747,8 +855,11 @@ namespace DrateLin.Engine
         /// </summary>
         public void clear()
         {
-            HashSet<GameObject> objects = new HashSet<GameObject>(m_allObj.Concat(m_groupeDictionary.Values.SelectMany(l => l))
-                .Concat(m_objToAdd.Select(e => e.Key)));
+            HashSet<GameObject> objects = new HashSet<GameObject>(m_allObj);
+            foreach (List<GameObject> list in m_groupeDictionary.Values)
+                objects.UnionWith(list);
+            foreach (KeyValuePair<GameObject, int> entry in m_objToAdd)
+                objects.Add(entry.Key);
             foreach (GameObject obj in objects)
             {
                 obj.unload(Game.TextureManager);
