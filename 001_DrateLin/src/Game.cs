@@ -801,7 +801,7 @@ namespace DrateLin
         private void updateVisionParameter(GameTime dt)
         {
             float TransitionTime = m_gameContext.getParameter("subtil");
-            if (m_gameContext.vision == Vision_Layer.DAY)
+            if (m_gameContext.vision == Vision_Layer.UV)
             {
                 TransitionTime = MathHelper.Clamp(TransitionTime - 4 * dt.ElapsedGameTime.Milliseconds / 1000f, 0, 1);
             }
@@ -845,7 +845,7 @@ namespace DrateLin
             }
 
             m_camera.Reset();
-            m_gameContext.vision = Vision_Layer.DAY;
+            m_gameContext.vision = Vision_Layer.UV;
             m_gameContext.GameState = GameState.LOADING_GAME;
             m_nextLevelId = nextLevelId;
             StatsRecorder.Instance.Tasks.Clear();

@@ -93,7 +93,11 @@ namespace Tests
         static void Dash(DrateLin.Game game)
         {
             GameHarness.RunUntil(game, () => game.LevelContainer.m_Player.isOnGround(), 60);
-            GameHarness.Hold(game, Keys.X, 2);
+            // Aimed from the keys (mouse targeting off): the hover aims up, Right turns it right.
+            game.ControlerManager.m_targetWithMouse = false;
+            GameHarness.Press(game, Keys.X);
+            GameHarness.Hold(game, Keys.Right, 16);
+            GameHarness.Release(game, Keys.X);
             GameHarness.Frames(game, 20);
         }
 

@@ -270,7 +270,11 @@ namespace Tests
                 HoldUntil(g, Keys.Left, () => X(g) < -720);
                 Assert.True(GameHarness.RunUntil(g, () => Hero(g).isOnGround(), 60));
                 GameHarness.Hold(g, Keys.Space, 6);
-                GameHarness.Hold(g, Keys.X, 6);
+                // Aimed from the keys (mouse targeting off): the hover aims up, Right turns it right.
+                g.ControlerManager.m_targetWithMouse = false;
+                GameHarness.Press(g, Keys.X);
+                GameHarness.Hold(g, Keys.Right, 16);
+                GameHarness.Release(g, Keys.X);
                 Assert.True(GameHarness.RunUntil(g, () => InState(g, PlayerStates.Pulse), 5));
                 Assert.True(GameHarness.RunUntil(g, () => g.LevelContainer.getObjectByName("Breakable") == null, 30));
             }

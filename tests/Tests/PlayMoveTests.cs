@@ -169,8 +169,9 @@ namespace Tests
             using (DrateLin.Game game = Play(2, Keys.D4))
             {
                 Nyls nyls = Assert.IsType<Nyls>(Hero(game));
-                // Room for the dashes, which the keyboard player aims with the mouse.
+                // Room for the dashes, aimed from the keys (mouse targeting off): up.
                 WalkUntil(game, Keys.Left, p => p.GetCenterPosition().X < -600);
+                game.ControlerManager.m_targetWithMouse = false;
                 for (int dash = 1; dash <= 3; dash++)
                 {
                     GameHarness.Press(game, Keys.X);
@@ -205,7 +206,7 @@ namespace Tests
                 float ground = ywok.m_body.Position.Y * 100;
                 GameHarness.Press(game, Keys.X);
                 int bounces = 0;
-                for (int i = 0; i < 120; i++)
+                for (int i = 0; i < 210; i++)
                 {
                     float before = ywok.speed.Y;
                     GameHarness.Frames(game, 1);
@@ -219,7 +220,7 @@ namespace Tests
                 GameHarness.Release(game, Keys.X);
                 Assert.True(Until(game, p => p.isOnGround()));
                 GameHarness.Frames(game, 10);
-                Assert.Equal(ground, ywok.m_body.Position.Y * 100, 0);
+                Assert.Equal(ground, ywok.m_body.Position.Y * 100, 1);
                 Assert.True(ywok.m_vulnerable);
             }
         }

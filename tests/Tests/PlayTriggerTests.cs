@@ -129,7 +129,7 @@ namespace Tests
             using (DrateLin.Game game = GameHarness.Start(15))
             {
                 Player flyn = game.LevelContainer.m_Player;
-                Walk(game, Keys.Right, () => flyn.po.m_State == PlayerStates.midair);
+                Walk(game, Keys.Right, () => flyn.FreezeControl > 0);
                 float x = flyn.GetCenterPosition().X;
                 GameHarness.Hold(game, Keys.Right, 10);
                 // Thrown up at strength 100 / 10, the controls frozen meanwhile.

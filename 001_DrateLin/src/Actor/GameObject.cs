@@ -855,7 +855,6 @@ namespace DrateLin.Actor
         {
             switch (po.shader)
             {
-                case shaderType.NORMAL:
                 case shaderType.GLOW:
                     return "sprite";
                 case shaderType.HITZONE:

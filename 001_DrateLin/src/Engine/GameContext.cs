@@ -101,7 +101,7 @@ namespace DrateLin.Engine
         public bool CinematiqueBlockingMode = false;
 
         //state of game (pause, in game, menu, credits, ecc...)
-        private Vision_Layer m_CurrentVision = Vision_Layer.DAY;
+        private Vision_Layer m_CurrentVision = Vision_Layer.BLUE;
         public GameState GameState = GameState.GAME;
 
         public List<MusicParameterInfo> m_musicParameterList = new List<MusicParameterInfo>();
@@ -175,7 +175,7 @@ namespace DrateLin.Engine
 
             m_currentLevelContext = new CurrentLevelContext();
 
-            vision = Vision_Layer.DAY;
+            vision = Vision_Layer.BLUE;
             OldVision = vision;
             screenRatio = Vector2.One;
         }
@@ -196,7 +196,7 @@ namespace DrateLin.Engine
         /// </summary>
         public void reset()
         {
-            m_CurrentVision = Vision_Layer.DAY;
+            m_CurrentVision = Vision_Layer.BLUE;
             GameState = GameState.GAME;
 
             m_currentLevelContext.reset();
@@ -262,17 +262,17 @@ namespace DrateLin.Engine
         }
 
         /// <summary>
-        /// The two views are the editor's DAY (classic) and NIGHT (subtil); any other layer maps to DAY.
+        /// Any layer other than BLUE maps to BLUE, so only two layers are swapped.
         /// </summary>
         public Vision_Layer getOtherVision(Vision_Layer vision)
         {
-            if (vision == Vision_Layer.DAY)
+            if (vision == Vision_Layer.BLUE)
             {
-                return Vision_Layer.NIGHT;
+                return Vision_Layer.YELLOW;
             }
             else
             {
-                return Vision_Layer.DAY;
+                return Vision_Layer.BLUE;
             }
         }
 

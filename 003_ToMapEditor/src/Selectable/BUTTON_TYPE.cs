@@ -13,10 +13,10 @@ namespace ToMapEditor.Selectable
         LEVEL_SELECT,
         ILLU_VIEWER,
         WORLD_SELECTOR,
-        // Names the game (001_DrateLin) uses.
-        CHANGEWORD,
-        classic,
-        EXTRA,
-        playlvl
+        // Names the game (001_DrateLin) uses for the kinds above.
+        classic = CLASSIC,
+        playlvl = LEVEL_SELECT,
+        EXTRA = ILLU_VIEWER,
+        CHANGEWORD = WORLD_SELECTOR
     }
 }

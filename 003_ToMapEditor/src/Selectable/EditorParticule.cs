@@ -118,7 +118,7 @@ namespace ToMapEditor.Selectable
             tqr.SelectRenderType(this.wrapTexture);
             // The tint encodes the layer (back green, front red, first front blue), overwriting
             // any tint set before.
-            if (m_layer == Layer.BACKGROUND)
+            if (m_layer == Layer.BACK)
                 teinte = Color.Green;
             if(m_layer == Layer.FRONT)
                 teinte = Color.Red;

@@ -12,12 +12,13 @@ namespace ToMapEditor.Selectable
         BACKGROUND,
         FRONT,
         FIRSTFRONT,
-        // Names the game (001_DrateLin) uses.
-        Back,
-        BackPlayer,
-        FirstFront,
-        Front,
-        FrontPlayer
+        // Names the game (001_DrateLin) and the particle use for the layers above.
+        BACK = BACKGROUND,
+        Back = BACKGROUND,
+        BackPlayer = BACKGROUND,
+        Front = FRONT,
+        FrontPlayer = FRONT,
+        FirstFront = FIRSTFRONT
     }
 
     /// <summary>
@@ -28,26 +29,33 @@ namespace ToMapEditor.Selectable
         BOTH,
         NIGHT,
         DAY,
-        // Names the game (001_DrateLin) uses.
-        ALL,
+        // Names the game (001_DrateLin) uses whose view no line shows.
         BLACK,
-        Black,
         BLIND,
-        BLUE,
-        Blue,
-        Classic,
         DARK,
-        Day,
-        DAY_LAYER,
         FOREGROUND,
         Glow,
-        HALLU,
-        INNE,
-        Night,
         OUTSIDE,
         SHADOW,
-        SUBTIL,
-        SUBTILE,
-        TERRAIN
+        TERRAIN,
+        // Names the game uses for the layers above: the game's view starts as DAY (classic) and
+        // switches to NIGHT (subtil, drawn with the night sprite).
+        ALL = BOTH,
+        Black = BOTH,
+        Classic = BOTH,
+        None = BOTH,
+        NULL = BOTH,
+        BLUE = DAY,
+        Day = DAY,
+        DAY_LAYER = DAY,
+        INNE = DAY,
+        UV = DAY,
+        Blue = NIGHT,
+        HALLU = NIGHT,
+        Night = NIGHT,
+        SUBTIL = NIGHT,
+        SUBTILE = NIGHT,
+        Vision_Subtil = NIGHT,
+        YELLOW = NIGHT
     }
 }

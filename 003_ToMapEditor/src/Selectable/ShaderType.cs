@@ -24,17 +24,18 @@ namespace ToMapEditor.Selectable
         CONNECTION,
         GAZ,
         NUAGE,
-        // Names the game (001_DrateLin) uses.
-        BULLE_INNE,
-        BULLE_INNE_ROTATE,
-        BULLE_INNE_TENTACULE,
-        BULLE_SUBTLE,
-        BULLE_SUBTLE_ROTATE,
-        BULLE_SUBTLE_TENTACULE,
-        HITZONE_POUSSE,
-        HITZONE_ROTATE,
-        HITZONE_TENTACLE,
-        HITZONE_TENTACULE_POUSSE
+        // Names the game (001_DrateLin) uses for the techniques above (both name the same
+        // technique string).
+        BULLE_INNE_ROTATE = INNE_ROTATE,
+        BULLE_INNE_TENTACULE = INNE_TENTACLE,
+        BULLE_SUBTLE = PLATEFORME_SUBTILE,
+        BULLE_INNE = PLATEFORME_INNE,
+        HITZONE_ROTATE = ROTATE,
+        BULLE_SUBTLE_ROTATE = SUBTIL_ROTATE,
+        BULLE_SUBTLE_TENTACULE = SUBTIL_TENTACLE,
+        HITZONE_TENTACLE = TENTACLE,
+        HITZONE_POUSSE = POUSSE,
+        HITZONE_TENTACULE_POUSSE = POUSSE_TENTACLE
     }
     /// <summary>
     /// Kind of shader effect applied.
@@ -46,8 +47,9 @@ namespace ToMapEditor.Selectable
         BULLE,
         BORDER,
         FLASH,
-        // Names the game (001_DrateLin) uses.
-        GLOW,
-        HITZONE
+        // Names the game (001_DrateLin) uses for the kinds above (GLOW and NORMAL draw with the
+        // sprite shader).
+        GLOW = NORMAL,
+        HITZONE = HIT_ZONE
     }
 }

@@ -164,7 +164,7 @@ namespace DrateLin.Actor.Gameobject
             {
                 if (isFull || WaitingForBulle)
                 {
-                    if (LevelLoader.GameContext.vision == Vision_Layer.DAY && (po as B2BulleSlot).isReversible)
+                    if (LevelLoader.GameContext.vision == Vision_Layer.INNE && (po as B2BulleSlot).isReversible)
                     {
                         m_slotSystem = ParticleManager.PlayParticle("slot_bulle_out", this.GetCenterPosition() - this.gameposition + new Vector2(2, 0), this, 0, 2);
                     }
@@ -176,7 +176,7 @@ namespace DrateLin.Actor.Gameobject
                 else
                 {
 
-                    if (LevelLoader.GameContext.vision == Vision_Layer.NIGHT)
+                    if (LevelLoader.GameContext.vision == Vision_Layer.SUBTILE)
                     {
                         m_slotSystem = ParticleManager.PlayParticle("slot_bulle_in", this.GetCenterPosition() - this.gameposition + new Vector2(2, 0), this, 0, 2);
                     }
@@ -262,7 +262,7 @@ namespace DrateLin.Actor.Gameobject
                 if (!(po as B2BulleSlot).isFull)
                 {
                    
-                    if (LevelLoader.GameContext.vision == Vision_Layer.NIGHT)
+                    if (LevelLoader.GameContext.vision == Vision_Layer.SUBTILE)
                     {
                         if (singTime == 16) AudioEngine.PlayFx("Environnement", "Flotteurs_in", false);
                         filling = true;
@@ -281,10 +281,10 @@ namespace DrateLin.Actor.Gameobject
                         singTime = 0; return;
                     }
                     LevelLoader.getPlayer().m_singSlot++;
-                    // Completion needs the NIGHT (subtil) layer, a wing in stock and singTime past
+                    // Completion needs the SUBTILE layer, a wing in stock and singTime past
                     // Constants.singTime; WaitingForBulle then holds the slot until the bubble
                     // arrives.
-                    if (LevelLoader.GameContext.vision == Vision_Layer.NIGHT && LevelLoader.GameContext.CurrentLevelContext.m_currentLevelWings > 0 && singTime > DrateLin.Engine.Constants.singTime)
+                    if (LevelLoader.GameContext.vision == Vision_Layer.SUBTILE && LevelLoader.GameContext.CurrentLevelContext.m_currentLevelWings > 0 && singTime > DrateLin.Engine.Constants.singTime)
                     {
                         LevelLoader.getPlayer().m_singSlot++;
                         if (LevelLoader.GameContext.CurrentLevelContext.m_currentLevelWings > 0)
@@ -300,11 +300,11 @@ namespace DrateLin.Actor.Gameobject
                 }
                 else
                 {
-                    // A full slot can only be emptied when it is reversible, and only in the DAY
+                    // A full slot can only be emptied when it is reversible, and only in the INNE
                     // layer.
                     if (!(po as B2BulleSlot).isReversible) return;
-                    if (LevelLoader.GameContext.vision == Vision_Layer.DAY && singTime == 16) AudioEngine.PlayFx("Environnement", "Flotteurs_out", false);
-                    if (LevelLoader.GameContext.vision == Vision_Layer.DAY && singTime > DrateLin.Engine.Constants.singTime)
+                    if (LevelLoader.GameContext.vision == Vision_Layer.INNE && singTime == 16) AudioEngine.PlayFx("Environnement", "Flotteurs_out", false);
+                    if (LevelLoader.GameContext.vision == Vision_Layer.INNE && singTime > DrateLin.Engine.Constants.singTime)
                     {
                         AudioEngine.PlayFx("Environnement", "Flotteurs_ok", false);
                         (po as B2BulleSlot).isFull = false;
@@ -428,11 +428,11 @@ namespace DrateLin.Actor.Gameobject
                 // Irreversible full slots leave the rest of the shader state unset and skip
                 // drawing.
                 if (!(po as B2BulleSlot).isReversible) return;
-                if (LevelLoader.GameContext.vision == Vision_Layer.DAY)
+                if (LevelLoader.GameContext.vision == Vision_Layer.INNE)
                 {
                     (rm.ShaderManager.m_currentShader as bulleAncreShader).isActive = true;
                 }
-                if (LevelLoader.getPlayer() is Flyn && LevelLoader.getPlayer().SpecialJumpDown() && LevelLoader.GameContext.vision == Vision_Layer.DAY)
+                if (LevelLoader.getPlayer() is Flyn && LevelLoader.getPlayer().SpecialJumpDown() && LevelLoader.GameContext.vision == Vision_Layer.INNE)
                 {
                     (rm.ShaderManager.m_currentShader as bulleAncreShader).m_Full = (1000-singTime)/1000f;
                 }
@@ -445,7 +445,7 @@ namespace DrateLin.Actor.Gameobject
             {
                 (rm.ShaderManager.m_currentShader as bulleAncreShader).filling = filling;
 
-                if (LevelLoader.GameContext.vision == Vision_Layer.NIGHT)
+                if (LevelLoader.GameContext.vision == Vision_Layer.SUBTILE)
                 {
                     (rm.ShaderManager.m_currentShader as bulleAncreShader).isActive = true;
                 }
@@ -455,7 +455,7 @@ namespace DrateLin.Actor.Gameobject
                 }
                 else
                 {
-                    if ((LevelLoader.getPlayer() is Flyn && LevelLoader.getPlayer().SpecialJumpDown() && LevelLoader.GameContext.vision == Vision_Layer.NIGHT) || WaitingForBulle)
+                    if ((LevelLoader.getPlayer() is Flyn && LevelLoader.getPlayer().SpecialJumpDown() && LevelLoader.GameContext.vision == Vision_Layer.SUBTILE) || WaitingForBulle)
                     {
                         (rm.ShaderManager.m_currentShader as bulleAncreShader).m_Full = MathHelper.Clamp(singTime / DrateLin.Engine.Constants.singTime, 0, 1);
                     }

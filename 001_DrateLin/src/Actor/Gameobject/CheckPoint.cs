@@ -56,7 +56,7 @@ namespace DrateLin.Actor.Gameobject
             {
                 if ( LevelLoader.getPlayer().po.m_State != PlayerStates.IN_CHECKPOINT_ANIM)
                 {
-                    LevelLoader.getPlayer().setState(PlayerStates.INTUBE);
+                    LevelLoader.getPlayer().setState(PlayerStates.IN_CHECKPOINT);
                 }
                 LevelLoader.getPlayer().setCenterPosition(GetCenterPosition());
             }
@@ -79,7 +79,7 @@ namespace DrateLin.Actor.Gameobject
         public override void OnCollide(GameObject obj)
         {
             if (obj is Players.Player && freezeTime < 0 &&
-                obj.po.m_State != PlayerStates.INTUBE )
+                obj.po.m_State != PlayerStates.IN_CHECKPOINT )
             {
                 obj.stopStateSounds();
                 AudioEngine.PlayFx("Flyn_normal", "Flyn_checkpoint_in");

@@ -47,7 +47,7 @@ namespace DrateLin.Actor.Gameobject
             Player player = LevelLoader.getPlayer();
             m_onPlayerCollid = true;
             // Any player contact other than a Nyls ground-pound clears m_canBreak.
-            if (player.po.m_State == PlayerStates.Pulse && player is Nyls)
+            if (player.po.m_State == PlayerStates.MOVE_DOWN && player is Nyls)
             {
                 base.OnCollide(player);
                 onBreak();
@@ -76,7 +76,7 @@ namespace DrateLin.Actor.Gameobject
             {
                 m_onPlayerCollid = true;
                 onCollidUpdate();
-                if (obj.po.m_State == PlayerStates.KIRBY && obj is Ywok)
+                if (obj.po.m_State == PlayerStates.MOVE_DOWN && obj is Ywok)
                 {
                     base.OnCollide(obj);
                     onBreak();
@@ -89,7 +89,7 @@ namespace DrateLin.Actor.Gameobject
             OnCollide(obj);
             // The jump is reset on every top contact except a Nyls ground-pound, so other
             // characters can stand and jump on the block.
-            if (!(obj is Nyls) || obj.po.m_State != PlayerStates.Pulse)
+            if (!(obj is Nyls) || obj.po.m_State != PlayerStates.MOVE_DOWN)
                 obj.resetJump();
         }
 

@@ -96,7 +96,7 @@ namespace DrateLin.Actor.Players
 
             if (ShortSingPressed())
             {
-                if (po.m_State == PlayerStates.STAND && isOnGround())
+                if (po.m_State == PlayerStates.Normal && isOnGround())
                 {
                     this.playShortSing();
                     m_myMachine.playCallAnim();
@@ -108,7 +108,7 @@ namespace DrateLin.Actor.Players
             }
 
 
-            if (GlideDown() && !isOnGround() && po.m_State != PlayerStates.GLIDE && speed.Y > 0)
+            if (GlideDown() && !isOnGround() && po.m_State != PlayerStates.Flying && speed.Y > 0)
             {
                 this.playShortSing();
                 m_myMachine.startGlidAnim();

@@ -299,7 +299,7 @@ namespace DrateLin.Actor.Players
             m_compressionTime = 2000;
             // During hover, draft riding and the special states the jump and dash counts are not
             // refilled.
-            if (po.m_State != PlayerStates.MagicSlide && po.m_State != PlayerStates.DRAFT && po.m_State != PlayerStates.Special3 && po.m_State != PlayerStates.Special2)
+            if (po.m_State != PlayerStates.MagicSlide && po.m_State != PlayerStates.HitDraft && po.m_State != PlayerStates.Special3 && po.m_State != PlayerStates.Special2)
             {
                 m_noFlip = false;
                 base.resetJump();
@@ -360,7 +360,7 @@ namespace DrateLin.Actor.Players
                 return;
             }
             base.ControlerUpdate();
-            if (po.m_State == PlayerStates.Special3 || po.m_State == PlayerStates.Special2 || po.m_State == PlayerStates.DRAFT || po.m_State == PlayerStates.Special1)
+            if (po.m_State == PlayerStates.Special3 || po.m_State == PlayerStates.Special2 || po.m_State == PlayerStates.HitDraft || po.m_State == PlayerStates.Special1)
             {
                 return;
             }

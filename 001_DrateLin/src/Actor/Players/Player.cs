@@ -931,7 +931,7 @@ namespace DrateLin.Actor.Players
 
                 if (m_controlerManager.DownJustPressed &&
                     po.m_State != PlayerStates.CLIMB && po.m_State != PlayerStates.TOHANG &&
-                    po.m_State != PlayerStates.BACKFROMHANG && po.m_State != PlayerStates.GLIDE)
+                    po.m_State != PlayerStates.BACKFROMHANG && po.m_State != PlayerStates.FALLING)
                 {
                     // Dropping onto a rope requires free space one hitbox height below. The early
                     // return skips the rest of input even when no room is found.

@@ -28,7 +28,7 @@ namespace DrateLin.Actor.Players
 
         private void checkPrefix()
         {
-            if (m_owner.LevelLoader.GameContext.vision == Vision_Layer.NIGHT)
+            if (m_owner.LevelLoader.GameContext.vision == Vision_Layer.Vision_Subtil)
             {
                 prefix = "subtil_";
             }
@@ -59,7 +59,7 @@ namespace DrateLin.Actor.Players
                     return false;
 
                 string animationSuffix;
-                if (m_owner.LevelLoader.GameContext.vision == Vision_Layer.NIGHT)
+                if (m_owner.LevelLoader.GameContext.vision == Vision_Layer.Vision_Subtil)
                 {
                     // The old name still carries "classic_", which is 8 characters:
                     // "classic_walk".Substring(8) gives "walk", which becomes "subtil_walk".
@@ -489,7 +489,7 @@ namespace DrateLin.Actor.Players
 
             if (m_owner is Lyft)
             {
-                if (m_owner.po.m_State == Physicobject.PlayerStates.Hooked)
+                if (m_owner.po.m_State == Physicobject.PlayerStates.STUCK)
                 {
                     // Lyft stuck to a surface walks once the stick length passes 0.3.
                     if (m_controlerManager.Move.Length() > 0.3f)
@@ -517,12 +517,12 @@ namespace DrateLin.Actor.Players
             if (m_owner is Flyn)
             {
                 // Bubbles are allowed only when Flyn is practically at rest: speed below 0.5, no
-                // spin, no stick input, and neither gliding nor hanging.
+                // spin, no stick input, and neither falling nor hanging.
                 if (m_owner.speed.Length() < 0.5f &&
                     m_owner.m_body._angularVelocity == 0 &&
                     m_controlerManager.Move == Vector2.Zero &&
-                    m_owner.po.m_State != Physicobject.PlayerStates.GLIDE &&
-                    m_owner.po.m_State != Physicobject.PlayerStates.CLIMB)
+                    m_owner.po.m_State != Physicobject.PlayerStates.FALLING &&
+                    m_owner.po.m_State != Physicobject.PlayerStates.HANGING)
                 {
                     if (m_controlerManager.SpecialJumpDown)
                     {
@@ -544,7 +544,7 @@ namespace DrateLin.Actor.Players
             // updates are skipped for this frame.
             if (!(m_owner is Nyls) || m_owner.m_apm.GetCurrentAnimationName().CompareTo("draft_w")!=0)
             {
-                if (!m_owner.isOnGround() && m_owner.po.m_State != Physicobject.PlayerStates.CLIMB)
+                if (!m_owner.isOnGround() && m_owner.po.m_State != Physicobject.PlayerStates.HANGING)
                 {
                     // falling is cleared first and set again only when the player is not gliding,
                     // so it is true exactly while airborne without gliding.
@@ -592,7 +592,7 @@ namespace DrateLin.Actor.Players
                 }
                 else
                 {
-                    if (m_owner.po.m_State == Physicobject.PlayerStates.CLIMB)
+                    if (m_owner.po.m_State == Physicobject.PlayerStates.HANGING)
                     {
                         // The same 0.3 dead zone as on the ground chooses between hanging still
                         // and moving while hanging.
@@ -855,8 +855,9 @@ namespace DrateLin.Actor.Players
         {
             if (m_owner.m_apm == null)
                 return;
-            // The state is set to GLIDE before the glide clip starts: Player slows the fall in it.
-            m_owner.setState(Physicobject.PlayerStates.GLIDE);
+            // The state is set to FALLING before the glide clip starts, because updateState treats
+            // FALLING as not idle.
+            m_owner.setState(Physicobject.PlayerStates.FALLING);
 
             m_owner.m_apm.SetAnimation(prefix + "glide_start", true);
             // Any earlier glide particle system is killed before a new one is stored, so only one

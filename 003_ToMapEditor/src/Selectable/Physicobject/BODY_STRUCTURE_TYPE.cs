@@ -15,11 +15,13 @@ namespace ToMapEditor.Selectable.Physicobject
         BREAKABLE,
         NO_CRUSH,
         // Names the game (001_DrateLin) uses.
-        BODY_STATIC,
         BOUNCING,
         COMPLEX,
-        FLOOR,
         MAJOR_STATIC,
-        STATIC
+        STATIC,
+        // The game's names for kinds above: a FLOOR never crushes the player; a dead boss's body
+        // turns STATIC under both names.
+        FLOOR = NO_CRUSH,
+        BODY_STATIC = STATIC
     }
 }

@@ -14,8 +14,8 @@ namespace ToMapEditor.Selectable.Physicobject
         BULLE = 0,
         SCORE,
         LETTER,
-        // Names the game (001_DrateLin) uses.
-        Pollen,
-        Wings
+        // Names the game (001_DrateLin) uses for the kinds above.
+        Wings = BULLE,
+        Pollen = SCORE
     }
 }

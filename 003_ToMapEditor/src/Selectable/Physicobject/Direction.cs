@@ -12,11 +12,11 @@ namespace ToMapEditor.Selectable.Physicobject
         RIGHT,
         LEFT,
         NONE,
-        // Names the game (001_DrateLin) uses.
-        EAST,
-        Gauche,
-        Left,
-        Right,
-        WEST
+        // Names the game (001_DrateLin) uses for the facings above.
+        EAST = RIGHT,
+        Right = RIGHT,
+        Gauche = LEFT,
+        Left = LEFT,
+        WEST = LEFT
     }
 }

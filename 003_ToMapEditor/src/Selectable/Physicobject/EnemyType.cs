@@ -17,14 +17,14 @@ namespace ToMapEditor.Selectable.Physicobject
         BOSS_TRILAB = 4,
         BOSS_ELECTRI = 5,
         BOSS_GARBAGE = 6,
-        // Names the game (001_DrateLin) uses.
-        Boss_Electri,
-        Boss_Garbage,
-        Boss_Lyft,
-        Boss_LyftGenerator,
-        Boss_Tricoton,
-        Boss_Trilab,
-        Shooter
+        // Names the game (001_DrateLin) uses for the kinds above.
+        Shooter = SHOOTER,
+        Boss_Tricoton = BOSS_TRICOTON,
+        Boss_Lyft = BOSS_LYFT,
+        Boss_LyftGenerator = BOSS_LYFT_GENERATOR,
+        Boss_Trilab = BOSS_TRILAB,
+        Boss_Electri = BOSS_ELECTRI,
+        Boss_Garbage = BOSS_GARBAGE
     }
 
 

@@ -12,10 +12,12 @@ namespace ToMapEditor.Selectable.Physicobject
         ANCHOR,
         ROTOR,
         PRISMATIC,
-        // Names the game (001_DrateLin) uses.
-        Circular,
-        Liniar,
-        REVOLUTE,
-        RopeLike
+        // Names the game (001_DrateLin) uses for the kinds above (rope-like distance joint,
+        // revolute joint with a motor, prismatic joint).
+        RopeLike = ANCHOR,
+        Circular = ROTOR,
+        REVOLUTE = ROTOR,
+        Liniar = PRISMATIC,
+        Prismatic = PRISMATIC
     }
 }

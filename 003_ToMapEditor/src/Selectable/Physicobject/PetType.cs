@@ -25,21 +25,21 @@ namespace ToMapEditor.Selectable.Physicobject
         BOSQUOEIL,
         CROUCROU,
         SAC,
-        // Names the game (001_DrateLin) uses.
-        Arbrisso,
-        Baleinon,
-        Bosquoeil,
-        Cagureil,
-        Caillarkne,
-        Croucrou,
-        DiaboliChampi,
-        Diodoux,
-        Grolline,
-        Lampadaire,
-        Lampion,
-        Nabey,
-        Sac,
-        Serplante,
-        Tourne_Flyn
+        // Names the game (001_DrateLin) uses for the kinds above.
+        Tourne_Flyn = TOURNEFLYN,
+        Nabey = NABEY,
+        Arbrisso = ARBRISSO,
+        Cagureil = CAGUREUIL,
+        Grolline = GROLINE,
+        Serplante = SERPLANTE,
+        Caillarkne = CAILLARAKNE,
+        DiaboliChampi = DIABLO_CHAMPI,
+        Baleinon = BALEINON,
+        Lampion = LUMIGNON,
+        Diodoux = DIODOUX,
+        Lampadaire = LAMPADAIRE,
+        Bosquoeil = BOSQUOEIL,
+        Croucrou = CROUCROU,
+        Sac = SAC
     }
 }

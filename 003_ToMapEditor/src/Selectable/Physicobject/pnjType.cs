@@ -24,21 +24,21 @@ namespace ToMapEditor.Selectable.Physicobject
         GERMION,
         BOUC,
         DYER,
-        // Names the game (001_DrateLin) uses.
-        Astep_Ping,
-        AstralZ,
-        Buccoly,
-        Challenge_Dyer,
-        Germion,
-        Graby,
-        Korly,
-        Medy,
-        Ollon,
-        Plincty,
-        Pnj_01,
-        Popaf,
-        Safaway,
-        Salvay,
-        Ylona
+        // Names the game (001_DrateLin) uses for the kinds above (Pnj_01 is Graby's movie).
+        Graby = GRABY,
+        Pnj_01 = GRABY,
+        Astep_Ping = ASTEP,
+        Salvay = SALVAY,
+        Ylona = YLONA,
+        AstralZ = ASTRAL_Z,
+        Medy = MEDY,
+        Safaway = SAFAWAY,
+        Popaf = POPAF,
+        Ollon = OLLON,
+        Korly = KORLY,
+        Plincty = PLINCTY,
+        Germion = GERMION,
+        Buccoly = BOUC,
+        Challenge_Dyer = DYER
     }
 }

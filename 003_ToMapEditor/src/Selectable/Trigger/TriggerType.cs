@@ -21,17 +21,17 @@ namespace ToMapEditor.Selectable.Trigger
         RESPAWN_GROUP,
         SCRIPT,
         TELEPORTATION,
-        // Names the game (001_DrateLin) uses.
-        Bumper,
-        CameraTrigger,
-        EndLevelTrigger,
-        executeScript,
-        FlyCall,
-        FlyFreely,
-        gameInnerTrigger,
-        HittingTrigger,
-        SpawnGroupTrigger,
-        TeleportationTrigger,
-        ToSpecificLevel
+        // Names the game (001_DrateLin) uses for the kinds above.
+        EndLevelTrigger = END_LEVEL,
+        ToSpecificLevel = SPECIFIC_LEVEL,
+        HittingTrigger = HIT_ZONE,
+        gameInnerTrigger = INNER,
+        FlyFreely = FREE_FLYING,
+        FlyCall = APPEL,
+        CameraTrigger = CAMERA,
+        Bumper = BUMP,
+        SpawnGroupTrigger = RESPAWN_GROUP,
+        executeScript = SCRIPT,
+        TeleportationTrigger = TELEPORTATION
     }
 }

@@ -139,7 +139,7 @@ namespace DrateLin.Actor.Enemies.Boss
             }
 
             macadameuseposition = GetCenterPosition();
-            if (LevelLoader.getPlayer().po.m_State == PlayerStates.BACKCHECKPOINT)
+            if (LevelLoader.getPlayer().po.m_State == PlayerStates.DEATH)
             {
                 if (runing==true)
                 {
@@ -395,7 +395,7 @@ namespace DrateLin.Actor.Enemies.Boss
             {
                 // Contact hurts the boss only while the player attacks, and hurts the player
                 // otherwise.
-                if (player.po.m_State == PlayerStates.Pulse)
+                if (player.po.m_State == PlayerStates.ATTACKED)
                 {
                     
                     onHit();

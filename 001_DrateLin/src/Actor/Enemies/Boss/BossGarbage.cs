@@ -41,7 +41,7 @@ namespace DrateLin.Actor.Enemies.Boss
         {
             // alreadyKilled makes the death reset run once per death. It is re-armed only once the
             // player is back to alive.
-            if (LevelLoader.getPlayer().po.m_State == PlayerStates.BACKCHECKPOINT && !alreadyKilled)
+            if (LevelLoader.getPlayer().po.m_State == PlayerStates.Dying && !alreadyKilled)
             {
                 onKillPlayer();
             }
@@ -372,7 +372,7 @@ namespace DrateLin.Actor.Enemies.Boss
             j_n.m_groupe = 99;
             j_n.primitive = new Rectangle((int)position.X, (int)position.Y, j_p.primitive.Width, j_p.primitive.Height);
             j_n.name = po.name + "Joint";
-            j_n.type = JoinType.Liniar;
+            j_n.type = JoinType.Prismatic;
             j_n.rotation = j_p.rotation;
             j_n.rotorSpeed = j_p.rotorSpeed;
             j_n.GoAndBack = false;

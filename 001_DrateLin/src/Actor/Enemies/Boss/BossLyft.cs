@@ -245,7 +245,7 @@ namespace DrateLin.Actor.Enemies.Boss
 
             // onReseting stops repeat resets during the respawn frames. toAttackMode or
             // startBossRotation clear it.
-            if (LevelLoader.getPlayer().po.m_State == PlayerStates.BACKCHECKPOINT && onReseting == false)
+            if (LevelLoader.getPlayer().po.m_State == PlayerStates.PS_RESPAWNING && onReseting == false)
             {
                 onReseting = true;
                 resetBossPosition();

@@ -556,8 +556,8 @@ namespace DrateLin.Actor.Enemies.Boss
         }
 
         /// <summary>
-        /// A core hit only counts when Ywok is curled in a ball (KIRBY); any other contact hurts
-        /// the player.
+        /// A core hit only counts when the player is in PrepareDash; any other contact hurts the
+        /// player.
         /// </summary>
         public void onEnteringHeart()
         {
@@ -566,7 +566,7 @@ namespace DrateLin.Actor.Enemies.Boss
             if (player == null)
                 return;
 
-            if (player.po.m_State == PlayerStates.KIRBY)
+            if (player.po.m_State == PlayerStates.PrepareDash)
             {
                 AudioEngine.PlayFx("Bosses", "Boss_03_explosion_ampoule", false);
                 playexplodeTicules();

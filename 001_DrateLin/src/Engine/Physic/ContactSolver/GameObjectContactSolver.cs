@@ -20,7 +20,7 @@ namespace DrateLin.Engine.Physic.ContactSolver
 
         /// <summary>
         /// Callbacks fire only for a pair allowed by both fixtures, by the current vision layer and
-        /// by both collide masks. Objects on layer BOTH react in every view.
+        /// by both collide masks. Objects on layer None react in every view.
         /// </summary>
         public override void BeginContact(Contact contact)
         {
@@ -36,7 +36,7 @@ namespace DrateLin.Engine.Physic.ContactSolver
 
             //l'objet est dans une map qu'on ne voit pas
             if (m_owner.po.m_vision_layer != m_gameContext.vision
-                && m_owner.po.m_vision_layer != Selectable.Vision_Layer.BOTH)
+                && m_owner.po.m_vision_layer != Selectable.Vision_Layer.None)
             {
                 return;
             }
@@ -188,7 +188,7 @@ namespace DrateLin.Engine.Physic.ContactSolver
 
             //l'object n'est pas dans le champ de vision de --> pas de contact
             if (m_owner.po.m_vision_layer != m_gameContext.vision
-                && m_owner.po.m_vision_layer != Selectable.Vision_Layer.BOTH)
+                && m_owner.po.m_vision_layer != Selectable.Vision_Layer.None)
             {
                 // A touching object on a hidden layer that collides with the player stops the view
                 // switch.
@@ -360,7 +360,7 @@ namespace DrateLin.Engine.Physic.ContactSolver
             if (!(m_gameContext.OldVision == m_gameContext.vision))
             {
                 if (m_owner.po.m_vision_layer != m_gameContext.vision
-                    && m_owner.po.m_vision_layer != Selectable.Vision_Layer.BOTH)
+                    && m_owner.po.m_vision_layer != Selectable.Vision_Layer.None)
                 {
                     if (contact.IsTouching())
                     {

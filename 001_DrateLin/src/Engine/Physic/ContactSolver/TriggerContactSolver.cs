@@ -28,7 +28,7 @@ namespace DrateLin.Engine.Physic.ContactSolver
         {
             //si le vision layer ne va pas bdraquer la solving
             if(m_owner.EditorTrigger.m_visionLayer != m_gameContext.vision 
-                && m_owner.EditorTrigger.m_visionLayer != ToMapEditor.Selectable.Vision_Layer.BOTH)
+                && m_owner.EditorTrigger.m_visionLayer != ToMapEditor.Selectable.Vision_Layer.NULL)
                 return;
 
             //si l'un des 2 fixtures ne gère pas la collision on renvoi direct
@@ -73,7 +73,7 @@ namespace DrateLin.Engine.Physic.ContactSolver
         {
             //si le vision layer ne va pas annuler le EndContact
             if(m_owner.EditorTrigger.m_visionLayer != m_gameContext.vision
-                && m_owner.EditorTrigger.m_visionLayer != ToMapEditor.Selectable.Vision_Layer.BOTH)
+                && m_owner.EditorTrigger.m_visionLayer != ToMapEditor.Selectable.Vision_Layer.NULL)
             {
                 // When the trigger's layer is not the current vision, the exit is kept only during
                 // the update where the vision changed, so switching vision away still fires
@@ -108,14 +108,14 @@ namespace DrateLin.Engine.Physic.ContactSolver
             // the trigger never pushes a body.
             contact.SetEnabled(false);
             //si le calque n'est pas "tous" et qu'il ne correspond pas à la vision actuelle on sort par ce que je le veux
-            if (this.m_owner.EditorTrigger.m_visionLayer == ToMapEditor.Selectable.Vision_Layer.BOTH)
+            if (this.m_owner.EditorTrigger.m_visionLayer == ToMapEditor.Selectable.Vision_Layer.NULL)
                 return;
             // Reached only for triggers with a set layer. On a vision change, a touching body gets
             // EndContact when the layer stops matching and BeginContact when it matches again.
             if (m_gameContext.OldVision != m_gameContext.vision)
             {
                 if(m_owner.EditorTrigger.m_visionLayer != m_gameContext.vision
-                    && m_owner.EditorTrigger.m_visionLayer != ToMapEditor.Selectable.Vision_Layer.BOTH)
+                    && m_owner.EditorTrigger.m_visionLayer != ToMapEditor.Selectable.Vision_Layer.NULL)
                 {
                     if(contact.IsTouching())
                         EndContact(contact);
