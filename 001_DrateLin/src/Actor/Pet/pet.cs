@@ -41,10 +41,10 @@ namespace DrateLin.Actor.Pet
         public override void intialise()
         {
             // The pet ID is read from the fourth character of scriptId; a scriptId shorter than
-            // four characters throws, and a non-digit leaves the ID at 0.
+            // four characters (the editor's default "0") or a non-digit leaves the ID at 0.
             char[] tat = po.scriptId.ToCharArray();
             m_petID = 0;
-            int.TryParse(tat[3].ToString(), out m_petID);
+            if (tat.Length > 3) int.TryParse(tat[3].ToString(), out m_petID);
             base.intialise();
             cSolver.m_collidWith = COLLID_WITH.PLAYER;
 

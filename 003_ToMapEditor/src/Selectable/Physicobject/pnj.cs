@@ -57,8 +57,10 @@ namespace ToMapEditor.Selectable.Physicobject
             m_canMove = true;
             m_enableYwokRebound = true;
             myType = pnjType.GRABY;
-            // Characters created from a sprite start with script id "0".
+            // Characters created from a sprite start with script id "0" and an empty Tag (Graby
+            // splits it into its tutorial's object and button).
             scriptId = "0";
+            Tag = "";
         }
 
 
