@@ -71,6 +71,18 @@ namespace Tests
             TypeDescriptor.GetProperties(selected)[property].SetValue(selected, value);
         }
 
+        /// <summary>Picks a value by the name the property grid's list shows for it.</summary>
+        private static void Pick(MainForm f, string property, string shown)
+        {
+            object selected = Grid(f).SelectedObject;
+            PropertyDescriptor descriptor = TypeDescriptor.GetProperties(selected)[property];
+            List<string> offered = new List<string>();
+            foreach (object value in descriptor.Converter.GetStandardValues())
+                offered.Add(descriptor.Converter.ConvertToString(value));
+            Assert.Single(offered.FindAll(shown.Equals));
+            descriptor.SetValue(selected, descriptor.Converter.ConvertFromString(shown));
+        }
+
         /// <summary>The editor on a new level holding the spawn and the floor.</summary>
         private static MainForm NewLevel()
         {
@@ -206,6 +218,37 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void LeavingAGalleryTheHeroGlides()
+        {
+            // IlluViewerButton sets FALLING, the name StateMachine gives the glide it starts.
+            MainForm f = NewLevel();
+            Click(f, "Button");
+            Set(f, "m_ButtonType", BUTTON_TYPE.ILLU_VIEWER);
+            NextButton exit = new NextButton();
+            exit.m_Button = "exit";
+            exit.direction = new Vector2(1, 0);
+            Set(f, "nextButtonMap", new List<NextButton> { exit });
+            L.Buttons[0].primitive = new Rectangle(150, 100, 100, 100);
+            Save(f, 65);
+            using (DrateLin.Game game = GameHarness.Start(65))
+            {
+                Player flyn = game.LevelContainer.m_Player;
+                GameHarness.Frames(game, 30);
+                GameHarness.Press(game, Keys.Right);
+                GameHarness.Frames(game, 30);
+                Assert.Equal(PlayerStates.READING, flyn.po.m_State);
+                // Jump toward the exit: out, gliding down at 0.4 at most, until the landing.
+                GameHarness.Hold(game, Keys.Space, 1);
+                GameHarness.Frames(game, 3);
+                Assert.Equal(PlayerStates.GLIDE, flyn.po.m_State);
+                Assert.Equal(0.4f, flyn.speed.Y);
+                GameHarness.Release(game, Keys.Right);
+                Land(game);
+                Assert.Equal(PlayerStates.STAND, flyn.po.m_State);
+            }
+        }
+
         // The views: the pet swaps its animations' prefix on a view switch.
 
         [Fact]
@@ -247,9 +290,9 @@ namespace Tests
         {
             MainForm f = NewLevel();
             Click(f, "Pet");
-            Set(f, "myType", petType.LAMPADAIRE);
+            Pick(f, "myType", "LAMPADAIRE");
             Click(f, "Pnj");
-            Set(f, "myType", pnjType.SALVAY);
+            Pick(f, "myType", "SALVAY");
             Save(f, 62);
             string saved = File.ReadAllText(PathManager.GetContentPath("Levels\\level62.xml"));
             Assert.Contains("<myType>LAMPADAIRE</myType>", saved);

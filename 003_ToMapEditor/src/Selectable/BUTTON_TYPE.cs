@@ -7,6 +7,7 @@ namespace ToMapEditor.Selectable
     /// <summary>
     /// Picks how a button behaves in the game.
     /// </summary>
+    [System.ComponentModel.TypeConverter(typeof(FirstNameEnumConverter))]
     public enum BUTTON_TYPE
     {
         CLASSIC,

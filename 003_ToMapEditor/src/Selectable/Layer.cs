@@ -7,6 +7,7 @@ namespace ToMapEditor.Selectable
     /// <summary>
     /// Drawing layer, listed from the back to the front.
     /// </summary>
+    [System.ComponentModel.TypeConverter(typeof(FirstNameEnumConverter))]
     public enum Layer
     {
         BACKGROUND,
@@ -24,6 +25,7 @@ namespace ToMapEditor.Selectable
     /// <summary>
     /// Whether an object shows by day, by night, or in both.
     /// </summary>
+    [System.ComponentModel.TypeConverter(typeof(FirstNameEnumConverter))]
     public enum Vision_Layer
     {
         BOTH,

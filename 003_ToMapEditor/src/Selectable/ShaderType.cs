@@ -7,6 +7,7 @@ namespace ToMapEditor.Selectable
     /// <summary>
     /// Effect technique chosen per object. Order matters if the values are stored as integers.
     /// </summary>
+    [System.ComponentModel.TypeConverter(typeof(FirstNameEnumConverter))]
     public enum shaderTechnique
     {
         NORMAL,
@@ -40,6 +41,7 @@ namespace ToMapEditor.Selectable
     /// <summary>
     /// Kind of shader effect applied.
     /// </summary>
+    [System.ComponentModel.TypeConverter(typeof(FirstNameEnumConverter))]
     public enum shaderType
     {
         NORMAL,

@@ -8,6 +8,7 @@ namespace ToMapEditor.Selectable.Physicobject
     /// <summary>
     /// How a body reacts to contact.
     /// </summary>
+    [System.ComponentModel.TypeConverter(typeof(FirstNameEnumConverter))]
     public enum BODY_STRUCTURE_TYPE
     {
         NORMAL,

@@ -9,6 +9,7 @@ namespace ToMapEditor.Selectable.Physicobject
     /// <summary>
     /// Kinds of pickup. BULLE is pinned to zero.
     /// </summary>
+    [System.ComponentModel.TypeConverter(typeof(FirstNameEnumConverter))]
     public enum Collectible_Type
     {
         BULLE = 0,

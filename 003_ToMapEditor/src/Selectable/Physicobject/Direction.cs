@@ -7,6 +7,7 @@ namespace ToMapEditor.Selectable.Physicobject
     /// <summary>
     /// Facing, with NONE for no facing.
     /// </summary>
+    [System.ComponentModel.TypeConverter(typeof(FirstNameEnumConverter))]
     public enum Direction
     {
         RIGHT,

@@ -8,6 +8,7 @@ namespace ToMapEditor.Selectable.Physicobject
     /// <summary>
     /// Explicit values keep stored enemy kinds stable if the order changes.
     /// </summary>
+    [System.ComponentModel.TypeConverter(typeof(FirstNameEnumConverter))]
     public enum EnemyType
     {
         SHOOTER = 0,

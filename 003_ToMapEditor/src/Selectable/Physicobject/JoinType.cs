@@ -7,6 +7,7 @@ namespace ToMapEditor.Selectable.Physicobject
     /// <summary>
     /// Kind of physics joint.
     /// </summary>
+    [System.ComponentModel.TypeConverter(typeof(FirstNameEnumConverter))]
     public enum JoinType
     {
         ANCHOR,

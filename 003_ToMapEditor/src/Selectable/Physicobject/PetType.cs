@@ -7,6 +7,7 @@ namespace ToMapEditor.Selectable.Physicobject
     /// <summary>
     /// Character kinds for pets. Appending keeps stored integer values stable.
     /// </summary>
+    [System.ComponentModel.TypeConverter(typeof(FirstNameEnumConverter))]
     public enum petType
     {
 

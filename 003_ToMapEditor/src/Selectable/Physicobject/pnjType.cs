@@ -7,6 +7,7 @@ namespace ToMapEditor.Selectable.Physicobject
     /// <summary>
     /// Non-player character kinds. Appending keeps stored values stable.
     /// </summary>
+    [System.ComponentModel.TypeConverter(typeof(FirstNameEnumConverter))]
     public enum pnjType
     {        
         CLASSIC,

@@ -8,6 +8,7 @@ namespace ToMapEditor.Selectable.Trigger
     /// <summary>
     /// What a trigger does when it fires.
     /// </summary>
+    [System.ComponentModel.TypeConverter(typeof(FirstNameEnumConverter))]
     public enum TriggerType
     {
         END_LEVEL,
