@@ -13,7 +13,7 @@ namespace ToMapEditor.Selectable
         BACKGROUND,
         FRONT,
         FIRSTFRONT,
-        // Names the game (001_DrateLin) and the particle use for the layers above.
+        // Names the game (001_DrateLin) and the editor's particle use for the layers above.
         BACK = BACKGROUND,
         Back = BACKGROUND,
         BackPlayer = BACKGROUND,
@@ -31,7 +31,7 @@ namespace ToMapEditor.Selectable
         BOTH,
         NIGHT,
         DAY,
-        // Names the game (001_DrateLin) uses whose view no line shows.
+        // Views the game (001_DrateLin) tests whose counterpart above no line shows.
         BLACK,
         BLIND,
         DARK,
