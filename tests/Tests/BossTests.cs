@@ -93,7 +93,12 @@ namespace Tests
         static void Dash(DrateLin.Game game)
         {
             GameHarness.RunUntil(game, () => game.LevelContainer.m_Player.isOnGround(), 60);
-            GameHarness.Hold(game, Keys.X, 2);
+            // Aimed from the keys (mouse targeting off): the hover aims up, Right turns it a tenth of a radian a
+            // frame, so 13 frames aim it a little above the right, over the blocks the boss leaves.
+            game.ControlerManager.m_targetWithMouse = false;
+            GameHarness.Press(game, Keys.X);
+            GameHarness.Hold(game, Keys.Right, 13);
+            GameHarness.Release(game, Keys.X);
             GameHarness.Frames(game, 20);
         }
 

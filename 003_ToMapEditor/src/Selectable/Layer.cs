@@ -7,47 +7,57 @@ namespace ToMapEditor.Selectable
     /// <summary>
     /// Drawing layer, listed from the back to the front.
     /// </summary>
+    [System.ComponentModel.TypeConverter(typeof(FirstNameEnumConverter))]
     public enum Layer
     {
         BACKGROUND,
         FRONT,
         FIRSTFRONT,
-        // Names the game (001_DrateLin) uses.
-        Back,
-        BackPlayer,
-        FirstFront,
-        Front,
-        FrontPlayer
+        // Names the game (001_DrateLin) and the editor's particle use for the layers above.
+        BACK = BACKGROUND,
+        Back = BACKGROUND,
+        BackPlayer = BACKGROUND,
+        Front = FRONT,
+        FrontPlayer = FRONT,
+        FirstFront = FIRSTFRONT
     }
 
     /// <summary>
     /// Whether an object shows by day, by night, or in both.
     /// </summary>
+    [System.ComponentModel.TypeConverter(typeof(FirstNameEnumConverter))]
     public enum Vision_Layer
     {
         BOTH,
         NIGHT,
         DAY,
-        // Names the game (001_DrateLin) uses.
-        ALL,
+        // Views the game (001_DrateLin) tests whose counterpart above no line shows.
         BLACK,
-        Black,
         BLIND,
-        BLUE,
-        Blue,
-        Classic,
         DARK,
-        Day,
-        DAY_LAYER,
         FOREGROUND,
         Glow,
-        HALLU,
-        INNE,
-        Night,
         OUTSIDE,
         SHADOW,
-        SUBTIL,
-        SUBTILE,
-        TERRAIN
+        TERRAIN,
+        // Names the game uses for the layers above: the game's view starts as DAY (classic) and
+        // switches to NIGHT (subtil, drawn with the night sprite).
+        ALL = BOTH,
+        Black = BOTH,
+        Classic = BOTH,
+        None = BOTH,
+        NULL = BOTH,
+        BLUE = DAY,
+        Day = DAY,
+        DAY_LAYER = DAY,
+        INNE = DAY,
+        UV = DAY,
+        Blue = NIGHT,
+        HALLU = NIGHT,
+        Night = NIGHT,
+        SUBTIL = NIGHT,
+        SUBTILE = NIGHT,
+        Vision_Subtil = NIGHT,
+        YELLOW = NIGHT
     }
 }

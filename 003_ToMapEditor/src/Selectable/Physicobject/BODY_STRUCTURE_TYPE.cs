@@ -8,6 +8,7 @@ namespace ToMapEditor.Selectable.Physicobject
     /// <summary>
     /// How a body reacts to contact.
     /// </summary>
+    [System.ComponentModel.TypeConverter(typeof(FirstNameEnumConverter))]
     public enum BODY_STRUCTURE_TYPE
     {
         NORMAL,
@@ -15,11 +16,13 @@ namespace ToMapEditor.Selectable.Physicobject
         BREAKABLE,
         NO_CRUSH,
         // Names the game (001_DrateLin) uses.
-        BODY_STATIC,
         BOUNCING,
         COMPLEX,
-        FLOOR,
         MAJOR_STATIC,
-        STATIC
+        STATIC,
+        // The game's names for kinds above: a FLOOR never crushes the player; a dead boss's body
+        // turns STATIC under both names.
+        FLOOR = NO_CRUSH,
+        BODY_STATIC = STATIC
     }
 }
