@@ -16,7 +16,7 @@ using Keys = Microsoft.Xna.Framework.Input.Keys;
 namespace Tests
 {
     /// <summary>
-    /// Issue 11: from level to level by the game's own paths. Levels 0, 10 and 20 are the worlds' homes (spawn, ground,
+    /// Issue 11: from level to level by the game's own paths. Levels 0, 10, 20, 30 and 40 are the worlds' homes (spawn, ground,
     /// the tree of level buttons: its base b0 right of the spawn, up b1 the world's first level, then right the next);
     /// the boss fights are on 8, 18, 28, 38 and 48, and x9 gathers the fight's data at its spawn, unlocks the next
     /// world's first level and has its exit right (9 to video 71, 19 to 72, 29 to 73, 39 to 74, 49 to 70); level 4 is
@@ -56,6 +56,14 @@ namespace Tests
         {
             GameHarness.Hold(game, key, 2);
             GameHarness.Frames(game, 5);
+        }
+
+        /// <summary>Pause, then Home: the world's home.</summary>
+        private static void Home(DrateLin.Game game, int id)
+        {
+            Tap(game, Keys.Escape);
+            Command(game.UiManager.m_pauseUI, "m_pauseInterface", "PauseHome");
+            Assert.True(At(game, id));
         }
 
         /// <summary>A button of a movie runs fscommand(command, arg).</summary>
@@ -100,26 +108,49 @@ namespace Tests
         }
 
         [Fact]
-        public void HomeFromTheNewGamesLevel_IsWorld1sHome_WhoseButtonsLeadToTheirLevels()
+        public void Home_IsTheWorldsHome_WhoseButtonsLeadToTheirUnlockedLevels()
         {
             using (DrateLin.Game game = GameHarness.Start())
             {
                 Command(game.UiManager.m_pauseUI, "m_pauseInterface", "PausePlay");
                 Assert.True(At(game, 80));
-                Tap(game, Keys.Escape);
-                Command(game.UiManager.m_pauseUI, "m_pauseInterface", "PauseHome");
-                Assert.True(At(game, 0));
+                Home(game, 0);
                 // b1 holds level 1 (a new game's, played as 80); right of it b2 holds level 2.
                 game.GameSaveData.UnlockLevel(2);
                 ChooseLevel(game, Keys.Up, Keys.Right);
                 Assert.True(At(game, 2));
             }
+            // World 4's home: Electri's fight right of 31. World 5's: 41, 42, then Garbage's fight, whose button
+            // isn't reached while it is locked (the player stays on 42's).
+            using (DrateLin.Game game = GameHarness.Start(31))
+            {
+                game.GameSaveData.UnlockLevel(38);
+                Home(game, 30);
+                ChooseLevel(game, Keys.Up, Keys.Right);
+                Assert.True(At(game, 38));
+            }
+            using (DrateLin.Game game = GameHarness.Start(42))
+            {
+                // As finishing 39 and 41 does.
+                game.GameSaveData.UnlockLevel(41);
+                game.GameSaveData.UnlockLevel(42);
+                Home(game, 40);
+                ChooseLevel(game, Keys.Up);
+                Assert.True(At(game, 41));
+                Home(game, 40);
+                ChooseLevel(game, Keys.Up, Keys.Right, Keys.Right);
+                Assert.True(At(game, 42));
+                game.GameSaveData.UnlockLevel(48);
+                Home(game, 40);
+                ChooseLevel(game, Keys.Up, Keys.Right, Keys.Right);
+                Assert.True(At(game, 48));
+            }
         }
 
         [Fact]
-        public void VideoLevels71And72_FollowTheFirstWorldsEnds_AndReachHomesWhoseButtonsLeadToTheirLevels()
+        public void VideoLevels71To73_FollowTheWorldsEnds_AndReachHomesWhoseButtonsLeadToTheirLevels()
         {
-            foreach (int[] path in new[] { new[] { 9, 71, 10, 11 }, new[] { 19, 72, 20, 21 } })
+            foreach (int[] path in new[] { new[] { 9, 71, 10, 11 }, new[] { 19, 72, 20, 21 }, new[] { 29, 73, 30, 31 } })
             {
                 using (DrateLin.Game game = GameHarness.Start(path[0]))
                 {
@@ -136,7 +167,7 @@ namespace Tests
             using (DrateLin.Game game = GameHarness.Start())
             {
                 Command(game.UiManager.m_pauseUI, "m_pauseInterface", "PausePlay");
-                Assert.True(At(game, 20));
+                Assert.True(At(game, 30));
             }
         }
 
