@@ -258,8 +258,11 @@ namespace DrateLin.Actor.Enemies.Boss
                                 gmObj.m_mustBreak = true;
                             }
                         }
-                        LevelLoader.getWorldTag("b" + (4 - m_life) + "bis").BorderLimit = true;
-                        LevelLoader.recalculeBoundinLevel();
+                        if (LevelLoader.getWorldTag("b" + (4 - m_life) + "bis") != null)
+                        {
+                            LevelLoader.getWorldTag("b" + (4 - m_life) + "bis").BorderLimit = true;
+                            LevelLoader.recalculeBoundinLevel();
+                        }
                         
                     }
                     else
