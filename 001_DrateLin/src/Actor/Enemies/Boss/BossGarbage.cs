@@ -412,7 +412,7 @@ namespace DrateLin.Actor.Enemies.Boss
                 PrismaticJoint j = LevelLoader.getJointByName(hand.m_name + "Joint") as PrismaticJoint;
 
                 if (j == null)
-                    return;//attention si plussieurs main puis kill d'abord une alors le ptr est nul
+                    continue;//attention si plussieurs main puis kill d'abord une alors le ptr est nul
 
                 if (hand.m_up)
                 {
