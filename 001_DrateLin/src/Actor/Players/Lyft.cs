@@ -361,7 +361,7 @@ namespace DrateLin.Actor.Players
 
         public void leaveMovingPlateforme()
         {
-            if (!(po.m_State == PlayerStates.MovingPlateforme))
+            if (po.m_State == PlayerStates.MovingPlateforme)
                 po.m_State = PlayerStates.midair;
             m_WallNormal =Vector2.Zero;
             m_NormalListLyftSpecial.Clear();
