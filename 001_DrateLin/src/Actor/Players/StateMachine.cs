@@ -113,7 +113,6 @@ namespace DrateLin.Actor.Players
                 m_owner.m_apm.GetCurrentAnimationName().CompareTo(prefix + "stick_static") != 0 &&
                 m_owner.m_apm.GetCurrentAnimationName().CompareTo(prefix + "stick_walk") != 0 &&
                 m_owner.m_apm.GetCurrentAnimationName().CompareTo(prefix + "hook_static") != 0 &&
-                m_owner.m_apm.GetCurrentAnimationName().CompareTo(prefix + "pulse_block") != 0 &&
                 m_owner.m_apm.GetCurrentAnimationName().CompareTo(prefix + "bubbles") != 0 &&
                 m_owner.m_apm.GetCurrentAnimationName().CompareTo(prefix + "creeper_static") != 0 &&
                 m_owner.m_apm.GetCurrentAnimationName().CompareTo(prefix + "creeper_walk") != 0 &&
