@@ -20,6 +20,7 @@ namespace DrateLin.Controller
 
         private FreeStyleKeyboard m_gameKeyboard { get; set; }
         private FreeStyleKeyboard m_menuKeyboard { get; set; }
+        private FreeStyleKeyboard m_pausedKeyboard;
 
         private FreeStyleMouse m_gameMouse { get; set; }
         private FreeStyleMouse m_menuMouse { get; set; }
@@ -466,12 +467,17 @@ namespace DrateLin.Controller
             GameContext.Pause = !GameContext.Pause;
             if (GameContext.Pause)
             {
-                m_menuKeyboard = m_gameKeyboard;
+                m_pausedKeyboard = m_gameKeyboard;
                 m_gameKeyboard = new FreeStyleKeyboard(Input);
+                m_gameKeyboard.SetkeyMapping(m_pausedKeyboard.GetkeyMapping());
+                m_gameKeyboard.m_JumpForGlide = m_JumpForGlide;
             }
-            else
+            else if (m_pausedKeyboard != null)
             {
-                m_gameKeyboard = m_menuKeyboard;
+                m_pausedKeyboard.SetkeyMapping(m_gameKeyboard.GetkeyMapping());
+                m_pausedKeyboard.m_JumpForGlide = m_JumpForGlide;
+                m_gameKeyboard = m_pausedKeyboard;
+                m_pausedKeyboard = null;
             }
         }
         //CONTROLS
