@@ -93,7 +93,7 @@ namespace DrateLin.Engine.Background
 		/// </summary>
 		public virtual bool machineUpdate(float dt)
 		{
-			if (string.IsNullOrEmpty(m_EditorBg.animationName))
+			if (string.IsNullOrEmpty(m_EditorBg.animationName) || m_apm == null)
 			{
 				return false;
 			}

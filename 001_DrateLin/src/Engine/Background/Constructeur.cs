@@ -16,7 +16,7 @@ namespace DrateLin.Engine.Background
 		/// </summary>
 		public override bool machineUpdate(float dt)
 		{
-			if (m_apm.IsLastFrame)
+			if (m_apm != null && m_apm.IsLastFrame)
 			{
 				setAnimation("classic_static");
 			}
