@@ -110,7 +110,7 @@ namespace DrateLin.Engine.Background
         {
             if (m_apm != null && m_EditorBg.RenderToTexture)
             {
-                m_apm.SetPosition(m_EditorBg.animationCenter.X * m_apm.Width, m_apm.Height + m_EditorBg.animationCenter.Y);
+                m_apm.SetPosition(m_EditorBg.animationCenter.X * m_apm.Width, m_EditorBg.animationCenter.Y * m_apm.Height);
                 m_apm.SetRotation(0.0f);
                 m_apm.SetScale(1.0f, 1.0f);
                 // The target is created on the first call only, so its size stays fixed at the
