@@ -332,9 +332,8 @@ namespace Tests
                 console.ExecuteCommand("slot Wall");
                 Assert.Equal(GameState.GAME, game.GameState);
                 Assert.Equal(new[] { "Standard >    ", "Standard > LEVEL", "Standard current Level= 41", "Standard > level  abc",
-                    "Standard > player", "Standard player [playerId]", "Standard > slot Wall 2", "Standard Slot Not Found", "Standard > slot Wall" },
-                    echoes.Lines.GetRange(0, 9));
-                Assert.StartsWith("Error slot: ", echoes.Lines[9]);
+                    "Standard > player", "Standard player [playerId]", "Standard > slot Wall 2", "Standard Slot Not Found", "Standard > slot Wall", "Standard name Value" },
+                    echoes.Lines.GetRange(0, 10));
             }
         }
 

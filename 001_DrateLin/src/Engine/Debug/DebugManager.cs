@@ -266,7 +266,7 @@ namespace DrateLin.Engine.Debug
         /// <param name="arguments"></param>
         private void slot(IDebugCommandHost host, string command, IList<string> arguments)
         {
-            if (arguments.Count == 0)
+            if (arguments.Count < 2)
             {
                 host.Echo("name Value");
             }
