@@ -41,6 +41,7 @@ namespace DrateLin.Engine.Effect
 
         public override void reset()
         {
+            m_activeBeure = false;
 
             subtileVision s = effectManager.Rendermanager.ShaderManager.getShader("subtile") as subtileVision;
 
