@@ -499,7 +499,7 @@ namespace DrateLin.Engine
 				if (cp.apmFilename != null && cp.apmFilename.CompareTo("") != 0)
 				{
 					string[] splited = cp.apmFilename.Split('\\');
-					GFXAnimation apmLanguette = GFXManager.LoadAnimation(PathManager.GetContentPath("Sprites\\Actor\\" + filename[filename.Length - 1]));
+					GFXAnimation apmLanguette = GFXManager.LoadAnimation(PathManager.GetContentPath("Sprites\\Actor\\" + splited[splited.Length - 1]));
 					actor.m_apm = apmLanguette;
 				}
 				actor.m_oeil = oeil;
@@ -579,7 +579,7 @@ namespace DrateLin.Engine
 				shapeEditor.SetTexture(m_game.TextureManager.Load("primitive_Day.png"), Vision_Layer.Day);
 				shapeEditor.SetTexture(m_game.TextureManager.Load("primitive_Night.png"), Vision_Layer.Night);
 				Fixture f = body.CreateFixture(shape, 0);
-				f._filter.groupIndex = 8;
+				f._filter.categoryBits = 8;
 				f._filter.maskBits = 34;
 				f._userData = new fixtureUserData();
 				body.Position = Vector2.Zero;
@@ -849,10 +849,9 @@ namespace DrateLin.Engine
 		public void LoadPNJ()
 		{
 			nextAction = LoadWorldTags;
-			// "Saved" holds when the level id is a multiple of step. With step 10, level 20 gives
-			// 20 % 10 == 0. When the same level is reloaded, step is Int32.MaxValue, so only level
-			// 0 counts as saved.
-			bool saved = ((m_levelId % step) == 0);
+			// "Saved" holds when the level id is a multiple of 10, e.g. level 20 gives
+			// 20 % 10 == 0, whether the level is loaded for the first time or reloaded.
+			bool saved = ((m_levelId % 10) == 0);
 			foreach (pnj p in LSD.Pnjs)
 			{
 				gamePnj pnjGame = null;
