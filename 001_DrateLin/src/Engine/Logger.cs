@@ -132,7 +132,7 @@ namespace DrateLin.Engine {
             // Numbers come from a post-incremented static counter, so the first entry is 0.
             // Reset(false) keeps the counter, so after 5 entries and a Reset(false) the next entry
             // is still numbered 5.
-            logEntry.Number = s_entriesCount++;
+            logEntry.Number = Interlocked.Increment(ref s_entriesCount) - 1;
             logEntry.DateTime = DateTime.Now;
 
             // Only Debug, Exception, Error and Fatal entries capture a stack trace. Other levels
@@ -152,7 +152,9 @@ namespace DrateLin.Engine {
             logEntry.Message = message ?? String.Empty;
 
             // general
-            s_entries.Add(logEntry);
+            lock (s_entries) {
+                s_entries.Add(logEntry);
+            }
 
             // notify
             foreach (ILoggerListener listener in s_listeners) {
