@@ -11,6 +11,7 @@ namespace DrateLin.Engine.Physic.ContactSolver
     public class gameobjectContactSolver : contactSolver
     {
         public GameObject m_owner;
+        private bool m_beganOnSwitch;
         public gameobjectContactSolver(GameObject g, GameContext gc)
             : base(gc)
         {
@@ -252,9 +253,10 @@ namespace DrateLin.Engine.Physic.ContactSolver
                 }
 
                 // A touching contact that becomes visible after a view change gets its
-                // BeginContact now, since Box2D will not raise it again.
+                // BeginContact now unless checkSwitchView already raised it, since Box2D will
+                // not raise it again.
                 if( m_gameContext.vision != m_gameContext.OldVision 
-                    && contact.IsTouching())
+                    && contact.IsTouching() && !m_beganOnSwitch)
                 {
                     BeginContact(contact);
                 }
@@ -357,6 +359,7 @@ namespace DrateLin.Engine.Physic.ContactSolver
 
         private void checkSwitchView(Contact contact)
         {
+            m_beganOnSwitch = false;
             if (!(m_gameContext.OldVision == m_gameContext.vision))
             {
                 if (m_owner.po.m_vision_layer != m_gameContext.vision
@@ -372,6 +375,7 @@ namespace DrateLin.Engine.Physic.ContactSolver
                     if (contact.IsTouching())
                     {
                         BeginContact(contact);
+                        m_beganOnSwitch = true;
                     }
                 }
             }
