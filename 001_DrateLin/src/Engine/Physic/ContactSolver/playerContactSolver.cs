@@ -135,8 +135,8 @@ namespace DrateLin.Engine.Physic.ContactSolver
             {
                 return;
             }
-            // Dash re-arming applies only while dying or in TOUCH_RED_BULL.
-            if (m_owner.po.m_State != Physicobject.PlayerStates.DIE && m_owner.po.m_State != Physicobject.PlayerStates.TOUCH_RED_BULL)
+            // Dash re-arming is skipped while dying or in TOUCH_RED_BULL.
+            if (m_owner.po.m_State == Physicobject.PlayerStates.DIE || m_owner.po.m_State == Physicobject.PlayerStates.TOUCH_RED_BULL)
             {
                 return;
             }
@@ -145,9 +145,10 @@ namespace DrateLin.Engine.Physic.ContactSolver
             {
                 return;
             }
-            // Fixture A is checked first, so if both bodies are game objects, A's owner is used.
+            // Fixture A is checked first unless it is this player's own body, so if both bodies are
+            // other game objects, A's owner is used.
             var b = contact._fixtureA._body._userData as gameobjectContactSolver;
-            if (b == null)
+            if (b == null || b == this)
             { 
                 b = contact._fixtureB._body._userData as gameobjectContactSolver;
             }
