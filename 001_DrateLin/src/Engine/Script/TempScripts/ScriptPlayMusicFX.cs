@@ -15,7 +15,7 @@ namespace DrateLin.Engine.Script.TempScripts
         
         public override void Start()
         {
-            if (args.Count() < 2)
+            if (args.Count() < 3)
             {
                 return;
             }
