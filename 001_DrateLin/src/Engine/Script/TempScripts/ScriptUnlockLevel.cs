@@ -20,6 +20,7 @@ namespace DrateLin.Engine.Script.TempScripts
             if (int.TryParse(args[1], out levelId))
             {
                 m_owner.m_manager.Game.GameSaveData.UnlockLevel(levelId);
+                ended = true;
             }
         }
     }
