@@ -152,7 +152,7 @@ namespace DrateLin.Engine.Shader
             // With a scale of 1 this and the next translation cancel; for width 64 and scale X 2
             // the net X shift is 32 - 64 = -32.
             worldMatrix *= Matrix.CreateTranslation(m_width / 2f, m_height / 2f, 0);
-            worldMatrix *= Matrix.CreateTranslation(-m_width * m_worldScale.X /2, -m_height / 2f, 0);
+            worldMatrix *= Matrix.CreateTranslation(-m_width * m_worldScale.X /2, -m_height * m_worldScale.Y / 2f, 0);
             worldMatrix *= Matrix.CreateTranslation(m_position);
             // Each parameter name must be declared by the effect being passed in.
             e.Parameters["matW"].SetValue(worldMatrix);
