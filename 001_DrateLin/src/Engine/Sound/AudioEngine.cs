@@ -77,6 +77,9 @@ namespace DrateLin.Engine.Sound
                 {
                     return;
                 }
+                // CheckError only throws while the flag is true, so it is raised for the setup
+                // calls below and cleared again in the catch if any of them fails.
+                m_initialized = true;
                 // Output format is set after the system object is obtained and before init, since
                 // it must come before init.
                 CheckError(m_system.setSoftwareFormat(48000, SOUND_FORMAT.PCM16, 0, 8, DSP_RESAMPLER.CUBIC));
@@ -91,13 +94,13 @@ namespace DrateLin.Engine.Sound
                 CheckError(m_eventSystem.getCategory("FX", ref m_fxCategory));
                 CheckError(m_eventSystem.getCategory("Menus", ref m_MenuCategory));
 
-                // Set last, so a failed step above leaves the engine disabled. CheckError does
-                // nothing until this flag is true, so FMOD errors during setup are not turned into
-                // exceptions.
+                // Reached only when every step above succeeded; a failed step clears the flag in
+                // the catch, so the engine stays disabled.
                 m_initialized = true;
             }
             catch (Exception e)
             {
+                m_initialized = false;
                 Trace.WriteLine(e.Message);
             }
         }
@@ -157,10 +160,12 @@ namespace DrateLin.Engine.Sound
             localVolumeRatio = MathHelper.Clamp(localVolumeRatio, 0, 1);
             if (m_fxCategory != null)
                 m_fxCategory.setVolume(m_volume * localVolumeRatio);
-            m_musicCategory.setVolume(m_volume * localVolumeRatio);
+            if (m_musicCategory != null)
+                m_musicCategory.setVolume(m_volume * localVolumeRatio);
             // Menu music is the inverse of the game fade, so pause music rises while game audio
             // falls.
-            m_MenuCategory.setVolume(m_volume * (1.0f - localVolumeRatio));
+            if (m_MenuCategory != null)
+                m_MenuCategory.setVolume(m_volume * (1.0f - localVolumeRatio));
 
             updateEmeteurListener();
             UpdateParameter(dt);
