@@ -125,10 +125,10 @@ namespace DrateLin.Engine.ToMapParticule
         {
             // A zero particle lifetime would make this ratio infinite or NaN.
             float ratioAge = m_instance.m_age / m_EmiterParent.m_emiter.particleLifeTime;
-            var swichDirection = checkSwichDirection();
             // Reset each frame so that mirroring is decided afresh; checkSwichDirection may flip X
             // right after this.
             m_instance.WorldScale = Vector2.One;
+            var swichDirection = checkSwichDirection();
 
             var nbFrames = new Vector2(m_EmiterParent.m_emiter.WidthCount, m_EmiterParent.m_emiter.HeigthCount);
             float rotation = m_startAngle;
@@ -183,11 +183,11 @@ namespace DrateLin.Engine.ToMapParticule
             m_instance.m_position = new Vector2((float)((m_currPos.X * Math.Cos(rotation + m_instance.m_rotatWorld) * swichDirection.X + m_currPos.Y * Math.Sin(rotation + m_instance.m_rotatWorld)) - m_instance.m_scale.X * rotCenter.X * m_instance.WorldScale.X),
                                                 (float)((m_currPos.Y * Math.Cos(rotation + m_instance.m_rotatWorld) - m_currPos.X * Math.Sin(rotation + m_instance.m_rotatWorld)) - m_instance.m_scale.Y * rotCenter.Y * m_instance.WorldScale.Y));
 
-            // All four random tint parts read the red curve's random settings.
+            // Each random tint part reads its own channel curve's random settings.
             float red = m_EmiterParent.m_emiter.m_RedCurve.getAleaRatio(m_instance.m_aleaRed, m_instance.m_aleaRedStep, ratioAge, m_instance.m_age);
-            float green = m_EmiterParent.m_emiter.m_RedCurve.getAleaRatio(m_instance.m_aleaGre, m_instance.m_aleaGreStep, ratioAge, m_instance.m_age);
-            float alpha = m_EmiterParent.m_emiter.m_RedCurve.getAleaRatio(m_instance.m_aleaAlp, m_instance.m_aleaAlpStep, ratioAge, m_instance.m_age);
-            float blue = m_EmiterParent.m_emiter.m_RedCurve.getAleaRatio(m_instance.m_aleaBlu, m_instance.m_aleaBluStep, ratioAge, m_instance.m_age);
+            float green = m_EmiterParent.m_emiter.m_GreenCurve.getAleaRatio(m_instance.m_aleaGre, m_instance.m_aleaGreStep, ratioAge, m_instance.m_age);
+            float alpha = m_EmiterParent.m_emiter.m_AlphaCurve.getAleaRatio(m_instance.m_aleaAlp, m_instance.m_aleaAlpStep, ratioAge, m_instance.m_age);
+            float blue = m_EmiterParent.m_emiter.m_BlueCurve.getAleaRatio(m_instance.m_aleaBlu, m_instance.m_aleaBluStep, ratioAge, m_instance.m_age);
 
             // Each channel is clamped to 0 to 255 before FromArgb, which would throw for values
             // outside that range.
