@@ -317,8 +317,8 @@ namespace Tests
                 Assert.Equal("Play", Scaleform.GFx.Translator.Translate("PlayButton", "Play"));
                 ui.restTranslator("French");
                 Assert.Equal("Jouer", Scaleform.GFx.Translator.Translate("PlayButton", "Play"));
-                // A key the language lacks keeps its text; a language with no dictionary blanks all.
-                Assert.Equal("Credits", Scaleform.GFx.Translator.Translate("CreditsButton", "Credits"));
+                // A key the language lacks is blank, as is every key of a language with no dictionary.
+                Assert.Equal("", Scaleform.GFx.Translator.Translate("CreditsButton", "Credits"));
                 ui.restTranslator("Klingon");
                 Assert.Equal("", Scaleform.GFx.Translator.Translate("PlayButton", "Play"));
             }

@@ -101,7 +101,7 @@ namespace DrateLin.Engine.UI
             }
             else
 
-                return ret;
+                return string.Empty;
         }
 
     }
