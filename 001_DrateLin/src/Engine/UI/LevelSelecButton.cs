@@ -233,8 +233,8 @@ namespace DrateLin.Engine.UI
 
             if (bg != null)
             {
-                // This loop writes bubbles 1 to 3, and setHelysToScoreView below writes the same
-                // slots afterwards, so its values are the ones left showing.
+                // This loop writes bubbles 1 to 3 again after setHelysToScoreView above, by the
+                // same rule, so both leave the same values showing.
                 for (int i = 1; i < 4; i++)
                 {
                     List<GFXValue> lgfx = new List<GFXValue>();
@@ -385,13 +385,13 @@ namespace DrateLin.Engine.UI
         }
 
         /// <summary>
-        /// This compares against a fixed 300 instead of the per-level maximum.
+        /// This compares against the per-level maximum given by hasAllPollen.
         /// </summary>
         private bool getBulleActive(LevelSaveData lsd, int index)
         {
             if (lsd.m_maxWingCollected == index)
             {
-                return (lsd.m_maxPollenCollected != 300);
+                return !hasAllPollen(lsd);
             }
 
             return (lsd.m_maxWingCollected >= index);
