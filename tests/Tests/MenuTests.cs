@@ -128,6 +128,15 @@ namespace Tests
                 GameHarness.Frames(game, 30);
                 GameHarness.Hold(game, Keys.Left, 40);
                 Assert.Equal(PlayerStates.MENU, game.LevelContainer.m_Player.po.m_State);
+                // Special jump lets Flyn off it, free to walk away; 3 s later it takes him again.
+                GameHarness.Frames(game, 15);
+                GameHarness.Hold(game, Keys.X, 2);
+                Assert.Equal(PlayerStates.WORLD_MAP, game.LevelContainer.m_Player.po.m_State);
+                GameHarness.Hold(game, Keys.Right, 40);
+                Assert.True(Flyn(game).X > CenterOf(game, "map").X + 100);
+                GameHarness.Frames(game, 180);
+                GameHarness.Hold(game, Keys.Left, 60);
+                Assert.Equal(PlayerStates.MENU, game.LevelContainer.m_Player.po.m_State);
                 GameHarness.Hold(game, Keys.Space, 2);
                 Assert.True(GameHarness.RunUntil(game, () => game.LevelContainer.m_levelId == 31 && game.GameState == GameState.GAME, 300));
             }

@@ -180,7 +180,7 @@ namespace DrateLin.Engine.UI
                 if (p.SpecialJumpPressed() && ((EditorButton)po).canGetOutOfMenu)
                 {
                     p.setState(PlayerStates.WORLD_MAP);
-                    this.po.m_canMove = true;
+                    p.po.m_canMove = true;
                     p.m_visible = true;
                     // A 3000 ms freeze lets the player walk off without being captured again at
                     // once.
