@@ -59,6 +59,8 @@ namespace DrateLin.Trigger
         /// <param name="po">le gameobject qui rentre dans le collider du trigger</param>
         public override void onCollide(DrateLin.Actor.GameObject po)
         {
+            if (!(po is Player))
+                return;
             //on repasse sur le niveau principal du LC (qui charge le menu)
             m_game.LevelContainer.switchCaretaker(1);
             // The tag holds the level number to unlock; a non-numeric tag leaves the level without
