@@ -91,9 +91,9 @@ namespace DrateLin.Trigger
                     ScriptInstance script = m_game.LevelContainer.getScript(stringToken[0]);
                     if (script == null)
                     {
-                        // An unknown script here returns before the entered scripts are stopped
-                        // and before base.effectOut runs.
-                        return;
+                        // An unknown script here is skipped; the entered scripts are still stopped
+                        // and base.effectOut still runs.
+                        continue;
                     }
 
                     script.m_parent = po;
