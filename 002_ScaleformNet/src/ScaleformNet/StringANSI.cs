@@ -52,6 +52,7 @@ namespace ScaleformNet
             if (disposing)
             {
                 Marshal.FreeHGlobal((IntPtr) this.NativePtr);
+                this.NativePtr = null;
             }
             else
             {
