@@ -43,6 +43,7 @@ namespace ScaleformNet
         private unsafe void FreeOnDispose()
         {
             Marshal.FreeHGlobal((IntPtr) this.NativePtr);
+            this.NativePtr = null;
         }
 
         private unsafe void FreeOnFinalize()
