@@ -587,9 +587,9 @@ namespace ToMapEditor.Forms
 
         /// <summary>
         /// Leaving the box is allowed only when its text already equals the slider. A differing
-        /// number is clamped onto the slider and this validation is cancelled, keeping focus; for
-        /// an in-range number, leaving again then succeeds. Non-numeric text is replaced by the
-        /// slider value and cancelled once.
+        /// number is clamped onto the slider and back into the box, and this validation is
+        /// cancelled, keeping focus; leaving again then succeeds. Non-numeric text is replaced by
+        /// the slider value and cancelled once.
         /// </summary>
         private void RedTextBox_Validating(object sender, CancelEventArgs e)
         {
@@ -602,6 +602,7 @@ namespace ToMapEditor.Forms
                     isDecimal = true;
                 }
                 RedSelect.Value = (int)MathHelper.Clamp(v, 0, 255);
+                RedTextBox.Text = RedSelect.Value.ToString();
             }
             else
             {
@@ -627,6 +628,7 @@ namespace ToMapEditor.Forms
                     isDecimal = true;
                 }
                 GreenSelect.Value = (int)MathHelper.Clamp(v, 0, 255);
+                GreenTextBox.Text = GreenSelect.Value.ToString();
             }
             else
             {
@@ -652,6 +654,7 @@ namespace ToMapEditor.Forms
                     isDecimal = true;
                 }
                 BlueSelect.Value = (int)MathHelper.Clamp(v, 0, 255);
+                BlueTextBox.Text = BlueSelect.Value.ToString();
             }
             else
             {
@@ -677,6 +680,7 @@ namespace ToMapEditor.Forms
                     isDecimal = true;
                 }
                 AlphaSelect.Value = (int)MathHelper.Clamp(v, 0, 255);
+                AlphaTextBox.Text = AlphaSelect.Value.ToString();
             }
             else
             {
