@@ -236,8 +236,8 @@ namespace ToMapEditor.Selectable.Physicobject
         {
             Vector2 centerBox = GetCenterPosition();
             // Gives a rectangle of percent times the sprite size around the centre. The offset
-            // uses (1 - percent) / 2, so it is centred only when percent is 0.5.
-            return new Rectangle((int)(centerBox.X) - (int)(sprite.Width / 2f * (1.0f - percent)), (int)(centerBox.Y) - (int)(sprite.Height / 2f * (1.0f - percent)), (int)(sprite.Width * percent), (int)(sprite.Height * percent));
+            // uses percent / 2, so the rectangle is centred on the object.
+            return new Rectangle((int)(centerBox.X) - (int)(sprite.Width / 2f * percent), (int)(centerBox.Y) - (int)(sprite.Height / 2f * percent), (int)(sprite.Width * percent), (int)(sprite.Height * percent));
 
         }
         /// <summary>
