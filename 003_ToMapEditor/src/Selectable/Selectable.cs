@@ -156,14 +156,14 @@ namespace ToMapEditor.Selectable
 
         /// <summary>
         /// Inverse of the centre getters. It places the primitive so its centre lands on the given
-        /// point, and the rotated box height is used for the vertical offset. It goes through
+        /// point, and Y is negated back out of render space. It goes through
         /// realpositionFloat, so fractions are truncated in the primitive but kept in
         /// m_realPosition.
         /// </summary>
         public void setCenterPosition(Vector2 center)
         {
             Rectangle r = this.primitive;
-            realpositionFloat = new Vector2(center.X - r.Width / 2, center.Y - this.getAABB().Height + r.Height / 2);
+            realpositionFloat = new Vector2(center.X - r.Width / 2, -center.Y + r.Height / 2);
         }
 
         /// <summary>
@@ -354,7 +354,7 @@ namespace ToMapEditor.Selectable
         /// <summary>
         /// Orders objects by their displayed text, character by character. This includes the "[S]"
         /// and "***" markers, so selected and locked objects group together. When one text is a
-        /// prefix of the other, or both are equal, the result is -1, so 0 is never returned.
+        /// prefix of the other, the shorter one comes first, and equal texts give 0.
         /// </summary>
         public virtual int CompareTo(object obj)
         {
@@ -371,7 +371,7 @@ namespace ToMapEditor.Selectable
                 }
                 
             }
-            return -1;
+            return this.ToString().Length.CompareTo(((Selectable)obj).ToString().Length);
         }
     }
 
