@@ -169,9 +169,8 @@ namespace ToMapEditor.Selectable
         public override Rectangle getAABB()
         {
             // A default Rectangle is the "not computed" mark, and resetAABB restores it. A box
-            // that is really all zeros would be recomputed every call. This cache is shared with
-            // getGameAABB, so whichever method fills it first decides what both return until the
-            // next reset.
+            // that is really all zeros would be recomputed every call. getGameAABB does not use
+            // this cache.
             if (!m_aabb.IsEmpty)
             {
                 return m_aabb;
@@ -218,10 +217,6 @@ namespace ToMapEditor.Selectable
         /// <returns></returns>
         public Rectangle getGameAABB()
         {
-            if (!m_aabb.IsEmpty)
-            {
-                return m_aabb;
-            }
             Rectangle aabb = new Rectangle();
             aabb.X = (int)vertex[0].realpositionFloat.X;
             aabb.Y = (int)vertex[0].realpositionFloat.Y;
@@ -255,8 +250,7 @@ namespace ToMapEditor.Selectable
             aabb.Y = aabb.Y * -1;
             aabb.Y = aabb.Y - aabb.Height;
 
-            m_aabb = aabb;
-            return m_aabb;
+            return aabb;
         }
 
         /// <summary>
@@ -857,6 +851,8 @@ namespace ToMapEditor.Selectable
                 if (vertex == null)
                     return;
                 computeTesselation();
+                if (m_trianglePts == null)
+                    m_trianglePts = new List<Vector2>();
             }
             if (m_trianglePts.Count == 0)
             {
