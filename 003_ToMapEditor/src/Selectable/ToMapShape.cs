@@ -143,11 +143,11 @@ namespace ToMapEditor.Selectable
                 int pos = vertex.IndexOf(initial);
                 int posInv = vertex.IndexOf(second);
                 newShape.vertex.Clear();
-                // The distance is taken as a plain index difference, so the walk below always goes
-                // forward from the first vertex. Adjacent vertices give 1, and the method then
-                // returns an empty shape because there is nothing to cut.
-                int i = Math.Abs(posInv - pos);
-                if (i == 1)
+                // The distance is taken forward around the list, so the walk below always goes
+                // forward from the first vertex to the second. Adjacent vertices give 1 or Count - 1,
+                // and the method then returns an empty shape because there is nothing to cut.
+                int i = (posInv - pos + vertex.Count) % vertex.Count;
+                if (i == 1 || i == vertex.Count - 1)
                 {
                     return newShape;
                 }
