@@ -124,7 +124,7 @@ namespace ToMapEditor.Selectable.Trigger
 			t.m_Type=this.m_Type; t.primitive=this.primitive;
 			t.realpositionFloat=this.realpositionFloat;
 			t.m_realPosition=this.m_realPosition; t.m_vision_layer=this.m_vision_layer;
-			t.rotation=this.rotation; t.Tag=this.Tag;
+			t.rotation=this.rotation; t.Tag=this.Tag; t.EffectOut = this.EffectOut;
             t.CameraTarget = this.CameraTarget; t.CameraSpeed = this.CameraSpeed; t.CameraZoom = this.CameraZoom; t.CameraZoomSpeed = this.CameraZoomSpeed;
             t.forceEwokContact = this.forceEwokContact;
             t.m_teinte = this.m_teinte;
@@ -161,7 +161,7 @@ namespace ToMapEditor.Selectable.Trigger
 			this.m_Type=t.m_Type; this.primitive=t.primitive;
 			this.realpositionFloat=t.realpositionFloat;
 			this.m_realPosition=t.m_realPosition; this.m_vision_layer=t.m_vision_layer;
-			this.rotation=t.rotation; this.Tag=t.Tag;
+			this.rotation=t.rotation; this.Tag=t.Tag; this.EffectOut = t.EffectOut;
             this.CameraTarget = t.CameraTarget; this.CameraSpeed = t.CameraSpeed; this.CameraZoom = t.CameraZoom; this.CameraZoomSpeed = t.CameraZoomSpeed;
             this.forceEwokContact = t.forceEwokContact;
            
@@ -233,12 +233,12 @@ namespace ToMapEditor.Selectable.Trigger
                 int start = vertex.IndexOf(initial);
                 int end = vertex.IndexOf(second);
                 t.vertex.Clear();
-                // Walks forward from start by the index difference, wrapping with the modulo,
-                // whatever order the two vertices were picked in.
-                int absilut = System.Math.Abs(end - start);
+                // Walks forward from start to end, wrapping with the modulo, whatever order the
+                // two vertices were picked in.
+                int absilut = (end - start + vertex.Count) % vertex.Count;
                 // Adjacent vertices enclose nothing between them, so an empty shape is returned
                 // and nothing is flagged.
-                if (absilut== 1)
+                if (absilut == 1 || absilut == vertex.Count - 1)
                    return t;
                 t.m_vision_layer = this.m_vision_layer;
                 for (int i = 0; i < absilut + 1; i++)
