@@ -233,11 +233,11 @@ namespace ToMapEditor.Xna
             m_device.Vertices[0].SetSource(m_vb, 0, VertexPositionTexture.SizeInBytes);
             if (wireframe)
             {
-                m_effect.CurrentTechnique = this.etw;
+                m_effect.CurrentTechnique = m_effect.Techniques["SpriteW"];
             }
             else
             {
-                m_effect.CurrentTechnique = this.et;
+                m_effect.CurrentTechnique = m_effect.Techniques["Sprite"];
             }
 
             m_effect.Begin();
@@ -268,7 +268,7 @@ namespace ToMapEditor.Xna
 
             m_device.VertexDeclaration = m_vDecl;
             m_device.Vertices[0].SetSource(m_vb, 0, VertexPositionTexture.SizeInBytes);
-            m_effect.CurrentTechnique = this.et;
+            m_effect.CurrentTechnique = m_effect.Techniques["Sprite"];
            
             m_effect.Begin();
             foreach (EffectPass pass in m_effect.CurrentTechnique.Passes)
@@ -302,7 +302,7 @@ namespace ToMapEditor.Xna
 
 
             m_device.Vertices[0].SetSource(m_vb, 0, VertexPositionTexture.SizeInBytes);
-            m_effect.CurrentTechnique = this.et;
+            m_effect.CurrentTechnique = m_effect.Techniques["Sprite"];
 
             m_effect.Begin();
             foreach (EffectPass pass in m_effect.CurrentTechnique.Passes)
@@ -326,11 +326,11 @@ namespace ToMapEditor.Xna
             m_ShapeEffect.Parameters["ratio"].SetValue(m_wrapRatio);
 
             m_device.Vertices[0].SetSource(m_vb, 0, VertexPositionTexture.SizeInBytes);
-            m_ShapeEffect.CurrentTechnique = this.et;
+            m_ShapeEffect.CurrentTechnique = m_ShapeEffect.Techniques["Sprite"];
             if (isSelected)
             {
                 // Selected shapes use the SpriteW technique.
-                m_ShapeEffect.CurrentTechnique = this.etw;
+                m_ShapeEffect.CurrentTechnique = m_ShapeEffect.Techniques["SpriteW"];
             }
             m_ShapeEffect.Begin();
             foreach (EffectPass pass in m_ShapeEffect.CurrentTechnique.Passes)
