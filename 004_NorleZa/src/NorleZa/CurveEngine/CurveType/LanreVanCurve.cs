@@ -657,8 +657,8 @@ namespace NorleZa.CurveEngine.CurveType
         }
 
         /// <summary>
-        /// Returns the index of the first point within 15 time units, or -1. When that point lies
-        /// to the right of the time, the next index is returned.
+        /// Returns the index of the first point within 15 time units, or -1. The same index is
+        /// returned whether that point lies to the left or the right of the time.
         /// </summary>
         public int needReplaceNode(int point)
         {
@@ -669,10 +669,7 @@ namespace NorleZa.CurveEngine.CurveType
             {
                 if(Math.Abs(point - p.realpositionFloat.X) < 15.0f )
                 {
-                    if (point < p.realpositionFloat.X)
-                        return i + 1;
-                    else
-                        return i;
+                    return i;
                 }
                 i++;
             }
