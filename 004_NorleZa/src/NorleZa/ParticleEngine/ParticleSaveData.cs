@@ -206,37 +206,43 @@ namespace NorleZa.ParticleEngine
         void addOffsetOnNewElement(List<ParticleSystem.ParticleSystem> lsys)
         {
             int i = 0;
+            var top = ParticleControler.Instance.UniqueId;
             foreach (ParticleSystem.ParticleSystem psys in lsys)
             {
                 i++;
                 // Every id and parent id is shifted by the same base, so parent links stay
                 // consistent while the ids differ from those already loaded.
                 psys.uniqueId += ParticleControler.Instance.UniqueId;
+                if (psys.uniqueId >= top) top = psys.uniqueId + 1;
                 
                 foreach (ParticleEmiter emiter in psys.m_emiters)
                 {
                     i++;
                     emiter.uniqueId += ParticleControler.Instance.UniqueId;
+                    if (emiter.uniqueId >= top) top = emiter.uniqueId + 1;
                     emiter.parentUniqueId += ParticleControler.Instance.UniqueId;
                     foreach (LanreVanCurve curve in emiter.m_curves)
                     {
                         i++;
                         curve.uniqueId += ParticleControler.Instance.UniqueId;
+                        if (curve.uniqueId >= top) top = curve.uniqueId + 1;
                         curve.m_parentUniqueId += ParticleControler.Instance.UniqueId;
                         foreach (LanreVanCurvePoint mapPoint in curve.m_CurvePoint)
                         {
                             i++;
                             mapPoint.uniqueId += ParticleControler.Instance.UniqueId;
+                            if (mapPoint.uniqueId >= top) top = mapPoint.uniqueId + 1;
                             mapPoint.m_parentID += ParticleControler.Instance.UniqueId;
                         }
                     }
 
                 }
             }
-            // Advance the shared counter by the number of elements visited, so the next import's
-            // offset starts past every id shifted here. Example: one system with one emitter, one
-            // curve and two points gives i = 5.
+            // Advance the shared counter by the number of elements visited, and past the highest
+            // id shifted here, so the next import's offset starts past every id shifted here.
+            // Example: one system with one emitter, one curve and two points gives i = 5.
             ParticleControler.Instance.UniqueId += i;
+            if (top > ParticleControler.Instance.UniqueId) ParticleControler.Instance.UniqueId = top;
         }
     }
 }
