@@ -226,7 +226,7 @@ namespace NorleZa.ParticleSystem
                 // halved before the curve is validated again.
                 if (value == 0)
                     return;
-                float changingPercentage = value / m_particleLifeTime;
+                float changingPercentage = m_particleLifeTime == 0 ? 1f : value / m_particleLifeTime;
                 m_particleLifeTime = value;
                 foreach (LanreVanCurve curve in getCurveList())
                 {
@@ -738,7 +738,7 @@ namespace NorleZa.ParticleSystem
 
             }
             // The Rectangle constructor takes x, y, width and height, in that order.
-            Rectangle rect = new Rectangle((int)left, (int)top, (int)right, (int)bottom);
+            Rectangle rect = new Rectangle((int)left, (int)top, (int)(right - left), (int)(bottom - top));
             return rect;
         }
     }
