@@ -388,15 +388,15 @@ namespace NorleZa.ParticleSystem
 
 
 
-            // All four channel offsets are evaluated through the red curve's getAleaRatio.
+            // Each channel offset is evaluated through its own curve's getAleaRatio.
             float rouge = m_parent.m_RedCurve.getAleaRatio(m_aleaRed, m_aleaRedStep, ratio, m_age);
-            float vert = m_parent.m_RedCurve.getAleaRatio(m_aleaGre, m_aleaGreStep, ratio, m_age);
-            float alpha = m_parent.m_RedCurve.getAleaRatio(m_aleaAlp, m_aleaAlpStep, ratio, m_age);
-            float bleu = m_parent.m_RedCurve.getAleaRatio(m_aleaBlu, m_aleaBluStep, ratio, m_age);
+            float vert = m_parent.m_GreenCurve.getAleaRatio(m_aleaGre, m_aleaGreStep, ratio, m_age);
+            float alpha = m_parent.m_AlphaCurve.getAleaRatio(m_aleaAlp, m_aleaAlpStep, ratio, m_age);
+            float bleu = m_parent.m_BlueCurve.getAleaRatio(m_aleaBlu, m_aleaBluStep, ratio, m_age);
 
 
-            // For alpha, m_aleaAlpStep is added instead of the alpha value computed just above.
-            int alph = (int)(m_parent.m_AlphaCurve.getValue(m_age)+m_aleaAlpStep);
+            // For alpha, the alpha offset computed just above is added.
+            int alph = (int)(m_parent.m_AlphaCurve.getValue(m_age)+alpha);
             alph = (int)MathHelper.Clamp(alph, 0f, 255f);
 
             int r = (int)(m_parent.m_RedCurve.getValue(m_age) + rouge); 
