@@ -134,8 +134,8 @@ namespace ToMapEditor.Selectable.Physicobject
 
         /// <summary>
         /// Cuts the run of vertices from initial to second. The walk always moves forward from
-        /// initial and uses the absolute index distance, so passing second before initial in list
-        /// order walks a different arc. Adjacent vertices give an empty shape.
+        /// initial to second around the list, whatever their order. Adjacent vertices, the list's
+        /// first and last among them, give an empty shape.
         /// </summary>
         public BodyShape splitDoubleVertex(ToMapVertex initial, ToMapVertex second)
         {
@@ -146,8 +146,8 @@ namespace ToMapEditor.Selectable.Physicobject
             int idOpposed = vertex.IndexOf(second);
             toReturn.vertex.Clear();
             toReturn.parentName = parentName;
-            int length = Math.Abs(idOpposed - id);
-            if (length == 1)
+            int length = (idOpposed - id + vertex.Count) % vertex.Count;
+            if (length == 1 || length == vertex.Count - 1)
                 return toReturn;
             for (int i = 0; i < length + 1; i++)
             {
