@@ -707,8 +707,8 @@ namespace DrateLin.Actor.Players
                 m_noFlip = true;
 
                 // While diving, stick input is flipped on Y into world direction, scaled by 5,
-                // with a constant 2.5 downward. With no input the dive goes straight down, angle
-                // -1.57 rad.
+                // with a constant 2.5 upward (negative Y is up). With no input the dive rises
+                // straight up, angle -1.57 rad, as the stick's angle gives for that direction.
                 speed = m_controlerManager.Move * 5 * new Vector2(1, -1) - new Vector2(0, 2.5f);
 
                 normalizedSpeed = Vector2.Normalize(speed);
