@@ -21,7 +21,7 @@ using Keys = Microsoft.Xna.Framework.Input.Keys;
 namespace Tests
 {
     /// <summary>
-    /// Issue 10: one thing under two names. Levels 61-65 are made in the editor here (a spawn at
+    /// One thing under two names. Levels 61-65 are made in the editor here (a spawn at
     /// (0, 0) over a floor whose top is at y 100) and played from the game's start.
     /// </summary>
     public class EnumNameTests

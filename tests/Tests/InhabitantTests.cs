@@ -16,7 +16,7 @@ using Keys = Microsoft.Xna.Framework.Input.Keys;
 namespace Tests
 {
     /// <summary>
-    /// The level's inhabitants (issue 6): pets (level 21), PNJs (level 22, a challenge), Graby's
+    /// The level's inhabitants: pets (level 21), PNJs (level 22, a challenge), Graby's
     /// tutorial (levels 1 and 24), enemies (level 23) and environment particles (level 24).
     /// </summary>
     public class InhabitantTests

@@ -14,7 +14,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Issue 12: joints hold their bodies (a moving platform, Tricoton's slot on its boomerang),
+    /// Joints hold their bodies (a moving platform, Tricoton's slot on its boomerang),
     /// both kinds of pad play, and the player's stats reach the store client. Level 25: a floor
     /// whose top is at y 100 and, under the spawn, a 200 x 40 platform "lift" (centre 300, 70) on
     /// the prismatic motor joint "liftJoint" (200 px upwards, motor 0.5).

@@ -16,7 +16,7 @@ using Keys = Microsoft.Xna.Framework.Input.Keys;
 namespace Tests
 {
     /// <summary>
-    /// Issue 11: from level to level by the game's own paths. Levels 0, 10, 20, 30 and 40 are the worlds' homes (spawn, ground,
+    /// From level to level by the game's own paths. Levels 0, 10, 20, 30 and 40 are the worlds' homes (spawn, ground,
     /// the tree of level buttons: its base b0 right of the spawn, up b1 the world's first level, then right the next);
     /// the boss fights are on 8, 18, 28, 38 and 48, and x9 gathers the fight's data at its spawn, unlocks the next
     /// world's first level and has its exit right (9 to video 71, 19 to 72, 29 to 73, 39 to 74, 49 to 70); level 4 is

@@ -9,8 +9,8 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Issue 5 jobs 3-5 (checkpoints, death and respawn, pick-ups), played with keys on the shipped levels
-    /// (made by /work/notes/gen-checkpoint): level 5, a checkpoint 400 right of the spawn (exits right and left to
+    /// Checkpoints, death and respawn, and pick-ups, played with keys on the shipped levels:
+    /// level 5, a checkpoint 400 right of the spawn (exits right and left to
     /// Flyn, up to Lyft; its script sets "checkpointScript") and a HittingTrigger 400 left; level 6, a wing (200),
     /// a pollen (300), a bubble slot (700, its script sets "slotScript"), a cache (1000), a checkpoint in the air
     /// (-300, exits left to Ywok, up to Nyls) and a breakable block (-550); level 7, a Shooter 300 left.
@@ -63,7 +63,7 @@ namespace Tests
             GameHarness.Release(g, Keys.Left);
         }
 
-        // Job 3: touching a checkpoint makes it current and holds the player; a jump out takes its exit's character.
+        // Touching a checkpoint makes it current and holds the player; a jump out takes its exit's character.
         [Fact]
         public void Checkpoint_HoldsThePlayer_AndItsUpExitSwitchesToLyft()
         {
@@ -88,7 +88,7 @@ namespace Tests
             }
         }
 
-        // Job 4: a hazard kills; the player comes back held at the current checkpoint, whose script runs; Back returns there.
+        // A hazard kills; the player comes back held at the current checkpoint, whose script runs; Back returns there.
         [Fact]
         public void Hazard_Kills_PlayerComesBackAtTheCheckpoint_AndTheBackKeyReturnsThere()
         {
@@ -114,7 +114,7 @@ namespace Tests
             }
         }
 
-        // Job 5: wing and pollen raise the level's counters; singing in the subtil view spends the wing into the slot.
+        // Wing and pollen raise the level's counters; singing in the subtil view spends the wing into the slot.
         [Fact]
         public void PickUps_RaiseTheCounters_AndASungWingFillsTheSlotAndRunsItsScript()
         {

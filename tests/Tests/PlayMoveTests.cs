@@ -10,7 +10,7 @@ using Keys = Microsoft.Xna.Framework.Input.Keys;
 namespace Tests
 {
     /// <summary>
-    /// Issue 5, playing from the keyboard: walking and jumping, each character's own move, drafts,
+    /// Playing from the keyboard: walking and jumping, each character's own move, drafts,
     /// the vision switch and ropes. Level 2: a floor whose top is at y 100 under the spawn (0, 0)
     /// and a wall from x 300. Level 3: the spawn over a rope (x -300..360, top at y 92.5), a
     /// ground seen only in the classic view right of it (x 300..1000, top at y 93), a floor at

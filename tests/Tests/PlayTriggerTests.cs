@@ -16,7 +16,7 @@ using Keys = Microsoft.Xna.Framework.Input.Keys;
 namespace Tests
 {
     /// <summary>
-    /// Issue 5, jobs 6 and 7: the triggers and the scripts they run, played on levels 11 (end, door
+    /// The triggers and the scripts they run, played on levels 11 (end, door
     /// to 13), 13 (teleport, group spawn), 15 (bumper, camera zone) and 17 (one script of each group,
     /// then EndLevel to 11). Right of the spawn is the first trigger named, left the second.
     /// </summary>
