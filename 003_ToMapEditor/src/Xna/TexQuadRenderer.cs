@@ -35,8 +35,6 @@ namespace ToMapEditor.Xna
         private Effect m_NormalEffect;   //普通显示方式
         private Effect m_WrapEffect;    //平铺显示方式 Add 2009-4-24
         private Effect m_ShapeEffect;   //画形状时用到的
-        private EffectTechnique et;
-        private EffectTechnique etw;
         #endregion
 
         #region public filed
@@ -155,10 +153,6 @@ namespace ToMapEditor.Xna
             CompiledEffect ce3 = Effect.CompileEffectFromFile(PathManager.GetAppPath(@"Content\EditorEffects\ShapeSprite.fx"), null, null, CompilerOptions.None, TargetPlatform.Windows);
             m_ShapeEffect = new Effect(m_device, ce3.GetEffectCode(), CompilerOptions.None, null);
 
-            // Technique names come from the normal effect; each effect file must define "Sprite"
-            // and "SpriteW".
-            et = m_effect.Techniques["Sprite"];
-            etw = m_effect.Techniques["SpriteW"];
             // Opaque white means no tint.
             m_color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
             // Strip order gives two triangles from four corners; V runs opposite to Y, so texture
@@ -362,8 +356,6 @@ namespace ToMapEditor.Xna
         }
         public void resetDefaultSprite()
         {
-            this.et = m_effect.Techniques["Sprite"];
-            this.etw = m_effect.Techniques["SpriteW"];
             this.m_wrapRatio = new Vector2(1.0f,1.0f);
             this.m_color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
             this.m_angle = 0f;
