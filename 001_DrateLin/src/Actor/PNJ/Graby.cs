@@ -267,7 +267,7 @@ namespace DrateLin.Actor.PNJ
                 {
                     if (m_apm.IsLastFrame)
                     {
-                        setAnimation("classi_static", true);
+                        setAnimation("classic_static", true);
                     }
                 }
             }
