@@ -181,6 +181,7 @@ namespace Tests
                 // Its last life, lost in the counter-attack a caught wing allows.
                 boss.m_life = 1;
                 game.GameContext.CurrentLevelContext.m_currentLevelWings = 1;
+                game.GameContext.CurrentLevelContext.m_currentTotalScore = 1000;
                 boss.ChangePhase = true;
                 game.RunOneFrame();
                 boss.onHit();
@@ -189,6 +190,9 @@ namespace Tests
                 Walk(game, Keys.Right, () => game.GameState == GameState.LOADING_GAME);
                 Assert.True(At(game, 9));
                 Assert.Null(lc.getObjectByName("boss"));
+                // Gathered once: the fight's score counts once.
+                Assert.True(GameHarness.RunUntil(game, () => game.GameContext.CurrentLevelContext.m_currentLevelWings == 1, 60));
+                Assert.Equal(1000, game.GameContext.CurrentLevelContext.m_currentTotalScore);
 
                 // The fight's time and wing count with level 9's; its exit leads on to world 2.
                 Walk(game, Keys.Right, () => game.GameState == GameState.SCORE_LEVEL);

@@ -50,11 +50,11 @@ namespace DrateLin.Engine
         public int m_currentTotalScore;
 
         /// <summary>
-        /// Leaves m_currentLevelTimeReference and m_currentTotalScore untouched, so those carry
-        /// over across resets.
+        /// Leaves m_currentLevelTimeReference untouched, so it carries over across resets.
         /// </summary>
         public void reset()
         {
+            m_currentTotalScore = 0;
             m_currentLevelPollen = 0;
             m_currentLevelPollenMax = 0;
             m_currentLevelTime = 0;
