@@ -35,6 +35,7 @@ namespace DrateLin.Trigger
         public TriggerGeneric(Texture2D sprite, Rectangle prim, Game g)
         {
             this.m_game = g;
+            this.EditorTrigger = new ToMapEditor.Selectable.Trigger.TriggerGeneric(prim);
             this.EditorTrigger.m_sprite = sprite;
             this.EditorTrigger.primitive = prim;
             Last_colliding = false;
