@@ -173,14 +173,15 @@ internal partial class Module1
     {
         DisplayObjectBase* pch = (DisplayObjectBase*)*(int*)di;
         DisplayObjectBase* previous;
-        if ((previous = (DisplayObjectBase*)*(int*)self) != null)
-        {
-            // The old object is released through dqd before the new one is counted.
-            dqd((RefCountNTSImpl*)previous);
-        }
         if (pch != null)
         {
             *(int*)((long)pch + 4L) = *(int*)((long)pch + 4L) + 1;
+        }
+        if ((previous = (DisplayObjectBase*)*(int*)self) != null)
+        {
+            // The new object is counted before the old one is released through dqd, so an entry
+            // given the object it already holds keeps it alive.
+            dqd((RefCountNTSImpl*)previous);
         }
         *(int*)self = (int)pch;
         *(int*)((long)self + 4L) = *(int*)((long)di + 4L);
@@ -190,15 +191,15 @@ internal partial class Module1
     internal unsafe static void SetDisplayEntryObject(DisplayList.DisplayEntry* self, DisplayObjectBase* pch)
     {
         DisplayObjectBase* previous;
-        // This releases the previous object before storing the new one, following the same order
+        // This counts the new object before releasing the previous one, following the same order
         // as AssignDisplayEntry.
-        if ((previous = (DisplayObjectBase*)*(int*)self) != null)
-        {
-            dqd((RefCountNTSImpl*)previous);
-        }
         if (pch != null)
         {
             *(int*)((long)pch + 4L) = *(int*)((long)pch + 4L) + 1;
+        }
+        if ((previous = (DisplayObjectBase*)*(int*)self) != null)
+        {
+            dqd((RefCountNTSImpl*)previous);
         }
         *(int*)self = (int)pch;
     }
