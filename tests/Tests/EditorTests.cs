@@ -199,6 +199,9 @@ namespace Tests
         {
             ListSaveData other = new ListSaveData();
             other.Rectangles.Add(new Plateforme(10, 10, 50, 20));
+            other.particules.Add(new EditorParticule());
+            other.Drafts.Add(new draftsEditor(false));
+            other.Drafts[0].NodeList.Add(new draftNodeEditor(new Rectangle(5, 5, 0, 0)));
             string path = Temp("import");
             XmlSerializable.SaveToFile(other, path);
             using (MainForm f = new MainForm())
@@ -208,6 +211,8 @@ namespace Tests
                 Click(f, "Platform");
                 f.ImportLevel(path, new Vector2(-100, -200));
                 Assert.Equal(new Vector2(110, 210), L.Rectangles[1].position);
+                Assert.Equal(new Vector2(100, 200), L.particules.Single().position);
+                Assert.Equal(new Vector2(105, 205), L.Drafts.Single().NodeList[0].position);
 
                 Click(f, "Duplicate");
                 Assert.Equal(new Vector2(20, 20), L.Rectangles[2].position);

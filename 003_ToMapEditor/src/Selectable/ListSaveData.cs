@@ -720,6 +720,23 @@ namespace ToMapEditor.Selectable
             }
               m_Button.AddRange(lsd.Buttons);
             #endregion Button
+            #region particules
+            foreach (EditorParticule obj in lsd.particules)
+            {
+                obj.primitive = new Rectangle((int)(obj.primitive.X - offset.X), (int)(obj.primitive.Y - offset.Y), obj.primitive.Width, obj.primitive.Height);
+            }
+            m_particules.AddRange(lsd.particules);
+            #endregion particules
+            #region drafts
+            foreach (draftsEditor draft in lsd.Drafts)
+            {
+                foreach (draftNodeEditor node in draft.NodeList)
+                {
+                    node.primitive = new Rectangle((int)(node.primitive.X - offset.X), (int)(node.primitive.Y - offset.Y), node.primitive.Width, node.primitive.Height);
+                }
+            }
+            m_drafts.AddRange(lsd.Drafts);
+            #endregion drafts
 
         }
 
