@@ -132,11 +132,10 @@ namespace NorleZa.ParticleEngine
                 emiter.parentUniqueId = system.uniqueId;
                 system.m_emiters.Add(emiter);
                 emiter.PersonalCurve = new LanreVanEmiterCurve(emiter, Microsoft.Xna.Framework.Graphics.Color.White);
-                // The personal curve spans the emitter's active time, from startTime to startTime
-                // plus particleLifeTime. Example: start 2 and lifetime 3 place the points at 2 and
-                // 5.
+                // The personal curve spans the emitter's saved active time, from startTime to
+                // endTime.
                 emiter.PersonalCurve.m_CurvePoint[0].realpositionFloat = new Microsoft.Xna.Framework.Vector2(emiter.startTime,0);
-                emiter.PersonalCurve.m_CurvePoint[1].realpositionFloat = new Microsoft.Xna.Framework.Vector2(emiter.startTime + emiter.particleLifeTime,0);
+                emiter.PersonalCurve.m_CurvePoint[1].realpositionFloat = new Microsoft.Xna.Framework.Vector2(emiter.endTime,0);
                 emiter.PersonalCurve.validate();
             }
             foreach (LanreVanCurve curve in this.particlecurve)
