@@ -124,9 +124,8 @@ namespace ScaleformNet
         public unsafe GFXValue GetVariable(string path)
         {
             StringANSI pathstr = new StringANSI(path);
-            // The result is allocated here but wrapped with the single-pointer constructor, which
-            // marks it runtime managed. Disposing the returned GFXValue therefore does not delete
-            // this storage.
+            // The result is allocated here and owned by the returned GFXValue, which deletes this
+            // storage when it is disposed.
             Scaleform.GFx.Value* ret = (Scaleform.GFx.Value*)Module1.@new(24);
             if (ret != null)
                 *ret = new Scaleform.GFx.Value();
@@ -135,7 +134,7 @@ namespace ScaleformNet
             Module1.GetMovieVariable(pMovie, ret, pathstr.GetNativePtr());
             if(pathstr != null)
                 ((IDisposable)pathstr).Dispose();
-            return new GFXValue(ret);
+            return new GFXValue(ret, false);
         }
 
         [return: MarshalAs(UnmanagedType.U1)]

@@ -41,7 +41,7 @@ namespace ScaleformNet
 
         /// <summary>
         /// With only a pointer, the value is treated as runtime managed and is never deleted by
-        /// this wrapper. GFXInstance.GetVariable wraps its result this way.
+        /// this wrapper.
         /// </summary>
         public unsafe GFXValue(Scaleform.GFx.Value* val)
         {
