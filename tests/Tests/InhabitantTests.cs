@@ -8,6 +8,7 @@ using DrateLin.Actor.Gameobject;
 using DrateLin.Actor.Pet;
 using DrateLin.Actor.PNJ;
 using DrateLin.Engine.ToMapParticule;
+using ToMapEditor.Selectable.Physicobject;
 using Microsoft.Xna.Framework;
 using ScaleformNet;
 using Xunit;
@@ -152,6 +153,12 @@ namespace Tests
                 Assert.True(GameHarness.RunUntil(game, () => context.m_currentLevelDeathCount == deaths + 1, 300));
                 GameHarness.Release(game, Keys.Left);
                 Assert.True(GameHarness.RunUntil(game, () => (flyn.GetCenterPosition() - flyn.m_RespawnPosition).Length() < 2, 120));
+
+                // A shot takes its launch force once.
+                HitProjectile shot = new HitProjectile(new PhysicObject(null, null), game.LevelContainer) { force = 100 };
+                shot.po.primitive = new Rectangle(0, 0, 32, 32);
+                shot.intialise();
+                Assert.Equal(new Vector2(100, 0), shot.m_body._force);
             }
         }
 

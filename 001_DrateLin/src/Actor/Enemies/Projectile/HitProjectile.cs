@@ -42,14 +42,10 @@ namespace DrateLin.Actor.Enemies.Projectile
             setCenterPosition(startpos);
 
             // Kinematic bodies ignore forces, so speed is set directly; this path negates the
-            // angle, the dynamic path does not.
+            // angle. A dynamic body already took its launch force in base.intialise.
             if (m_bodyType == BodyType.Kinematic)
             {
                 m_body._linearVelocity = force * new Vector2((float)Math.Cos(-angle), (float)Math.Sin(-angle));
-            }
-            else
-            {
-                applyForce(force * new Vector2((float)Math.Cos(angle), (float)Math.Sin(angle)));
             }
 
             m_body.Rotation = po.rotation;

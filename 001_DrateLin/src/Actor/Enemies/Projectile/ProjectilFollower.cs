@@ -38,8 +38,6 @@ namespace DrateLin.Actor.Enemies.Projectile
 
             if (m_bodyType == BodyType.Kinematic)
                 m_body._linearVelocity = force * new Vector2((float)Math.Cos(-this.angle), (float)Math.Sin(-this.angle));
-            else
-                applyForce(force * new Vector2((float)Math.Cos(this.angle), (float)Math.Sin(this.angle)));
 
             Vector2 dist = GetCenterPosition() - gameposition;
 
